@@ -1,0 +1,18 @@
+namespace Microsoft.Xbox.Samples.Video.Models
+{
+    /// <summary>
+    /// Content Rating types.
+    /// </summary>
+    public enum ContentRatingType
+    {
+        /// <summary>
+        /// MPAA movie rating.
+        /// </summary>
+        Movie,
+
+        /// <summary>
+        /// TV rating.
+        /// </summary>
+        TV
+    }
+}

@@ -1,0 +1,30 @@
+using Microsoft.Xbox.Samples.Video.Models;
+using System;
+using System.Globalization;
+
+namespace Microsoft.Xbox.Samples.Video.Services.SocialNetwork
+{
+    /// <summary>
+    /// Provides links to bing to search the movie or tv show to view.
+    /// </summary>
+    public class BingSocialLinkPostProvider : ISocialLinkProvider
+    {
+        private const string BaseUri = "http://www.bing.com";
+        private const string MovieUriExtension = "/movies/search/overview?q={0}";
+        private const string EpisodeUriFormat = "/tv/episodes?q={0}&seasonnumber={1}&episodenumber={2}";
+        private const string SeriesUriFormat = "/tv/overview?q={0}";
+        private const string CastUriFormat = "/images/search?q={0}";
+        private const string LiveUriFormat = "/search?q={0}";
+
+        public Uri GetProgramUri(ProgramModel model)
+        {
+            // The title is lowercased with the current culture and spaces become '+', e.g. "The
+            // Matrix" gives "the+matrix". Other characters are not escaped here, and a null Title
+            // throws.
+            string formatedTitle = model.Title.ToLower(System.Globalization.CultureInfo.CurrentCulture).Replace(' ', '+');
+            string bingSearchUriAppend = String.Format(CultureInfo.CurrentCulture, MovieUriExtension, formatedTitle);
+            return new Uri(BaseUri + bingSearchUriAppend);
+        }
+
+    }
+}

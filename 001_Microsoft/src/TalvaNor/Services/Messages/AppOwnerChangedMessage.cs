@@ -1,0 +1,9 @@
+namespace TalvaNor.Services.Messages
+{
+    /// <summary>
+    /// Signals that the application owner has changed.
+    /// </summary>
+    public class AppOwnerChangedMessage
+    {
+    }
+}

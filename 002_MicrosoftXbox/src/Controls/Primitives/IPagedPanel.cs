@@ -1,0 +1,14 @@
+using System.Runtime.CompilerServices;
+using System.Windows;
+using System.Windows.Controls;
+
+namespace Microsoft.Xbox.Controls.Primitives
+{
+    internal interface IPagedPanel
+    {
+        /// <summary>
+        /// Implementers report the result as a uint; callers pass no value.
+        /// </summary>
+        uint set_IsCascadeAnimationEnabled();
+    }
+}

@@ -1,0 +1,17 @@
+namespace Microsoft.Xbox.Samples.Video.Controls.MasterPage
+{
+    using System;
+    using System.Windows;
+
+    /// <summary>
+    /// Event arguments that let a handler mark the event as handled.
+    /// </summary>
+    public class HandleableEventArgs : EventArgs
+    {
+        public HandleableEventArgs()
+        {
+        }
+
+        public bool Handled { get; set; }
+    }
+}

@@ -1,0 +1,23 @@
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Ink;
+using System.Windows.Media.Animation;
+using System.Windows.Navigation;
+
+namespace Microsoft.Xbox.Samples.Video.UI.Authentication
+{
+    public partial class AuthenticationView : CoreView
+    {
+        public AuthenticationView()
+        {
+            InitializeComponent();
+        }
+
+        /// <summary>
+        /// Left empty so nothing runs on arrival at this page.
+        /// </summary>
+        protected override void OnNavigatedTo(NavigationEventArgs e)
+        {
+        }
+    }
+}

@@ -1,0 +1,20 @@
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Media.Animation;
+
+
+namespace Microsoft.Xbox.Samples.Video.UI.SignInAssociate
+{
+    public partial class AssociateSucceededView : CoreView
+    {
+        public AssociateSucceededView()
+        {
+            InitializeComponent();
+            // Focus is set in the constructor so the home button is already selected when the page
+            // first shows.
+            this.HomeButton.Focus();
+        }
+
+
+    }
+}

@@ -1,0 +1,18 @@
+using System.Windows;
+using Microsoft.Xbox.Samples.Video.Common.UI.Keyboard;
+using Microsoft.Xbox.Samples.Video.Services.Messages;
+using Microsoft.Xbox.Samples.Video.UI;
+
+namespace TalvaNor.UI.HelpAndTerms
+{
+    public partial class HelpAndTermsView : CoreView
+    {
+        /// <summary>
+        /// Code-behind only loads the XAML layout.
+        /// </summary>
+        public HelpAndTermsView()
+        {
+            InitializeComponent();
+        }
+    }
+}

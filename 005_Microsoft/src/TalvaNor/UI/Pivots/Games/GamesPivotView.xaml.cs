@@ -1,0 +1,21 @@
+using System.Windows.Controls;
+
+using Microsoft.Xbox.Samples.Video.UI;
+using GalaSoft.MvvmLight;
+using TalvaNor.Services.Networks;
+using Microsoft.Xbox.Samples.Video.Common.Helpers;
+using TalvaNor.Services.Storage;
+
+namespace TalvaNor.UI.Pivots.Games
+{
+    public partial class GamesPivotView : CoreView
+    {
+        /// <summary>
+        /// Holds fixed slots for game tiles plus a More button; it carries no logic of its own.
+        /// </summary>
+        public GamesPivotView()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,36 @@
+using System.Windows.Resources;
+
+using GalaSoft.MvvmLight;
+using GalaSoft.MvvmLight.Command;
+
+using Microsoft.Xbox.Samples.Video.Common.Resources;
+using Microsoft.Xbox.Samples.Video.Common;
+using Microsoft.Xbox.Samples.Video.UI;
+using Microsoft.Xbox.Samples.Video.Services;
+using Microsoft.Xbox.Samples.Video.Services.Notification;
+
+using TalvaNor.Api;
+using TalvaNor.Services;
+
+
+namespace TalvaNor.UI.SharedItemViews.Search
+{
+    /// <summary>
+    /// SearchStreamItemViewModel
+    /// </summary>
+    public class SearchStreamItemViewModel : StreamItemViewModelBase
+    {
+        /// <summary>
+        /// Constructor
+        /// </summary>
+        public SearchStreamItemViewModel(Stream stream)
+            : base(stream)
+        {
+            // Requests the game art at a custom 40x24 size for the small icon shown beside each
+            // search result.
+            GameImage = stream.GetGameArt().Custom(40, 24);
+        }
+
+        public string GameImage { get; set; }
+    }
+}
