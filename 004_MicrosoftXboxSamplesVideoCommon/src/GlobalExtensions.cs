@@ -1,14 +1,11 @@
 using System;
 using System.Reflection;
 using GalaSoft.MvvmLight.Messaging;
-using Microsoft.Xbox.Samples.Video.Common.Networking;
 using Microsoft.Xbox.Samples.Video.Common;
 using Microsoft.Xbox.Samples.Video.Common.Resources;
 using Microsoft.Xbox.Samples.Video.Common.DependencyInjection;
 using Microsoft.Xbox.Samples.Video.Common.InversionOfControl;
 using Microsoft.Xbox.Samples.Video.Common.Helpers;
-using System.Runtime.Remoting.Messaging;
-using Microsoft.Xbox.Core;
 
 public static class GlobalExtensions
 {

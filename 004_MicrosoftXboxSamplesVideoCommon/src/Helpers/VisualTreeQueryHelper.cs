@@ -106,7 +106,7 @@ namespace Microsoft.Xbox.Samples.Video.Common.Helpers
         /// <typeparam name="T">The type of the t.</typeparam>
         /// <param name="objectInParentTreeToSearchFor">The object in tree to search for.</param>
         /// <returns>The type of parent.</returns>
-        public static T FindParentOfType<T>(DependencyObject objectInParentTreeToSearchFor) where T : DependencyObject
+        public static T FindParentOfType<T>(this DependencyObject objectInParentTreeToSearchFor) where T : DependencyObject
         {
             // The start object itself counts as a match, so passing a T returns it rather than one
             // of its ancestors.
@@ -124,7 +124,7 @@ namespace Microsoft.Xbox.Samples.Video.Common.Helpers
         /// Collects every T in the subtree including the start object; an empty list comes back for
         /// a null start rather than null.
         /// </summary>
-        public static IEnumerable<T> FindChildrenOfType<T>(DependencyObject objectInParentTreeToStartFrom) where T : DependencyObject
+        public static IEnumerable<T> FindChildrenOfType<T>(this DependencyObject objectInParentTreeToStartFrom) where T : DependencyObject
         {
             List<T> childrenInTree = new List<T>();
 
@@ -146,6 +146,23 @@ namespace Microsoft.Xbox.Samples.Video.Common.Helpers
             FindChildrenOfTypeImpl<T>(objectInParentTreeToStartFrom, childrenInTree);
 
             return childrenInTree;
+        }
+
+        /// <summary>
+        /// Adds every T below the parent, depth first, each before its own children.
+        /// </summary>
+        private static void FindChildrenOfTypeImpl<T>(DependencyObject parent, List<T> childrenInTree) where T : DependencyObject
+        {
+            for (int nChild = 0; nChild < VisualTreeHelper.GetChildrenCount(parent); nChild++)
+            {
+                DependencyObject child = VisualTreeHelper.GetChild(parent, nChild);
+                if (child is T)
+                {
+                    childrenInTree.Add((T)child);
+                }
+
+                FindChildrenOfTypeImpl<T>(child, childrenInTree);
+            }
         }
 
         /// <summary>

@@ -8,6 +8,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Xml.Serialization;
+using Microsoft.Xbox.Core;
 
 namespace Microsoft.Xbox.Samples.Video.Common.Resources
 {

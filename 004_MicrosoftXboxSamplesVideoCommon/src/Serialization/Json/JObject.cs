@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Text;
-using Json.Net.Adk;
+using Newtonsoft.Json;
 
 namespace Microsoft.Xbox.Samples.Video.Common.Serialization.Json
 {

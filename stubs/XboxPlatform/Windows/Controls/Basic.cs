@@ -1,0 +1,544 @@
+// Stands in for the console's XAML runtime: text, buttons, images, range controls, lists and
+// shapes. Nothing is drawn; a text block measures its text plainly.
+using System.Linq;
+using System.Windows.Documents;
+using System.Windows.Input;
+using System.Windows.Markup;
+using System.Windows.Media;
+using Microsoft.Xbox.Input;
+
+namespace System.Windows.Controls
+{
+    public delegate void TextChangedEventHandler(object sender, TextChangedEventArgs e);
+
+    public class TextChangedEventArgs : RoutedEventArgs
+    {
+    }
+
+    [ContentProperty("Inlines")]
+    public sealed class TextBlock : FrameworkElement
+    {
+        public static readonly DependencyProperty TextProperty =
+            DependencyProperty.Register("Text", typeof(string), typeof(TextBlock), new PropertyMetadata(string.Empty));
+
+        public static readonly DependencyProperty FontSizeProperty =
+            DependencyProperty.Register("FontSize", typeof(double), typeof(TextBlock), new PropertyMetadata(11.0));
+
+        public static readonly DependencyProperty FontFamilyProperty =
+            DependencyProperty.Register("FontFamily", typeof(FontFamily), typeof(TextBlock), new PropertyMetadata(null));
+
+        public static readonly DependencyProperty FontWeightProperty =
+            DependencyProperty.Register("FontWeight", typeof(FontWeight), typeof(TextBlock), new PropertyMetadata(FontWeights.Normal));
+
+        public static readonly DependencyProperty ForegroundProperty =
+            DependencyProperty.Register("Foreground", typeof(Brush), typeof(TextBlock), new PropertyMetadata(null));
+
+        public static readonly DependencyProperty TextWrappingProperty =
+            DependencyProperty.Register("TextWrapping", typeof(TextWrapping), typeof(TextBlock), new PropertyMetadata(TextWrapping.NoWrap));
+
+        public static readonly DependencyProperty TextTrimmingProperty =
+            DependencyProperty.Register("TextTrimming", typeof(TextTrimming), typeof(TextBlock), new PropertyMetadata(TextTrimming.None));
+
+        public static readonly DependencyProperty TextAlignmentProperty =
+            DependencyProperty.Register("TextAlignment", typeof(TextAlignment), typeof(TextBlock), new PropertyMetadata(TextAlignment.Left));
+
+        public static readonly DependencyProperty LineHeightProperty =
+            DependencyProperty.Register("LineHeight", typeof(double), typeof(TextBlock), new PropertyMetadata(0.0));
+
+        public static readonly DependencyProperty PaddingProperty =
+            DependencyProperty.Register("Padding", typeof(Thickness), typeof(TextBlock), new PropertyMetadata(default(Thickness)));
+
+        public TextBlock()
+        {
+            this.Inlines = new InlineCollection(this);
+        }
+
+        public string Text
+        {
+            get { return (string)this.GetValue(TextProperty); }
+            set { this.SetValue(TextProperty, value ?? string.Empty); }
+        }
+
+        public double FontSize
+        {
+            get { return (double)this.GetValue(FontSizeProperty); }
+            set { this.SetValue(FontSizeProperty, value); }
+        }
+
+        public FontFamily FontFamily
+        {
+            get { return (FontFamily)this.GetValue(FontFamilyProperty); }
+            set { this.SetValue(FontFamilyProperty, value); }
+        }
+
+        public FontWeight FontWeight
+        {
+            get { return (FontWeight)this.GetValue(FontWeightProperty); }
+            set { this.SetValue(FontWeightProperty, value); }
+        }
+
+        public Brush Foreground
+        {
+            get { return (Brush)this.GetValue(ForegroundProperty); }
+            set { this.SetValue(ForegroundProperty, value); }
+        }
+
+        public TextWrapping TextWrapping
+        {
+            get { return (TextWrapping)this.GetValue(TextWrappingProperty); }
+            set { this.SetValue(TextWrappingProperty, value); }
+        }
+
+        public TextTrimming TextTrimming
+        {
+            get { return (TextTrimming)this.GetValue(TextTrimmingProperty); }
+            set { this.SetValue(TextTrimmingProperty, value); }
+        }
+
+        public TextAlignment TextAlignment
+        {
+            get { return (TextAlignment)this.GetValue(TextAlignmentProperty); }
+            set { this.SetValue(TextAlignmentProperty, value); }
+        }
+
+        public double LineHeight
+        {
+            get { return (double)this.GetValue(LineHeightProperty); }
+            set { this.SetValue(LineHeightProperty, value); }
+        }
+
+        public Thickness Padding
+        {
+            get { return (Thickness)this.GetValue(PaddingProperty); }
+            set { this.SetValue(PaddingProperty, value); }
+        }
+
+        public InlineCollection Inlines { get; private set; }
+
+        internal void OnInlinesChanged()
+        {
+            this.Text = string.Concat(this.Inlines.Select(i => i is Run ? ((Run)i).Text : "\n"));
+        }
+
+        /// <summary>
+        /// Characters times half the font size wide, lines times the font size high.
+        /// </summary>
+        internal override Size MeasureText()
+        {
+            var lines = (this.Text ?? string.Empty).Split('\n');
+            var longest = lines.Max(l => l.Length);
+            return new Size(longest * this.FontSize / 2, this.Text.Length == 0 ? 0 : lines.Length * this.FontSize);
+        }
+
+        protected override Size MeasureOverride(Size availableSize)
+        {
+            return this.MeasureText();
+        }
+    }
+
+    public class TextBox : Control
+    {
+        public static readonly DependencyProperty TextProperty =
+            DependencyProperty.Register("Text", typeof(string), typeof(TextBox), new PropertyMetadata(string.Empty, OnTextChanged));
+
+        public static readonly DependencyProperty MaxLengthProperty =
+            DependencyProperty.Register("MaxLength", typeof(int), typeof(TextBox), new PropertyMetadata(0));
+
+        public static readonly DependencyProperty IsReadOnlyProperty =
+            DependencyProperty.Register("IsReadOnly", typeof(bool), typeof(TextBox), new PropertyMetadata(false));
+
+        public static readonly DependencyProperty AcceptsReturnProperty =
+            DependencyProperty.Register("AcceptsReturn", typeof(bool), typeof(TextBox), new PropertyMetadata(false));
+
+        public static readonly DependencyProperty TextWrappingProperty =
+            DependencyProperty.Register("TextWrapping", typeof(TextWrapping), typeof(TextBox), new PropertyMetadata(TextWrapping.NoWrap));
+
+        public string Text
+        {
+            get { return (string)this.GetValue(TextProperty); }
+            set { this.SetValue(TextProperty, value ?? string.Empty); }
+        }
+
+        public int MaxLength
+        {
+            get { return (int)this.GetValue(MaxLengthProperty); }
+            set { this.SetValue(MaxLengthProperty, value); }
+        }
+
+        public bool IsReadOnly
+        {
+            get { return (bool)this.GetValue(IsReadOnlyProperty); }
+            set { this.SetValue(IsReadOnlyProperty, value); }
+        }
+
+        public bool AcceptsReturn
+        {
+            get { return (bool)this.GetValue(AcceptsReturnProperty); }
+            set { this.SetValue(AcceptsReturnProperty, value); }
+        }
+
+        public TextWrapping TextWrapping
+        {
+            get { return (TextWrapping)this.GetValue(TextWrappingProperty); }
+            set { this.SetValue(TextWrappingProperty, value); }
+        }
+
+        public int SelectionStart { get; set; }
+
+        public int SelectionLength { get; set; }
+
+        public event TextChangedEventHandler TextChanged;
+
+        public void Select(int start, int length)
+        {
+            this.SelectionStart = start;
+            this.SelectionLength = length;
+        }
+
+        public void SelectAll()
+        {
+            this.Select(0, this.Text.Length);
+        }
+
+        private static void OnTextChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            var textBox = (TextBox)d;
+            if (textBox.TextChanged != null)
+            {
+                textBox.TextChanged(textBox, new TextChangedEventArgs { OriginalSource = textBox });
+            }
+        }
+    }
+
+    public sealed class PasswordBox : Control
+    {
+        public static readonly DependencyProperty PasswordProperty =
+            DependencyProperty.Register("Password", typeof(string), typeof(PasswordBox), new PropertyMetadata(string.Empty));
+
+        public string Password
+        {
+            get { return (string)this.GetValue(PasswordProperty); }
+            set { this.SetValue(PasswordProperty, value); }
+        }
+    }
+
+    public sealed class Image : FrameworkElement
+    {
+        public static readonly DependencyProperty SourceProperty =
+            DependencyProperty.Register("Source", typeof(ImageSource), typeof(Image), new PropertyMetadata(null));
+
+        public static readonly DependencyProperty StretchProperty =
+            DependencyProperty.Register("Stretch", typeof(Stretch), typeof(Image), new PropertyMetadata(Stretch.Uniform));
+
+        public ImageSource Source
+        {
+            get { return (ImageSource)this.GetValue(SourceProperty); }
+            set { this.SetValue(SourceProperty, value); }
+        }
+
+        public Stretch Stretch
+        {
+            get { return (Stretch)this.GetValue(StretchProperty); }
+            set { this.SetValue(StretchProperty, value); }
+        }
+
+        public event EventHandler<RoutedEventArgs> ImageOpened;
+
+        public event EventHandler<ExceptionRoutedEventArgs> ImageFailed;
+    }
+
+    public class ExceptionRoutedEventArgs : RoutedEventArgs
+    {
+        public Exception ErrorException { get; internal set; }
+    }
+
+    public class MediaElement : FrameworkElement
+    {
+        public static readonly DependencyProperty SourceProperty =
+            DependencyProperty.Register("Source", typeof(Uri), typeof(MediaElement), new PropertyMetadata(null));
+
+        public Uri Source
+        {
+            get { return (Uri)this.GetValue(SourceProperty); }
+            set { this.SetValue(SourceProperty, value); }
+        }
+
+        public Stretch Stretch { get; set; }
+    }
+
+    public class ListBox : ItemsControl
+    {
+        public object SelectedItem { get; set; }
+
+        public int SelectedIndex { get; set; }
+
+        protected override DependencyObject GetContainerForItemOverride()
+        {
+            return new ListBoxItem();
+        }
+
+        protected override bool IsItemItsOwnContainerOverride(object item)
+        {
+            return item is ListBoxItem;
+        }
+    }
+
+    public class ListBoxItem : ContentControl
+    {
+        public bool IsSelected { get; set; }
+    }
+
+    public class ProgressBar : Primitives.RangeBase
+    {
+        public static readonly DependencyProperty IsIndeterminateProperty =
+            DependencyProperty.Register("IsIndeterminate", typeof(bool), typeof(ProgressBar), new PropertyMetadata(false));
+
+        public bool IsIndeterminate
+        {
+            get { return (bool)this.GetValue(IsIndeterminateProperty); }
+            set { this.SetValue(IsIndeterminateProperty, value); }
+        }
+    }
+
+    public enum ClickMode
+    {
+        Release,
+        Press,
+        Hover
+    }
+
+    public class Button : Primitives.ButtonBase
+    {
+        public static readonly DependencyProperty IsMagneticProperty =
+            DependencyProperty.Register("IsMagnetic", typeof(bool), typeof(Button), new PropertyMetadata(false));
+
+        /// <summary>
+        /// Whether the Kinect cursor snaps to this button.
+        /// </summary>
+        public bool IsMagnetic
+        {
+            get { return (bool)this.GetValue(IsMagneticProperty); }
+            set { this.SetValue(IsMagneticProperty, value); }
+        }
+    }
+
+    public class HyperlinkButton : Primitives.ButtonBase
+    {
+        public Uri NavigateUri { get; set; }
+    }
+}
+
+namespace System.Windows.Controls.Primitives
+{
+    public abstract class ButtonBase : ContentControl
+    {
+        public static readonly DependencyProperty CommandProperty =
+            DependencyProperty.Register("Command", typeof(ICommand), typeof(ButtonBase), new PropertyMetadata(null));
+
+        public static readonly DependencyProperty CommandParameterProperty =
+            DependencyProperty.Register("CommandParameter", typeof(object), typeof(ButtonBase), new PropertyMetadata(null));
+
+        public static readonly DependencyProperty ClickModeProperty =
+            DependencyProperty.Register("ClickMode", typeof(ClickMode), typeof(ButtonBase), new PropertyMetadata(ClickMode.Release));
+
+        public static readonly DependencyProperty IsPressedProperty =
+            DependencyProperty.Register("IsPressed", typeof(bool), typeof(ButtonBase), new PropertyMetadata(false));
+
+        public ICommand Command
+        {
+            get { return (ICommand)this.GetValue(CommandProperty); }
+            set { this.SetValue(CommandProperty, value); }
+        }
+
+        public object CommandParameter
+        {
+            get { return this.GetValue(CommandParameterProperty); }
+            set { this.SetValue(CommandParameterProperty, value); }
+        }
+
+        public ClickMode ClickMode
+        {
+            get { return (ClickMode)this.GetValue(ClickModeProperty); }
+            set { this.SetValue(ClickModeProperty, value); }
+        }
+
+        public bool IsPressed
+        {
+            get { return (bool)this.GetValue(IsPressedProperty); }
+            protected internal set { this.SetValue(IsPressedProperty, value); }
+        }
+
+        public bool IsFocused
+        {
+            get { return FocusManager.GetFocusedElement() == this; }
+        }
+
+        public event RoutedEventHandler Click;
+
+        /// <summary>
+        /// Raises Click, then runs the command when it can execute.
+        /// </summary>
+        protected virtual void OnClick()
+        {
+            if (this.Click != null)
+            {
+                this.Click(this, new RoutedEventArgs { OriginalSource = this });
+            }
+
+            var command = this.Command;
+            if (command != null && command.CanExecute(this.CommandParameter))
+            {
+                command.Execute(this.CommandParameter);
+            }
+        }
+
+        /// <summary>
+        /// The A button clicks a focused, enabled button.
+        /// </summary>
+        protected override void OnGamePadButtonDown(GamePadButtonEventArgs e)
+        {
+            base.OnGamePadButtonDown(e);
+            if (e.Button == GamePadButton.A && this.IsEnabled && !e.Handled)
+            {
+                e.Handled = true;
+                this.OnClick();
+            }
+        }
+    }
+
+    public abstract class RangeBase : Control
+    {
+        public static readonly DependencyProperty MinimumProperty =
+            DependencyProperty.Register("Minimum", typeof(double), typeof(RangeBase), new PropertyMetadata(0.0));
+
+        public static readonly DependencyProperty MaximumProperty =
+            DependencyProperty.Register("Maximum", typeof(double), typeof(RangeBase), new PropertyMetadata(1.0));
+
+        public static readonly DependencyProperty ValueProperty =
+            DependencyProperty.Register("Value", typeof(double), typeof(RangeBase), new PropertyMetadata(0.0, OnValueChanged));
+
+        public double Minimum
+        {
+            get { return (double)this.GetValue(MinimumProperty); }
+            set { this.SetValue(MinimumProperty, value); }
+        }
+
+        public double Maximum
+        {
+            get { return (double)this.GetValue(MaximumProperty); }
+            set { this.SetValue(MaximumProperty, value); }
+        }
+
+        public double Value
+        {
+            get { return (double)this.GetValue(ValueProperty); }
+            set { this.SetValue(ValueProperty, value); }
+        }
+
+        public event RoutedPropertyChangedEventHandler<double> ValueChanged;
+
+        private static void OnValueChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            var range = (RangeBase)d;
+            if (range.ValueChanged != null)
+            {
+                range.ValueChanged(range, new RoutedPropertyChangedEventArgs<double>((double)e.OldValue, (double)e.NewValue) { OriginalSource = range });
+            }
+        }
+    }
+}
+
+namespace System.Windows.Documents
+{
+    public abstract class Inline : DependencyObject
+    {
+    }
+
+    [ContentProperty("Text")]
+    public sealed class Run : Inline
+    {
+        public static readonly DependencyProperty TextProperty =
+            DependencyProperty.Register("Text", typeof(string), typeof(Run), new PropertyMetadata(string.Empty));
+
+        public string Text
+        {
+            get { return (string)this.GetValue(TextProperty); }
+            set { this.SetValue(TextProperty, value); }
+        }
+    }
+
+    public sealed class LineBreak : Inline
+    {
+    }
+
+    public sealed class InlineCollection : System.Collections.ObjectModel.Collection<Inline>
+    {
+        private readonly Controls.TextBlock owner;
+
+        internal InlineCollection(Controls.TextBlock owner)
+        {
+            this.owner = owner;
+        }
+
+        protected override void InsertItem(int index, Inline item)
+        {
+            base.InsertItem(index, item);
+            this.owner.OnInlinesChanged();
+        }
+
+        protected override void RemoveItem(int index)
+        {
+            base.RemoveItem(index);
+            this.owner.OnInlinesChanged();
+        }
+
+        protected override void ClearItems()
+        {
+            base.ClearItems();
+        }
+    }
+}
+
+namespace System.Windows.Shapes
+{
+    public abstract class Shape : FrameworkElement
+    {
+        public static readonly DependencyProperty FillProperty =
+            DependencyProperty.Register("Fill", typeof(Media.Brush), typeof(Shape), new PropertyMetadata(null));
+
+        public static readonly DependencyProperty StrokeProperty =
+            DependencyProperty.Register("Stroke", typeof(Media.Brush), typeof(Shape), new PropertyMetadata(null));
+
+        public Media.Brush Fill
+        {
+            get { return (Media.Brush)this.GetValue(FillProperty); }
+            set { this.SetValue(FillProperty, value); }
+        }
+
+        public Media.Brush Stroke
+        {
+            get { return (Media.Brush)this.GetValue(StrokeProperty); }
+            set { this.SetValue(StrokeProperty, value); }
+        }
+    }
+
+    public sealed class Path : Shape
+    {
+        public static readonly DependencyProperty DataProperty =
+            DependencyProperty.Register("Data", typeof(Media.Geometry), typeof(Path), new PropertyMetadata(null));
+
+        public Media.Geometry Data
+        {
+            get { return (Media.Geometry)this.GetValue(DataProperty); }
+            set { this.SetValue(DataProperty, value); }
+        }
+    }
+
+    public sealed class Rectangle : Shape
+    {
+    }
+
+    public sealed class Ellipse : Shape
+    {
+    }
+}
