@@ -13,6 +13,22 @@ namespace Microsoft.Xbox.Samples.Video.Common
             get { return DataProviderImplementation.Cms; }
         }
 
+        /// <summary>
+        /// When XBOXAPP_SERVICE_BASE is set (for example http://127.0.0.1:5080), a remote request
+        /// goes to that scheme and host instead, with its own path and query.
+        /// </summary>
+        public static Uri ToServiceUri(Uri url)
+        {
+            var serviceBase = Environment.GetEnvironmentVariable("XBOXAPP_SERVICE_BASE");
+            if (string.IsNullOrEmpty(serviceBase) || !url.IsAbsoluteUri)
+            {
+                return url;
+            }
+
+            var target = new Uri(serviceBase);
+            return new UriBuilder(url) { Scheme = target.Scheme, Host = target.Host, Port = target.Port }.Uri;
+        }
+
         public static Uri ContentProviderAuthenticatedUrn
         {
             get

@@ -112,7 +112,7 @@ namespace Microsoft.Xbox.Samples.Video.Common.Network
                 url = new Uri(Uri.EscapeUriString(url.OriginalString));
             }
 
-            var webRequest = WebRequest.CreateHttp(url);
+            var webRequest = WebRequest.CreateHttp(Settings.ToServiceUri(url));
             // Sent as given; a null header here sets the Authorization header to null.
             webRequest.Headers[HttpRequestHeader.Authorization] = authHeader;
 
@@ -162,7 +162,7 @@ namespace Microsoft.Xbox.Samples.Video.Common.Network
             }
 
             // No Authorization header is set for images.
-            var webRequest = WebRequest.CreateHttp(imageIri);
+            var webRequest = WebRequest.CreateHttp(Settings.ToServiceUri(imageIri));
 
             webRequest.BeginGetResponse(asyncResult =>
                                             ThreadHelper.CreateBackgroundThread(() =>
@@ -240,7 +240,7 @@ namespace Microsoft.Xbox.Samples.Video.Common.Network
                 url = new Uri(Uri.EscapeUriString(url.OriginalString));
             }
 
-            var webRequest = WebRequest.CreateHttp(url);
+            var webRequest = WebRequest.CreateHttp(Settings.ToServiceUri(url));
 
             // Requests to this host ask for a specific versioned JSON media type through Accept.
             if (url.OriginalString.StartsWith("https://api.twitch.tv"))
@@ -369,7 +369,7 @@ namespace Microsoft.Xbox.Samples.Video.Common.Network
             }
 
             // Create the initial request.
-            var webRequest = WebRequest.CreateHttp(url);
+            var webRequest = WebRequest.CreateHttp(Settings.ToServiceUri(url));
 
             // Prepare the request with the given action.
             setupWebRequestPropertiesAction(webRequest);

@@ -23,6 +23,11 @@ namespace XboxPlatform
 
         public IList<string> Buttons { get; private set; }
 
+        /// <summary>
+        /// The button the controller's A would pick.
+        /// </summary>
+        public int Highlighted { get; internal set; }
+
         internal Action<int?> Answered { get; private set; }
     }
 
