@@ -8,7 +8,6 @@ using Microsoft.Xbox.Samples.Video.Common;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
 
-using TalvaNor.Api;
 using TalvaNor.Services;
 using TalvaNor.Services.API;
 

@@ -1,6 +1,5 @@
 using Microsoft.Xbox.Samples.Video.Common.Resources;
 using Microsoft.Xbox.Samples.Video.Controls;
-using Microsoft.Xbox.Samples.Video.Controls.GridTiles;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Navigation;

@@ -5,7 +5,6 @@ using Microsoft.Xbox.Samples.Video.Controls.Vui;
 using Microsoft.Xbox.Samples.Video.UI;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Ink;
 using Microsoft.Xbox.Samples.Video.Common;
 using Microsoft.Xbox.Samples.Video.Common.Helpers;
 using Microsoft.Xbox.Samples.Video.Common.Resources;

@@ -1,5 +1,4 @@
 using System.Windows;
-using Microsoft.Xbox.Samples.Video.Common.UI.Keyboard;
 using Microsoft.Xbox.Samples.Video.Services.Messages;
 using Microsoft.Xbox.Samples.Video.UI;
 

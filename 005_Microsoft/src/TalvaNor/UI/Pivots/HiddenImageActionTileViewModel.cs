@@ -2,11 +2,9 @@ using System;
 using GalaSoft.MvvmLight;
 using System.Diagnostics.CodeAnalysis;
 using GalaSoft.MvvmLight.Command;
-using MMPPF.Services.Navigation;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xbox.Samples.Video.Common;
 using Microsoft.Xbox.Samples.Video.Common.Resources;
-using Microsoft.Xbox.Samples.Video.Common.Settings;
 using Microsoft.Xbox.Samples.Video.Controls.GridLayout;
 using Microsoft.Xbox.Samples.Video.Services.Navigation;
 using Microsoft.Xbox.Samples.Video.Common.DependencyInjection;
@@ -14,10 +12,6 @@ using Microsoft.Xbox.Samples.Video.Services;
 using Microsoft.Xbox.Samples.Video.Common.Logging;
 using Microsoft.Xbox.Samples.Video.Services.Messages;
 using Microsoft.Xbox.Samples.Video.UI;
-using Microsoft.Xbox.Samples.Video.Services.Logging;
-using Microsoft.Xbox.Samples.Video.Common.Controli18n;
-using MMPPF.Utilities;
-using Microsoft.Xbox.Samples.Video.UI.RecentlyPlayed;
 using TalvaNor.Services.Models.Primitives;
 
 namespace TalvaNor.UI.Pivots

@@ -6,11 +6,18 @@ using Microsoft.Xbox.Samples.Video.UI;
 namespace TalvaNor.UI.Pivots
 {
     /// <summary>
-    /// Base for image tiles; selecting a tile runs ItemSelectedAction when one is given.
+    /// Base for image tiles; selecting a tile runs ItemSelectedAction when one is given. Tiles
+    /// built on this base use Image as the large image, show no small title and offer Select in
+    /// the legend.
     /// </summary>
     [TestShouldIgnorePropertyChanged]
-    public abstract class ImageActionTileViewModelBase : CoreViewModel, IShouldBeAVisibleElement
+    public abstract class ImageActionTileViewModelBase : MediumTileWithTwoLabelsViewModel, IShouldBeAVisibleElement
     {
+        public override string LargeImageUri { get { return this.Image; } }
+        public override string SmallTileTitle { get { return string.Empty; } }
+
+        public override Microsoft.Xbox.Samples.Video.Services.Navigation.NavigationItemType LegendType { get { return Microsoft.Xbox.Samples.Video.Services.Navigation.NavigationItemType.Select; } }
+
         public System.Windows.Input.ICommand ItemSelectedCommand
         {
             get

@@ -6,7 +6,6 @@ using Microsoft.Xbox.Samples.Video.UI;
 using TalvaNor.Services;
 using TalvaNor.Services.Models.Primitives;
 using Microsoft.Xbox.Samples.Video.Common.Resources;
-using TalvaNor.Services.Storage;
 
 namespace TalvaNor.UI.SharedItemViews
 {

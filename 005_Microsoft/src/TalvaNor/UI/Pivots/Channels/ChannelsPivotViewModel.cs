@@ -10,12 +10,10 @@ using TalvaNor.Services.Logging;
 using Microsoft.Xbox.Samples.Video.Common.DependencyInjection;
 using Microsoft.Xbox.Samples.Video.Common.Resources;
 using Microsoft.Xbox.Samples.Video.Services;
-using Microsoft.Xbox.Samples.Video.Services.Logging;
 using Microsoft.Xbox.Samples.Video.Services.Messages;
 using Microsoft.Xbox.Samples.Video.Services.ParentalControl;
 using Microsoft.Xbox.Samples.Video.UI;
 using System.Linq;
-using Microsoft.Xbox.Samples.Video.Common.Settings;
 using Microsoft.Xbox.Samples.Video.Common;
 
 namespace TalvaNor.UI.Pivots.Channels

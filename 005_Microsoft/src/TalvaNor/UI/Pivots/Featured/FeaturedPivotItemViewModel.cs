@@ -5,7 +5,6 @@ using Microsoft.Xbox.Samples.Video.Common.Resources;
 using Microsoft.Xbox.Samples.Video.UI;
 using Microsoft.Xbox.Samples.Video.Common.InversionOfControl;
 using TalvaNor.UI.Pivots.Channels;
-using TalvaNor.Services.Storage;
 
 namespace TalvaNor.UI.Pivots.Featured
 {

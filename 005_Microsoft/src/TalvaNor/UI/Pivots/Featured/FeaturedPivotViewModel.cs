@@ -138,7 +138,7 @@ namespace TalvaNor.UI.Pivots.Featured
         {
             get
             {
-                return new RelayCommand<GamesPivotItemViewModel>(vm => vm.ItemSelectedAction());
+                return new RelayCommand<FeaturedPivotItemViewModel>(vm => vm.ItemSelectedAction());
             }
         }
     }

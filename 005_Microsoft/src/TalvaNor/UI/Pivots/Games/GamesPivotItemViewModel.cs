@@ -1,6 +1,5 @@
 using System;
 
-using Microsoft.Xbox.Samples.Video.Common.UI.DataBinding;
 using Microsoft.Xbox.Samples.Video.Common.Resources;
 
 using GalaSoft.MvvmLight;

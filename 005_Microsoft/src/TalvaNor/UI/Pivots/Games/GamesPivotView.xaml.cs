@@ -2,9 +2,7 @@ using System.Windows.Controls;
 
 using Microsoft.Xbox.Samples.Video.UI;
 using GalaSoft.MvvmLight;
-using TalvaNor.Services.Networks;
 using Microsoft.Xbox.Samples.Video.Common.Helpers;
-using TalvaNor.Services.Storage;
 
 namespace TalvaNor.UI.Pivots.Games
 {

@@ -7,15 +7,11 @@ using GalaSoft.MvvmLight.Messaging;
 using Microsoft.Xbox.Samples.Video.UI.OptionSelector;
 using Microsoft.Xbox.Samples.Video.Common.DependencyInjection;
 using Microsoft.Xbox.Samples.Video.Common.Resources;
-using Microsoft.Xbox.Samples.Video.Common.UI.DataBinding;
 using Microsoft.Xbox.Samples.Video.Common;
 using Microsoft.Xbox.Samples.Video.Common.Authentication;
 using Microsoft.Xbox.Samples.Video.Common.InversionOfControl;
 using Microsoft.Xbox.Samples.Video.Services;
 using Microsoft.Xbox.Samples.Video.Services.SignedInGamers;
-using Microsoft.Xbox.Samples.Video.Services.Api;
-using Microsoft.Xbox.Samples.Video.Services.Messages.Requests;
-using Microsoft.Xbox.Samples.Video.UI.AllGenres;
 
 using GalaSoft.MvvmLight;
 using System.Linq;

@@ -1,13 +1,10 @@
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Ink;
 using System.Windows.Media.Animation;
 using System.Windows.Threading;
 
 using Microsoft.Xbox.Samples.Video.UI;
-using Microsoft.Xbox.Samples.Video.Controls.Fonts;
 
-using Microsoft.Xbox.Samples.Controls;
 using Microsoft.Xbox.Samples.Video.Services;
 
 

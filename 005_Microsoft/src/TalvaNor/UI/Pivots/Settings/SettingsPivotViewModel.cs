@@ -1,7 +1,7 @@
 using System;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
-using Microsoft.Xbox.Input.Kinect;
+using Microsoft.Xbox.Input;
 using Microsoft.Xbox.Samples.Video.Common.DependencyInjection;
 using Microsoft.Xbox.Samples.Video.Common.Helpers;
 using Microsoft.Xbox.Samples.Video.Common.Resources;
@@ -36,7 +36,7 @@ namespace TalvaNor.UI.Pivots.Settings
                 // missed; the handler unhooks itself after it runs.
                 return new RelayCommand(() =>
                 {
-                    int id = EngagedUserInformation.TrackingId;
+                    int id = Kinect.EngagedUserInformation.TrackingId;
                     NuiGuide.ShowControllerRequiredCompleted += this.NuiGuideShowControllerRequiredCompleted;
                     NuiGuide.ShowControllerRequiredAsync(id, null);
                 },

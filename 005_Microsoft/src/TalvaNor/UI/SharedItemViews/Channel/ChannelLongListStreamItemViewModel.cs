@@ -1,9 +1,5 @@
 using TalvaNor.Services;
-using Microsoft.Xbox.Samples.Video.Utility.WindowsXboxTranslation;
 using Microsoft.Xbox.Samples.Video.Common.Resources;
-using TalvaNor.Services.Caching;
-using TalvaNor.Services.Networks;
-using TalvaNor.Services.Storage;
 
 namespace TalvaNor.UI.SharedItemViews.Channel
 {

@@ -7,9 +7,7 @@ using Microsoft.Xbox.Samples.Video.Common.Resources;
 using Microsoft.Xbox.Samples.Video.Common;
 using Microsoft.Xbox.Samples.Video.UI;
 using Microsoft.Xbox.Samples.Video.Services;
-using Microsoft.Xbox.Samples.Video.Services.Notification;
 
-using TalvaNor.Api;
 using TalvaNor.Services;
 
 

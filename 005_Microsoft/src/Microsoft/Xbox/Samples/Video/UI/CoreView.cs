@@ -8,7 +8,6 @@ using Microsoft.Xbox.Controls;
 using System.Windows.Media;
 using Microsoft.Xbox.Samples.Video.Common.InversionOfControl;
 using Microsoft.Xbox.Samples.Video.Services.Navigation;
-using Microsoft.Xbox.Services.ProfileLookup;
 using Microsoft.Xbox.Samples.Video.Services;
 using TalvaNor.Services;
 using TalvaNor.Services.Logging;

@@ -12,7 +12,6 @@ using GalaSoft.MvvmLight.Messaging;
 using Microsoft.Xbox.Samples.Video.Common.DependencyInjection;
 using TalvaNor.Services;
 using Microsoft.Xbox.Samples.Video.Services;
-using TalvaNor.Services.CastRelation;
 using Microsoft.Xbox.Samples.Video.Services.DeepLinking;
 
 namespace Microsoft.Xbox.Samples.Video.UI
@@ -470,7 +469,7 @@ namespace Microsoft.Xbox.Samples.Video.UI
         /// Raises the PropertyChangedEvent on the UI thread
         /// </summary>
         /// <param name="propertyName">Name of thet property to raise the property changed event on</param>
-        protected override void RaisePropertyChanged(string propertyName)
+        public override void RaisePropertyChanged(string propertyName)
         {
             // Every notification goes through the dispatcher, even from the UI thread, so bindings
             // update after the current call returns and never in the middle of a setter.

@@ -3,7 +3,6 @@ using System;
 using GalaSoft.MvvmLight.Command;
 using Microsoft.Xbox.Samples.Video.Common.DependencyInjection;
 using Microsoft.Xbox.Samples.Video.Common.Helpers;
-using Microsoft.Xbox.Samples.Video.Resources;
 using Microsoft.Xbox.Samples.Video.Services;
 using Microsoft.Xbox.Samples.Video.Services.Navigation;
 using Microsoft.Xbox.Samples.Video.Services.XboxAuthorization;

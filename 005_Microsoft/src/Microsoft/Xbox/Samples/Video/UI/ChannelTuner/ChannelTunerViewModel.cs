@@ -2,12 +2,10 @@ using System;
 using GalaSoft.MvvmLight;
 using System.Diagnostics.CodeAnalysis;
 using GalaSoft.MvvmLight.Command;
-using MMPPF.Services.Navigation;
 using Microsoft.Xna.Framework.GamerServices;
 using System.Windows.Input;
 using Microsoft.Xbox.Samples.Video.Common;
 using Microsoft.Xbox.Samples.Video.Common.Resources;
-using Microsoft.Xbox.Samples.Video.Common.Settings;
 using Microsoft.Xbox.Samples.Video.Controls.GridLayout;
 using Microsoft.Xbox.Samples.Video.Services.Navigation;
 using Microsoft.Xbox.Samples.Video.Common.DependencyInjection;
@@ -15,8 +13,6 @@ using Microsoft.Xbox.Samples.Video.Services;
 using Microsoft.Xbox.Samples.Video.Common.Logging;
 using Microsoft.Xbox.Samples.Video.Services.Messages;
 using Microsoft.Xbox.Samples.Video.UI;
-using Microsoft.Xbox.Samples.Video.Services.Logging;
-using MMPPF.Utilities;
 using System.Globalization;
 
 namespace Microsoft.Xbox.Samples.Video.UI.ChannelTuner

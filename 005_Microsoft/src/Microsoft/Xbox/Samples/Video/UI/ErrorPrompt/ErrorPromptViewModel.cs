@@ -10,7 +10,6 @@ using Microsoft.Xbox.Samples.Video.Services;
 using Microsoft.Xbox.Samples.Video.Services.Legend;
 using Microsoft.Xbox.Samples.Video.Services.SignedInGamers;
 using Microsoft.Xbox.Samples.Video.Services.Navigation;
-using Microsoft.Xbox.Samples.Video.Resources;
 using Microsoft.Xbox.Samples.Video.Services.VuiApp;
 using Microsoft.Xbox.Samples.Video.UI;
 using Microsoft.Xbox.Samples.Video.Services.Messages;

@@ -27,7 +27,7 @@ namespace Microsoft.Xbox.Samples.Video.UI.FamilySettings
             // still switching.
             this.FamilySettingsStates.CurrentStateChanging += this.FamilySettingsStatesCurrentStateChanged;
             Messenger.Default.Register<XboxLiveUserSignedInMessage>(this, this.OnGamerSignedIn);
-            Messenger.Default.Register<XboxLiveUserSignedInMessage>(this, this.OnGamerSignedOut);
+            Messenger.Default.Register<XboxLiveUserSignedOutMessage>(this, this.OnGamerSignedOut);
         }
 
         /// <summary>
@@ -41,7 +41,7 @@ namespace Microsoft.Xbox.Samples.Video.UI.FamilySettings
             // not stack handlers.
             this.FamilySettingsStates.CurrentStateChanging -= this.FamilySettingsStatesCurrentStateChanged;
             Messenger.Default.Unregister<XboxLiveUserSignedInMessage>(this, this.OnGamerSignedIn);
-            Messenger.Default.Unregister<XboxLiveUserSignedInMessage>(this, this.OnGamerSignedOut);
+            Messenger.Default.Unregister<XboxLiveUserSignedOutMessage>(this, this.OnGamerSignedOut);
         }
 
         /// <summary>
@@ -79,7 +79,7 @@ namespace Microsoft.Xbox.Samples.Video.UI.FamilySettings
         /// <summary>
         /// Updates each ratings string to empty values.
         /// </summary>
-        private void OnGamerSignedOut(XboxLiveUserSignedInMessage msg)
+        private void OnGamerSignedOut(XboxLiveUserSignedOutMessage msg)
         {
             var vm = this.ViewModel as ContentControlSettingsViewModel;
 

@@ -4,7 +4,6 @@ using Microsoft.Xbox.Samples.Video.Common.DependencyInjection;
 using Microsoft.Xbox.Samples.Video.Common.Helpers;
 using Microsoft.Xbox.Samples.Video.Common.InversionOfControl;
 using Microsoft.Xbox.Samples.Video.Common.Resources;
-using Microsoft.Xbox.Samples.Video.Common.interfaces;
 using Microsoft.Xbox.Samples.Video.Services.Messages;
 using Microsoft.Xbox.Samples.Video.Services.ParentalControl;
 using Microsoft.Xbox.Samples.Video.Services.SignedInGamers;

@@ -6,7 +6,6 @@ using System.Windows.Controls;
 using Microsoft.Xbox.Samples.Video.Models;
 using Microsoft.Xbox.Samples.Video.Common.Resources;
 using Microsoft.Xbox.Samples.Video.Common;
-using Microsoft.Xbox.Samples.Video.Services.Authentication;
 using Microsoft.Xbox.Samples.Video.Services.Messages;
 
 namespace Microsoft.Xbox.Samples.Video.UI.FamilySettings

@@ -10,8 +10,6 @@ using Microsoft.Xbox.Samples.Video.Common.Helpers;
 using Microsoft.Xbox.Samples.Video.Common.Resources;
 using Microsoft.Xbox.Samples.Video.Models;
 using Microsoft.Xbox.Samples.Video.Services;
-using Microsoft.Xbox.Samples.Video.Services.DeepLinking.UriSchemeHandler;
-using Microsoft.Xbox.Samples.Video.Services.DeepLinking.UriSchemeHandler.Search;
 using Microsoft.Xbox.Samples.Video.Services.Messages;
 using Microsoft.Xbox.Samples.Video.Services.Navigation;
 using Microsoft.Xbox.Samples.Video.Services.ParentalControl;

@@ -8,7 +8,6 @@ using Microsoft.Xbox.Samples.Video.Services.Navigation;
 using Microsoft.Xbox.Samples.Video.Services.SignedInGamers;
 using Microsoft.Xbox.Samples.Video.Services.XboxAuthorization;
 using System.Windows.Input;
-using TalvaNor.Services.CastRelation;
 
 namespace Microsoft.Xbox.Samples.Video.UI.SignIn
 {

@@ -1,6 +1,5 @@
 using GalaSoft.MvvmLight.Command;
 using Microsoft.Xbox.Samples.Video.Common.DependencyInjection;
-using Microsoft.Xbox.Samples.Video.Resources;
 using Microsoft.Xbox.Samples.Video.Services;
 using Microsoft.Xbox.Samples.Video.Services.Navigation;
 using Microsoft.Xbox.Samples.Video.Services.Messages;

@@ -2,11 +2,8 @@ using System;
 using System.Windows.Input;
 using GalaSoft.MvvmLight.Command;
 using Microsoft.Advertising;
-using Microsoft.Advertising.Config;
 using Microsoft.Xbox.Samples.Video.Common.DependencyInjection;
 using Microsoft.Xbox.Samples.Video.Models;
-using Microsoft.Xbox.Samples.Video.Plugins;
-using Microsoft.Xbox.Samples.Video.Plugins.Provider.Advertising;
 using Microsoft.Xbox.Samples.Video.UI.AdvertisementPlayer;
 
 namespace Microsoft.Xbox.Samples.Video.UI.SharedItemViews.Advertisement
