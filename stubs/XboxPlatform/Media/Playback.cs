@@ -1,30 +1,15 @@
-// Stands in for the media framework's playlist, metadata, event and transport bar types
+// Stands in for the media framework's timeline markers, metadata, ad and transport bar types
 // (Microsoft.SilverlightMediaFramework.*) and the content license request: plain data, and a
-// transport bar that shows its buttons. Nothing is decoded.
+// transport bar that shows its buttons.
 using System;
-using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Collections.Specialized;
-using System.ComponentModel;
 using System.Windows.Controls;
 using System.Windows.Data;
-using System.Windows.Media;
 using Microsoft.SilverlightMediaFramework.Core.Media;
-using Microsoft.SilverlightMediaFramework.Plugins.Primitives;
-using Microsoft.SilverlightMediaFramework.Utilities.Metadata;
 
 namespace Microsoft.SilverlightMediaFramework.Core
 {
-    public class CustomEventArgs<T> : EventArgs
-    {
-        public CustomEventArgs(T value)
-        {
-            this.Value = value;
-        }
-
-        public T Value { get; private set; }
-    }
-
     public class TimelineMarkerReachedInfo : EventArgs
     {
         public TimelineMediaMarker Marker { get; set; }
@@ -130,49 +115,6 @@ namespace Microsoft.SilverlightMediaFramework.Core
 namespace Microsoft.SilverlightMediaFramework.Core.Media
 {
     /// <summary>
-    /// One entry of the player's playlist; the player follows a change of its source.
-    /// </summary>
-    public class PlaylistItem : INotifyPropertyChanged
-    {
-        private Uri mediaSource;
-
-        public event PropertyChangedEventHandler PropertyChanged;
-
-        public Uri MediaSource
-        {
-            get
-            {
-                return this.mediaSource;
-            }
-
-            set
-            {
-                this.mediaSource = value;
-                if (this.PropertyChanged != null)
-                {
-                    this.PropertyChanged(this, new PropertyChangedEventArgs("MediaSource"));
-                }
-            }
-        }
-
-        public DeliveryMethods DeliveryMethod { get; set; }
-
-        public string MediaType { get; set; }
-
-        public string MediaAssetId { get; set; }
-
-        public TimeSpan? StartPosition { get; set; }
-
-        public LicenseAcquirer LicenseAcquirer { get; set; }
-
-        public MetadataCollection CustomMetadata { get; set; }
-
-        public Stretch VideoStretchMode { get; set; }
-
-        public List<TimelineMediaMarker> TimelineMarkers { get; set; }
-    }
-
-    /// <summary>
     /// A point on the timeline that raises the player's marker event when playback reaches it.
     /// </summary>
     public class TimelineMediaMarker
@@ -195,25 +137,6 @@ namespace Microsoft.SilverlightMediaFramework.Core.Media
     }
 }
 
-namespace Microsoft.SilverlightMediaFramework.Plugins.Primitives
-{
-    public enum DeliveryMethods
-    {
-        AdaptiveStreaming
-    }
-
-    public enum MediaPluginState
-    {
-        Closed,
-        Opening,
-        Buffering,
-        Playing,
-        Paused,
-        Stopped,
-        Ended
-    }
-}
-
 namespace Microsoft.SilverlightMediaFramework.Plugins.Primitives.Advertising
 {
     /// <summary>
@@ -230,19 +153,6 @@ namespace Microsoft.SilverlightMediaFramework.Plugins.Primitives.Advertising
     {
         AbortContentPlay,
         ContinueContentPlay
-    }
-}
-
-namespace Microsoft.SilverlightMediaFramework.Plugins.HLS
-{
-    /// <summary>
-    /// One variant of an HLS stream: its bandwidth and its name.
-    /// </summary>
-    public class HLSBitrate
-    {
-        public uint Bitrate { get; set; }
-
-        public string Name { get; set; }
     }
 }
 
