@@ -29,7 +29,7 @@ namespace Microsoft.Xbox.Samples.Video.Common.Helpers
 
         //this function is to handle the case of opening a new page or scrolling to a new video
         //if we open navigate to a new page, we need to wait until the guide is not visible to start streaming
-        public static void BeginInvokeWhenGuideNotVisible(Delegate actionToInvoke, object[] args)
+        public static void BeginInvokeWhenGuideNotVisible(Delegate actionToInvoke, params object[] args)
         {
             // The first check runs one interval after the call, never immediately, even when the
             // guide is already closed.

@@ -243,7 +243,8 @@ namespace System.Windows.Media.Imaging
     {
         None,
         DelayCreation,
-        IgnoreImageCache
+        IgnoreImageCache,
+        BackgroundCreation
     }
 
     public abstract class BitmapSource : ImageSource
@@ -303,6 +304,14 @@ namespace System.Windows.Media.Imaging
 
         public WriteableBitmap(BitmapSource source)
             : this(source.PixelWidth, source.PixelHeight)
+        {
+        }
+
+        /// <summary>
+        /// A bitmap of the element's size; nothing is drawn, so its pixels stay blank.
+        /// </summary>
+        public WriteableBitmap(UIElement element, Transform transform)
+            : this((int)((FrameworkElement)element).ActualWidth, (int)((FrameworkElement)element).ActualHeight)
         {
         }
 

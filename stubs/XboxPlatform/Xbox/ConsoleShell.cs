@@ -26,7 +26,7 @@ namespace XboxPlatform
         internal Action<int?> Answered { get; private set; }
     }
 
-    public static class ConsoleShell
+    public static partial class ConsoleShell
     {
         private static readonly List<ShellDialog> dialogs = new List<ShellDialog>();
 
@@ -73,6 +73,14 @@ namespace XboxPlatform
             Deployment.Current.Dispatcher.BeginInvoke(new Action(() => dialog.Answered(button)));
         }
 
+        internal static void Close(ShellDialog dialog)
+        {
+            lock (dialogs)
+            {
+                dialogs.Remove(dialog);
+            }
+        }
+
         /// <summary>
         /// Forgets the state of a previous run.
         /// </summary>
@@ -82,6 +90,8 @@ namespace XboxPlatform
             {
                 dialogs.Clear();
             }
+
+            ResetProfiles();
         }
     }
 }

@@ -1,5 +1,5 @@
 // Stands in for the console SDK's controls library (Microsoft.Xbox.Controls): its culture, the
-// pivot, the rune and the voice bar. Nothing is drawn.
+// pivot and the rune (the voice bar is in Vui.cs). Nothing is drawn.
 using System;
 using System.Globalization;
 using System.Windows;
@@ -69,19 +69,6 @@ namespace Microsoft.Xbox.Controls
         {
             get { return (string)this.GetValue(EmptyTextStringProperty); }
             set { this.SetValue(EmptyTextStringProperty, value); }
-        }
-    }
-
-    /// <summary>
-    /// The voice bar that lists the commands the user can say.
-    /// </summary>
-    public class VuiBar : Control
-    {
-        private static readonly VuiBar current = new VuiBar();
-
-        public static VuiBar Current
-        {
-            get { return current; }
         }
     }
 }

@@ -7,7 +7,12 @@ namespace Microsoft.Xbox.Input
     public enum InputModality
     {
         Controller,
-        Kinect
+        Kinect,
+
+        /// <summary>
+        /// Kinect gestures: the same modality as Kinect.
+        /// </summary>
+        Gesture = Kinect
     }
 
     public enum KinectDeviceStatus

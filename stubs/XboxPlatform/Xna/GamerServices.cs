@@ -11,7 +11,12 @@ namespace Microsoft.Xna.Framework
         One,
         Two,
         Three,
-        Four
+        Four,
+
+        /// <summary>
+        /// Any player: a user the console acts for without a controller of their own.
+        /// </summary>
+        Any = 255
     }
 }
 
@@ -63,6 +68,11 @@ namespace Microsoft.Xna.Framework.GamerServices
                     this.Completed(this, new MessageBoxCompletedEventArgs(result, result == null, userState));
                 }
             }));
+        }
+
+        public void OpenAsync(object userState)
+        {
+            this.OpenAsync(PlayerIndex.One, userState);
         }
 
         public void OpenAsync(int trackingId, object userState)

@@ -17,6 +17,15 @@ namespace SharpBrake.Serialization
         /// <summary>
         /// Initializes a new instance of the <see cref="AirbrakeNotice"/> class.
         /// </summary>
+        /// <remarks>Necessary for XML serialization.</remarks>
+        [Obsolete("Don't use, only for serialization.", true)]
+        public AirbrakeNotice()
+        {
+        }
+
+        /// <summary>
+        /// Initializes a new instance of the <see cref="AirbrakeNotice"/> class.
+        /// </summary>
         /// <param name="appVersion">The app version.</param>
         public AirbrakeNotice(string appVersion)
         {

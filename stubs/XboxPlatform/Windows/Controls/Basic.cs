@@ -247,11 +247,6 @@ namespace System.Windows.Controls
         public event EventHandler<ExceptionRoutedEventArgs> ImageFailed;
     }
 
-    public class ExceptionRoutedEventArgs : RoutedEventArgs
-    {
-        public Exception ErrorException { get; internal set; }
-    }
-
     public class MediaElement : FrameworkElement
     {
         public static readonly DependencyProperty SourceProperty =

@@ -24,7 +24,7 @@ namespace TalvaNor.Services.API
             this.TwitchService.GetSearchResults(query, delegate(IList<Stream> results)
             {
                 // Implicitly cast to core model
-                List<CoreModel> convertedResults = results.Select(delegate(Stream item)
+                List<CoreModel> convertedResults = results.Select<Stream, CoreModel>(delegate(Stream item)
                 {
                     // Relies on an implicit conversion from Stream to CoreModel.
                     return item;

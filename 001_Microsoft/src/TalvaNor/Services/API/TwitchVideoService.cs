@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Text;
+using System.Web;
 using Microsoft.Xbox.Samples.Video.Common.DependencyInjection;
 using Microsoft.Xbox.Samples.Video.Common.Network;
 using GalaSoft.MvvmLight.Messaging;

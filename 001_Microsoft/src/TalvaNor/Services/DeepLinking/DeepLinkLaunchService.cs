@@ -173,7 +173,7 @@ namespace TalvaNor.Services.DeepLinking
             Messenger.Send(new NavigateToErrorMessage(new ErrorData()
             {
                 Message = Localize.ErrorDeepLinkedProgramNotFoundMessage,
-                ErrorOptionsProvided = ErrorOptions.OkButton,
+                ErrorOptionsProvided = ErrorOptions.HomeOrExitButton,
             }));
         }
 

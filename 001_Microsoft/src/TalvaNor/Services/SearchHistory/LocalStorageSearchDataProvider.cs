@@ -6,7 +6,6 @@ namespace TalvaNor.Services.SearchHistory
     using Microsoft.Xbox.Samples.Video.Common.Serialization;
     using Microsoft.Xbox.Samples.Video.Services;
     using Microsoft.Xbox.Samples.Video.Services.SignedInGamers;
-    using Microsoft.Xbox.Samples.Video.Services.Storage;
     using Microsoft.Xbox.Samples.Video.Services.UserStorage;
     using System;
     using System.Collections.Generic;

@@ -5,7 +5,6 @@ namespace TalvaNor.Services.Models.Primitives
     using System.Globalization;
     using System.Text.RegularExpressions;
     using Microsoft.Xbox.Samples.Video.Common;
-    using Microsoft.Xbox.Samples.Video.Common.EditorSupport;
 
     /// <summary>
     /// Primitive User.avatar.image and  Channel.logo.image

@@ -13,6 +13,11 @@ namespace Microsoft.Xbox.Samples.Video.Models
         /// <summary>
         /// TV rating.
         /// </summary>
-        TV
+        TV,
+
+        /// <summary>
+        /// A rating type that is neither.
+        /// </summary>
+        Unknown
     }
 }

@@ -4,9 +4,11 @@ using System.Windows.Threading;
 using GalaSoft.MvvmLight.Command;
 using GalaSoft.MvvmLight.Messaging;
 using Microsoft.Xbox.Controls;
+using Microsoft.Xbox.Input;
 using Microsoft.Xbox.Samples.Video.Common.DependencyInjection;
 using Microsoft.Xbox.Samples.Video.Common.Helpers;
 using Microsoft.Xbox.Samples.Video.Common.Resources;
+using Localization = Microsoft.Xbox.Samples.Video.Common.Resources.Localization;
 using Microsoft.Xbox.Samples.Video.Services.Messages;
 using System.Windows.Controls;
 using Microsoft.Xbox.Samples.Video.Services.Navigation;
@@ -172,7 +174,7 @@ namespace Microsoft.Xbox.Samples.Video.Services.Legend
                         break;
                     case NavigationItemType.Endpoint:
                     case NavigationItemType.ModalDialog:
-                        if (appFrameItem.BackActionValue == BackActionValue.ExitApp)
+                        if (appFrameItem.BackActionValue == BackAction.ExitApp)
                         {
                             Microsoft.Xbox.Controls.Legend.SetBButtonText(RootVisual, Localize.LegendExit);
                         }

@@ -1,5 +1,3 @@
-using Microsoft.Xbox.Samples.Video.Services.Kinect;
-
 namespace Microsoft.Xbox.Samples.Video.Services.Messages
 {
     /// <summary>

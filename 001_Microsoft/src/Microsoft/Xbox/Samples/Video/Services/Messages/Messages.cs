@@ -3,6 +3,7 @@ using GalaSoft.MvvmLight.Messaging;
 using Microsoft.Xbox.Samples.Video.Common;
 using Microsoft.Xna.Framework;
 using System;
+using System.Collections;
 
 namespace Microsoft.Xbox.Samples.Video.Services.Messages
 {
@@ -62,5 +63,47 @@ namespace Microsoft.Xbox.Samples.Video.Services.Messages
 
         public string GamerTag { get; set; }
         public PlayerIndex PlayerIndex { get; set; }
+    }
+
+    public class XboxLiveUserSignedInMessage : MessageBase
+    {
+        public XboxLiveUserSignedInMessage(string gamerTag, PlayerIndex playerIndex)
+        {
+            GamerTag = gamerTag;
+            PlayerIndex = playerIndex;
+        }
+
+        public string GamerTag { get; set; }
+        public PlayerIndex PlayerIndex { get; set; }
+    }
+
+    /// <summary>
+    /// Tells the navigation service to go back the given number of pages (one by default).
+    /// </summary>
+    public class NavigateBackMessage : MessageBase
+    {
+        public NavigateBackMessage()
+        {
+            Steps = 1;
+        }
+
+        public int Steps { get; set; }
+    }
+
+    /// <summary>
+    /// Sent just before the frame leaves the current page.
+    /// </summary>
+    public class NavigatingMessage : MessageBase
+    {
+    }
+
+    /// <summary>
+    /// The title and the whole list that the more overflow page shows.
+    /// </summary>
+    public class MorePageData
+    {
+        public string MoreOverflowTitle { get; set; }
+
+        public IList List { get; set; }
     }
 }

@@ -16,7 +16,6 @@ namespace Microsoft.Xbox.Samples.Video.Services.Navigation
     using Microsoft.Xbox.Samples.Video.Services.Messages;
     using Microsoft.Xbox.Samples.Video.Services.Sound;
     using Microsoft.Xbox.Samples.Video.Services.VuiApp;
-    using Microsoft.Xbox.Services;
     using System.Windows;
     using System.Windows.Controls;
     using System.Windows.Navigation;
@@ -162,7 +161,7 @@ namespace Microsoft.Xbox.Samples.Video.Services.Navigation
             var content = (RootVisual.Content as IRefAppNavigationItem);
             if (content != null)
             {
-                if (content.BackActionValue == BackAction.Exit)
+                if (content.BackActionValue == BackAction.ExitApp)
                 {
                     this.PerformApplicationShutdown(true);
                     return;
@@ -203,7 +202,7 @@ namespace Microsoft.Xbox.Samples.Video.Services.Navigation
                 IoC.Get<IMessageBoxService>().ShowMessageBox(
                     Localize.AreYouSureYouWantToExitTwitchTitle,
                     Localize.AreYouSureYouWantToExitTwitchText,
-                    new[] { Localize.Ok, Localize.Cancel },
+                    new string[] { Localize.Ok, Localize.Cancel },
                     args =>
                     {
                         // Result 0 is the index of Localize.Ok in the button array above.

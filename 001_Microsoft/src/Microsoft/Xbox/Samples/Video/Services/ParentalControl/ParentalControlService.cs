@@ -54,11 +54,11 @@ namespace Microsoft.Xbox.Samples.Video.Services.ParentalControl
                 var isAllowed = ContentRatingProvider.CanAccess(CreateContentRatingForMediaContentModel(programModel));
                 if (!isAllowed)
                 {
-                    // A blocked program becomes Restricted, still listed but flagged, only when
+                    // A blocked program becomes Obfuscated, still listed but flagged, only when
                     // every signed-in gamer allows unsafe programming; otherwise it is Filtered
                     // and removed. With no one signed in, All returns true, so the result is
-                    // Restricted.
-                    restrictionType = SignedInGamersProvider.AllowUnsafeProgramming() ? ContentRatingFilterType.Restricted : ContentRatingFilterType.Filtered;
+                    // Obfuscated.
+                    restrictionType = SignedInGamersProvider.AllowUnsafeProgramming() ? ContentRatingFilterType.Obfuscated : ContentRatingFilterType.Filtered;
                 }
                 return restrictionType;
             }
@@ -73,7 +73,7 @@ namespace Microsoft.Xbox.Samples.Video.Services.ParentalControl
         public IEnumerable<MediaContentModel> FilterRestricted(IEnumerable<MediaContentModel> modelList)
         {
             // Items that are not a ProgramModel always pass; only Filtered programs are dropped,
-            // and Restricted ones stay. ToList runs the checks immediately instead of on each
+            // and Obfuscated ones stay. ToList runs the checks immediately instead of on each
             // enumeration.
             return
                 modelList.Select(

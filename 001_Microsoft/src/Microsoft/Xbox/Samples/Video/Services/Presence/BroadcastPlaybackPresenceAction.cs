@@ -6,7 +6,6 @@ namespace Microsoft.Xbox.Samples.Video.Services.Presence
     using Microsoft.Xbox.Samples.Video.Common.DependencyInjection;
     using Microsoft.Xbox.Samples.Video.Common.InversionOfControl;
     using Microsoft.Xbox.Samples.Video.Common.Resources;
-    using Microsoft.Xbox.Samples.Video.Common.Utility;
     using Microsoft.Xbox.Samples.Video.Models;
     using Microsoft.Xbox.Samples.Video.Services.SignedInGamers;
 

@@ -13,7 +13,6 @@ using Microsoft.Xbox.Samples.Video.Common.Resources;
 using Microsoft.Xbox.Samples.Video.Models;
 using Microsoft.Xbox.Samples.Video.Services.SignedInGamers;
 using Microsoft.Xna.Framework.GamerServices;
-using TalvaNor.Models;
 
 // ReSharper disable once CheckNamespace
 namespace Microsoft.Xbox.Samples.Video.Services.SocialNetwork
@@ -117,7 +116,7 @@ namespace Microsoft.Xbox.Samples.Video.Services.SocialNetwork
 
                 // PlayerIndex.Any is user impersonation.
                 var useSignIn = requestingUser == null ||
-                                SocialUserInformation.PlayerIndex == PlayerIndex.Any;
+                                SocialUserInformation.PlayerIndex == (int)Microsoft.Xna.Framework.PlayerIndex.Any;
                 // An unmatched or impersonated user gets the sign-in screen instead of a post, and
                 // the request is dropped.
                 if(useSignIn)

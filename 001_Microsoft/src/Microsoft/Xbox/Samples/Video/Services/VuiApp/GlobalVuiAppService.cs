@@ -9,6 +9,7 @@ using Microsoft.Xbox.Controls;
 using Microsoft.Xbox.Samples.Video.Common.Helpers;
 using Microsoft.Xbox.Samples.Video.Common.InversionOfControl;
 using Microsoft.Xbox.Samples.Video.Common.Resources;
+using Localization = Microsoft.Xbox.Samples.Video.Common.Resources.Localization;
 using Microsoft.Xbox.Samples.Video.Services.Messages;
 using Microsoft.Xbox.Samples.Video.Services.Navigation;
 
@@ -178,7 +179,7 @@ namespace Microsoft.Xbox.Samples.Video.Services.VuiApp
                         this.activePrimaryCommands.Add(VuiCommands.GoBack);
                         break;
                     case NavigationItemType.ModalDialog:
-                        if (appFrameItem.BackActionValue != BackActionValue.ExitApp)
+                        if (appFrameItem.BackActionValue != BackAction.ExitApp)
                         {
                             this.activePrimaryCommands.Add(VuiCommands.GoBack);
                         }

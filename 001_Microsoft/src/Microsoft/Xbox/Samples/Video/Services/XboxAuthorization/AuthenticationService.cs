@@ -1,5 +1,4 @@
 using Microsoft.Xbox.Samples.Video.Common;
-using Microsoft.Xbox.Samples.Video.Services.Authorization;
 using System;
 using System.Linq;
 using GalaSoft.MvvmLight.Messaging;

@@ -1,0 +1,164 @@
+// Stands in for the console SDK's voice bar: the commands the user can say, the grammars that
+// turn a heard phrase into a command's semantic value, and recognition. A phrase that the shell
+// stand-in says (XboxPlatform.ConsoleShell.Say) runs the command on the bar with that value.
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Linq;
+using System.Windows.Controls;
+using System.Windows.Input;
+
+namespace Microsoft.Xbox.Controls
+{
+    public enum VuiPersistence
+    {
+        Local,
+        Transient
+    }
+
+    public class VuiCommandExecutedEventArgs : EventArgs
+    {
+        internal VuiCommandExecutedEventArgs(string semanticValue)
+        {
+            this.SemanticValue = semanticValue;
+        }
+
+        public string SemanticValue { get; private set; }
+    }
+
+    /// <summary>
+    /// A command on the voice bar; two commands with the same semantic value are the same command.
+    /// </summary>
+    public class VuiCommand
+    {
+        public string SemanticValue { get; set; }
+
+        public string DisplayText { get; set; }
+
+        public VuiPersistence Persistence { get; set; }
+
+        public ICommand TargetCommand { get; set; }
+
+        public event EventHandler<VuiCommandExecutedEventArgs> Executed;
+
+        public override bool Equals(object obj)
+        {
+            var other = obj as VuiCommand;
+            return other != null && string.Equals(other.SemanticValue, this.SemanticValue, StringComparison.OrdinalIgnoreCase);
+        }
+
+        public override int GetHashCode()
+        {
+            return this.SemanticValue == null ? 0 : this.SemanticValue.ToUpperInvariant().GetHashCode();
+        }
+
+        internal void Execute()
+        {
+            if (this.Executed != null)
+            {
+                this.Executed(this, new VuiCommandExecutedEventArgs(this.SemanticValue));
+            }
+
+            if (this.TargetCommand != null && this.TargetCommand.CanExecute(null))
+            {
+                this.TargetCommand.Execute(null);
+            }
+        }
+    }
+
+    /// <summary>
+    /// The system's own commands, which it always recognizes.
+    /// </summary>
+    public static class VuiCommands
+    {
+        public static readonly VuiCommand GoBack = new VuiCommand { SemanticValue = "Go back", DisplayText = "Go back" };
+    }
+
+    /// <summary>
+    /// Phrases and the semantic value each stands for.
+    /// </summary>
+    public class VuiGrammar
+    {
+        private readonly Dictionary<string, string> phrases = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+
+        public void AddPhrase(string phrase, string semanticValue)
+        {
+            this.phrases[phrase] = semanticValue;
+        }
+
+        internal bool TryRecognize(string phrase, out string semanticValue)
+        {
+            return this.phrases.TryGetValue(phrase, out semanticValue);
+        }
+    }
+
+    /// <summary>
+    /// The voice bar that lists the commands the user can say.
+    /// </summary>
+    public class VuiBar : Control
+    {
+        private static readonly VuiBar current = new VuiBar();
+        private readonly List<VuiGrammar> grammars = new List<VuiGrammar>();
+
+        public VuiBar()
+        {
+            this.PrimaryCommands = new ObservableCollection<VuiCommand>();
+            this.SecondaryCommands = new ObservableCollection<VuiCommand>();
+        }
+
+        public static VuiBar Current
+        {
+            get { return current; }
+        }
+
+        public ObservableCollection<VuiCommand> PrimaryCommands { get; private set; }
+
+        public ObservableCollection<VuiCommand> SecondaryCommands { get; private set; }
+
+        public bool IsRecognitionStarted { get; private set; }
+
+        public void LoadGrammar(VuiGrammar grammar)
+        {
+            this.grammars.Add(grammar);
+        }
+
+        public void UnloadGrammar(VuiGrammar grammar)
+        {
+            this.grammars.Remove(grammar);
+        }
+
+        public void StartRecognition()
+        {
+            this.IsRecognitionStarted = true;
+        }
+
+        public void StopRecognition()
+        {
+            this.IsRecognitionStarted = false;
+        }
+
+        /// <summary>
+        /// While recognition runs on an enabled bar, a phrase of a loaded grammar (or of a system
+        /// command) runs the command on the bar with its semantic value.
+        /// </summary>
+        internal void Hear(string phrase)
+        {
+            if (!this.IsRecognitionStarted || !this.IsEnabled)
+            {
+                return;
+            }
+
+            string semanticValue = null;
+            if (!this.grammars.Any(g => g.TryRecognize(phrase, out semanticValue)))
+            {
+                semanticValue = string.Equals(phrase, VuiCommands.GoBack.SemanticValue, StringComparison.OrdinalIgnoreCase) ? VuiCommands.GoBack.SemanticValue : null;
+            }
+
+            var command = this.PrimaryCommands.Concat(this.SecondaryCommands).FirstOrDefault(c => string.Equals(c.SemanticValue, semanticValue, StringComparison.OrdinalIgnoreCase));
+            if (command != null)
+            {
+                command.Execute();
+            }
+        }
+    }
+}
