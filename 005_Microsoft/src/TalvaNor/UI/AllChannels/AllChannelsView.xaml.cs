@@ -20,7 +20,7 @@ namespace TalvaNor.UI.AllChannels
         {
             // Loaded can fire more than once, for example when a cached page is shown again, so
             // this can send one discovery event per showing rather than per creation.
-            MixpanelEventFactory.SendDiscovery(DiscoveryLocations.AllChannels);
+            MixpanelEventFactory.SendDiscovery(DiscoveryLocations.Directory);
         }
 
         protected override void OnNavigatingFrom(NavigatingCancelEventArgs e)

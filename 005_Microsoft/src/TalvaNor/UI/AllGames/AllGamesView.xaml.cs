@@ -20,7 +20,7 @@ namespace TalvaNor.UI.AllGames
         /// </summary>
         private void OnLoaded(object sender, RoutedEventArgs routedEventArgs)
         {
-            MixpanelEventFactory.SendDiscovery(Services.Logging.DiscoveryLocations.Games);
+            MixpanelEventFactory.SendDiscovery(Services.Logging.DiscoveryLocations.Directory);
         }
 
         protected override void OnNavigatingFrom(NavigatingCancelEventArgs e)

@@ -24,7 +24,7 @@ namespace TalvaNor.UI.ChannelsForGame
         private void OnLoaded(object sender, RoutedEventArgs routedEventArgs)
         {
             // Records a discovery event each time the page loads, including when returning to it.
-            MixpanelEventFactory.SendDiscovery(DiscoveryLocations.Outbound);
+            MixpanelEventFactory.SendDiscovery(DiscoveryLocations.Directory);
         }
 
         /// <summary>

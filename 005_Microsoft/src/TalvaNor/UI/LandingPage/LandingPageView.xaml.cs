@@ -16,7 +16,7 @@ namespace TalvaNor.UI.LandingPage
 
         private void OnLoaded(object sender, RoutedEventArgs routedEventArgs)
         {
-            MixpanelEventFactory.SendDiscovery(DiscoveryLocations.HomePage);
+            MixpanelEventFactory.SendDiscovery(DiscoveryLocations.FrontPage);
         }
 
         /// <summary>

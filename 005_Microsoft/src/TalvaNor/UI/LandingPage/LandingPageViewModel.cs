@@ -26,12 +26,12 @@ namespace TalvaNor.UI.LandingPage
 
         public override BackAction BackActionValue
         {
-            get { return BackAction.Hide; }
+            get { return BackAction.ExitApp; }
         }
 
         public override NavigationItemType LegendType
         {
-            get { return NavigationItemType.A_Y_Text; }
+            get { return NavigationItemType.Home; }
         }
     }
 }

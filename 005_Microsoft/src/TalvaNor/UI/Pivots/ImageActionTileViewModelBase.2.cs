@@ -30,6 +30,6 @@ namespace TalvaNor.UI.Pivots
        public override string LargeImageUri { get { return this.Image; } }
        public override string SmallTileTitle { get { return string.Empty; } }
 
-       public override Microsoft.Xbox.Samples.Video.Services.Navigation.NavigationItemType LegendType { get { return Microsoft.Xbox.Samples.Video.Services.Navigation.NavigationItemType.Select; } }
+       public override Microsoft.Xbox.Samples.Video.Services.Navigation.NavigationItemType LegendType { get { return Microsoft.Xbox.Samples.Video.Services.Navigation.NavigationItemType.Default; } }
     }
 }

@@ -240,7 +240,7 @@ namespace Microsoft.Xbox.Samples.Video.UI
         {
             get
             {
-                return this.ViewModel == null ? NavigationItemType.All : this.ViewModel.LegendType;
+                return this.ViewModel == null ? NavigationItemType.Default : this.ViewModel.LegendType;
             }
         }
 

@@ -225,7 +225,7 @@ namespace Microsoft.Xbox.Samples.Video.UI
                 // the 'B' button stops acting as navigate back.
                 if (this.DeepLinkLaunchService.IsApplicationLaunchedDeepLinked)
                 {
-                    return BackAction.GoHome;
+                    return BackAction.NavigateHome;
                 }
                 else
                 {
@@ -241,7 +241,7 @@ namespace Microsoft.Xbox.Samples.Video.UI
         {
             get
             {
-                return NavigationItemType.All;
+                return NavigationItemType.Default;
             }
         }
 
@@ -497,7 +497,7 @@ namespace Microsoft.Xbox.Samples.Video.UI
                     // message
                     Message = Localize.ErrorPromptServerErrorMessage,
 
-                    ErrorOptionsProvided = ErrorOptions.Back
+                    ErrorOptionsProvided = ErrorOptions.RetryHomeOrExitButton
                 }));
         }
     }

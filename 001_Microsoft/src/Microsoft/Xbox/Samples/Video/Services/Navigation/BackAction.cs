@@ -18,6 +18,11 @@ namespace Microsoft.Xbox.Samples.Video.Services.Navigation
         /// <summary>
         /// Home navigate the app
         /// </summary>
-        NavigateHome
+        NavigateHome,
+
+        /// <summary>
+        /// No back action of the page's own
+        /// </summary>
+        None
     }
 }

@@ -136,7 +136,7 @@ namespace Microsoft.Xbox.Samples.Video.UI.AdvertisementPlayer
 
         public override NavigationItemType LegendType
         {
-            get { return NavigationItemType.GoldContentPlayer; }
+            get { return NavigationItemType.Endpoint; }
         }
     }
 }

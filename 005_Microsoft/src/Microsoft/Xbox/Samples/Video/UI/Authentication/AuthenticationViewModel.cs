@@ -29,7 +29,7 @@ namespace Microsoft.Xbox.Samples.Video.UI.Authentication
         {
             get
             {
-                return BackAction.FallBackToXbox;
+                return BackAction.ExitApp;
             }
         }
 
@@ -69,7 +69,7 @@ namespace Microsoft.Xbox.Samples.Video.UI.Authentication
         {
             get
             {
-                return NavigationItemType.UsageSetting;
+                return NavigationItemType.ModalDialog;
             }
         }
     }

@@ -158,7 +158,7 @@ namespace Microsoft.Xbox.Samples.Video.UI.ChannelTuner
         /// </summary>
         public override NavigationItemType LegendType
         {
-            get { return NavigationItemType.Back; }
+            get { return NavigationItemType.ModalDialog; }
         }
 
         private string channelDigit01;

@@ -45,7 +45,7 @@ namespace Microsoft.Xbox.Samples.Video.UI.ErrorPrompt
                 // behaviour.
                 if (isExitAppOnBack)
                 {
-                    return BackAction.FallBackToXbox;
+                    return BackAction.ExitApp;
                 }
                 return base.BackActionValue;
             } 
@@ -77,17 +77,17 @@ namespace Microsoft.Xbox.Samples.Video.UI.ErrorPrompt
 
         private void SetDefaultFocusButton(ErrorOptions errorOptions)
         {
-            // Any value other than Exit, Home or Both throws.
+            // Any value other than ExitButton, HomeOrExitButton or RetryHomeOrExitButton throws.
             switch (errorOptions)
             {
-                case ErrorOptions.Exit:
+                case ErrorOptions.ExitButton:
                     DefaultFocusButton = "ExitButton";
                     break;
-                case ErrorOptions.Home:
+                case ErrorOptions.HomeOrExitButton:
                     DefaultFocusButton = "HomeButton";
                     isExitAppOnBack = false;
                     break;
-                case ErrorOptions.Both:
+                case ErrorOptions.RetryHomeOrExitButton:
                     DefaultFocusButton = "HomeButton";
                     isExitAppOnBack = false;
                     break;
@@ -114,8 +114,8 @@ namespace Microsoft.Xbox.Samples.Video.UI.ErrorPrompt
 
         private void SetButtonState(ErrorOptions availableOptions)
         {
-            // The visual state name comes from the option name; Both becomes "BothState", and the
-            // view must define it.
+            // The visual state name comes from the option name; RetryHomeOrExitButton becomes
+            // "RetryHomeOrExitButtonState", and the view must define it.
             var visualStateName = availableOptions.ToString() + "State";
             this.CurrentVisualStateName = visualStateName;
         }
@@ -133,7 +133,7 @@ namespace Microsoft.Xbox.Samples.Video.UI.ErrorPrompt
     () =>
     {
         return
-            (ErrorOptions == ErrorOptions.Both);
+            (ErrorOptions == ErrorOptions.RetryHomeOrExitButton);
     });
             }
         }
@@ -171,8 +171,8 @@ namespace Microsoft.Xbox.Samples.Video.UI.ErrorPrompt
                         MessengerInstance.Send(new NavigateToMessage(Pages.LandingPage));
                     }, () =>
                     {
-                        return ((ErrorOptions == ErrorOptions.Both)
-                            || (ErrorOptions == ErrorOptions.Home));
+                        return ((ErrorOptions == ErrorOptions.RetryHomeOrExitButton)
+                            || (ErrorOptions == ErrorOptions.HomeOrExitButton));
                     });
             }
         }
@@ -181,7 +181,7 @@ namespace Microsoft.Xbox.Samples.Video.UI.ErrorPrompt
         {
             get
             {
-                return NavigationItemType.UsageSetting;
+                return NavigationItemType.ModalDialog;
             }
         }
     }

@@ -91,7 +91,7 @@ namespace Microsoft.Xbox.Samples.Video.UI.OptionSelector
         /// </summary>
         public override NavigationItemType LegendType
         {
-            get { return NavigationItemType.Back; }
+            get { return NavigationItemType.ModalDialog; }
         }
 
         private string optionTitle;

@@ -74,12 +74,12 @@ namespace Microsoft.Xbox.Samples.Video.UI.Player
             this.GamePadButtonDown += PlayerView_GamePadButtonDown;
 
             // Ad metadata is only added when ads are on; both Smooth flags follow the
-            // SingleVSmooth setting.
-            if (Settings.AdType != AdType.None)
+            // Smooth setting.
+            if (Settings.AdType != AdType.Off)
             {
                 this.Player.GlobalConfigMetadata.Add("Microsoft.Advertising.ApplicationID", "YOUR_ADVERTISING_APPLICATION_ID");
-                this.Player.GlobalConfigMetadata.Add("Microsoft.Advertising.IsSmoothEnabled", Settings.AdType == AdType.SingleVSmooth ? "True" : "False");
-                this.Player.GlobalConfigMetadata.Add("Microsoft.Advertising.Vpaid.IsScheduleClipEnabled", Settings.AdType == AdType.SingleVSmooth ? "True" : "False");
+                this.Player.GlobalConfigMetadata.Add("Microsoft.Advertising.IsSmoothEnabled", Settings.AdType == AdType.Smooth ? "True" : "False");
+                this.Player.GlobalConfigMetadata.Add("Microsoft.Advertising.Vpaid.IsScheduleClipEnabled", Settings.AdType == AdType.Smooth ? "True" : "False");
             }
             // Cache disabled so each visit builds a fresh page and player, since navigating away
             // disposes the player.
@@ -201,7 +201,7 @@ namespace Microsoft.Xbox.Samples.Video.UI.Player
                         {
                             Title = Localize.ErrorPromptServerErrorTitle,
                             Message = Localize.ErrorPromptServerErrorMessage,
-                            ErrorOptionsProvided = ErrorOptions.Retry,
+                            ErrorOptionsProvided = ErrorOptions.RetryHomeOrExitButton,
                             OnRetryPreAction = OnRetryPreAction
                         }));
                 }
@@ -212,7 +212,7 @@ namespace Microsoft.Xbox.Samples.Video.UI.Player
                         {
                             Title = Localize.ErrorPromptServerErrorTitle,
                             Message = Localize.ErrorPromptServerErrorMessage,
-                            ErrorOptionsProvided = ErrorOptions.Retry,
+                            ErrorOptionsProvided = ErrorOptions.RetryHomeOrExitButton,
                             OnRetryPreAction = OnRetryPreAction
                         }));
                 }

@@ -88,7 +88,7 @@ namespace Microsoft.Xbox.Samples.Video.UI.Player
             {
                 // With no ads configured, no metadata is attached and the playlist item's
                 // CustomMetadata stays null.
-                if (Settings.AdType == AdType.None)
+                if (Settings.AdType == AdType.Off)
                 {
                     return null;
                 }
@@ -293,7 +293,7 @@ namespace Microsoft.Xbox.Samples.Video.UI.Player
         {
             get
             {
-                return Services.Navigation.NavigationItemType.None;
+                return Services.Navigation.NavigationItemType.Endpoint;
             }
         }
     }

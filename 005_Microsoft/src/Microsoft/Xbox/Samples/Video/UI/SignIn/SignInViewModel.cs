@@ -95,7 +95,7 @@ namespace Microsoft.Xbox.Samples.Video.UI.SignIn
             {
                 // Selects the sign-in legend; CoreView reads this through its own LegendType
                 // whenever a view model is set.
-                return NavigationItemType.SignInView;
+                return NavigationItemType.ModalDialog;
             }
         }
     }

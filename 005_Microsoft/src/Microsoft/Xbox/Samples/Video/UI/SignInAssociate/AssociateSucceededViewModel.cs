@@ -18,7 +18,7 @@ namespace Microsoft.Xbox.Samples.Video.UI.SignInAssociate
 
         public override NavigationItemType LegendType
         {
-            get { return NavigationItemType.UsageSetting; }
+            get { return NavigationItemType.ModalDialog; }
         }
 
         /// <summary>
@@ -28,7 +28,7 @@ namespace Microsoft.Xbox.Samples.Video.UI.SignInAssociate
         {
             get
             {
-                return BackAction.FallBackToXbox;
+                return BackAction.ExitApp;
             }
         }
 

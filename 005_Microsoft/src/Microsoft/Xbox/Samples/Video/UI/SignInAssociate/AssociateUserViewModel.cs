@@ -140,19 +140,19 @@ namespace Microsoft.Xbox.Samples.Video.UI.SignInAssociate
                     CurrentVisualStateName = "BaseState";
                 }
 
-                else if (associationResultsStatus == AssociationResultsStatus.BadUserName)
+                else if (associationResultsStatus == AssociationResultsStatus.InvalidUserName)
                 {
                     ValidationMessage = Localize.LiveSignInValidationBadUsername;
                     CurrentVisualStateName = InvalidLoginState;
                 }
 
-                else if (associationResultsStatus == AssociationResultsStatus.BadCombo)
+                else if (associationResultsStatus == AssociationResultsStatus.InvalidUserNamePassword)
                 {
                     ValidationMessage = Localize.LiveSignInValidationBadCombo;
                     CurrentVisualStateName = InvalidLoginState;
                 }
 
-                else if (associationResultsStatus == AssociationResultsStatus.IFrameIssue)
+                else if (associationResultsStatus == AssociationResultsStatus.UnableToRetrieveApplicationToken)
                 {
                     ValidationMessage = Localize.ErrorPromptUnableToRetrieveApplicationToken;
                     CurrentVisualStateName = InvalidLoginState;
@@ -171,12 +171,12 @@ namespace Microsoft.Xbox.Samples.Video.UI.SignInAssociate
 
         public override NavigationItemType LegendType
         {
-            get { return NavigationItemType.A_B_Text; }
+            get { return NavigationItemType.ModalDialog; }
         }
 
         public override BackAction BackActionValue
         {
-            get { return BackAction.Hide; }
+            get { return BackAction.ExitApp; }
         }
 
         #endregion

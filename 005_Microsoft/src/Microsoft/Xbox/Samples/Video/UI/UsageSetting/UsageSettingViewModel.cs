@@ -51,7 +51,7 @@ namespace Microsoft.Xbox.Samples.Video.UI.UsageSetting
 
         public override NavigationItemType LegendType
         {
-            get { return NavigationItemType.UsageSetting; }
+            get { return NavigationItemType.ModalDialog; }
         }
 
         /// <summary>
@@ -61,7 +61,7 @@ namespace Microsoft.Xbox.Samples.Video.UI.UsageSetting
         {
             get
             {
-                return BackAction.FallBackToXbox;
+                return BackAction.ExitApp;
             }
         }
     }

@@ -1,0 +1,43 @@
+using System;
+using System.Linq;
+using System.Security.Cryptography;
+using System.Text;
+using System.Web;
+using TalvaNor.Services.API;
+using Xunit;
+
+namespace XboxApplication.Tests.Services
+{
+    public class TwitchVideoServiceTests
+    {
+        [Fact]
+        public void PlaylistUrlIsSignedWithTheTokenFromTheAnswer()
+        {
+            var requests = ServiceTestSetup.Reset();
+            var service = new TwitchVideoService { NetworkWebRequestMaker = requests };
+            string playlist = null;
+
+            service.GetPlayListUrl("Alpha", url => playlist = url);
+            var tokenRequest = requests.Fetched.Single();
+            tokenRequest.Value("[{\"token\":\"{\\\"channel\\\":\\\"alpha\\\"}\"}]");
+
+            Assert.Equal(string.Format(TwitchVideoService.TWITCH_VIDEO_TOKEN_REQUEST_URL, "alpha"), tokenRequest.Key.OriginalString);
+            var signature = new HMACSHA1(Encoding.UTF8.GetBytes(TwitchVideoService.TWITCH_HASH_KEY)).ComputeHash(Encoding.UTF8.GetBytes("{\"channel\":\"alpha\"}"));
+            var expected = "http://usher.twitch.tv/stream/multi_playlist/alpha.m3u8?token=" + string.Concat(signature.Select(b => b.ToString("x2"))) + ":";
+            Assert.StartsWith(expected, playlist);
+            Assert.Equal("{\"channel\":\"alpha\"}", HttpUtility.ParseQueryString(new Uri(playlist).Query)["token"].Substring(41));
+        }
+
+        [Fact]
+        public void AnswerWithoutASingleEntryGivesAnEmptyToken()
+        {
+            var requests = ServiceTestSetup.Reset();
+            string token = null;
+
+            new TwitchVideoService { NetworkWebRequestMaker = requests }.GetToken("alpha", t => token = t);
+            requests.Fetched.Single().Value("{\"token\":\"x\",\"sig\":\"y\"}");
+
+            Assert.Equal(string.Empty, token);
+        }
+    }
+}
