@@ -31,7 +31,7 @@ namespace XboxPlatform
         internal Action<int?> Answered { get; private set; }
     }
 
-    public static class ConsoleShell
+    public static partial class ConsoleShell
     {
         private static readonly List<ShellDialog> dialogs = new List<ShellDialog>();
 
@@ -78,6 +78,14 @@ namespace XboxPlatform
             Deployment.Current.Dispatcher.BeginInvoke(new Action(() => dialog.Answered(button)));
         }
 
+        internal static void Close(ShellDialog dialog)
+        {
+            lock (dialogs)
+            {
+                dialogs.Remove(dialog);
+            }
+        }
+
         /// <summary>
         /// Forgets the state of a previous run.
         /// </summary>
@@ -87,6 +95,8 @@ namespace XboxPlatform
             {
                 dialogs.Clear();
             }
+
+            ResetProfiles();
         }
     }
 }
