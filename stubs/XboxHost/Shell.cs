@@ -12,7 +12,10 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
+using Microsoft.Xbox.Controls;
 using Microsoft.Xbox.Input;
+using Microsoft.Xbox.Samples.Video.Common.InversionOfControl;
+using Microsoft.Xbox.Samples.Video.Services.SignedInGamers;
 using XboxPlatform;
 
 namespace XboxHost
@@ -80,6 +83,17 @@ namespace XboxHost
             var dispatcher = Deployment.Current.Dispatcher;
             dispatcher.AttachToCurrentThread();
             dispatcher.UnhandledException += (s, e) => this.OnError((Exception)e.ExceptionObject);
+            ConsoleShell.Reset();
+            if (this.DataFolder != null)
+            {
+                ConsoleShell.DataFolder = this.DataFolder;
+            }
+
+            foreach (var gamer in this.Gamers)
+            {
+                SignIn(gamer);
+            }
+
             Application.ShutdownRequested += this.OnShutdown;
             var type = typeof(Microsoft.Xbox.Samples.Video.Common.Settings).Assembly.GetTypes()
                 .Single(t => typeof(Application).IsAssignableFrom(t) && !t.IsAbstract);
@@ -108,6 +122,21 @@ namespace XboxHost
             {
                 switch (verb)
                 {
+                    case "signin":
+                        this.OnUiThread(() => SignIn(argument));
+                        break;
+                    case "signout":
+                        this.OnUiThread(() => ConsoleShell.SignOut(argument));
+                        break;
+                    case "say":
+                        ConsoleShell.Say(argument);
+                        break;
+                    case "kinect":
+                        ConsoleShell.SetKinectConnected(argument == "connect");
+                        break;
+                    case "modality":
+                        ConsoleShell.SetInputModality(argument == "kinect" ? Microsoft.Xbox.Input.InputModality.Kinect : Microsoft.Xbox.Input.InputModality.Controller);
+                        break;
                     case "text":
                         this.OnUiThread(() => ConsoleInput.TypeText(argument));
                         break;
@@ -210,6 +239,30 @@ namespace XboxHost
                 lines.AddRange(texts.Select(t => "text: " + t));
             }
 
+            var legendOwner = (DependencyObject)focused ?? root;
+            if (legendOwner != null)
+            {
+                var legend = new[]
+                {
+                    "A " + Legend.GetAButtonText(legendOwner), "B " + Legend.GetBButtonText(legendOwner),
+                    "X " + Legend.GetXButtonText(legendOwner), "Y " + Legend.GetYButtonText(legendOwner)
+                }.Where(l => l.Trim().Length > 1);
+                lines.Add("legend: " + string.Join(" | ", legend));
+            }
+
+            var owner = OwnerGamertag();
+            foreach (var profile in ConsoleShell.Profiles)
+            {
+                var presence = string.Join(", ", profile.Presence.Values.Where(v => !string.IsNullOrEmpty(v)));
+                lines.Add(string.Format(
+                    CultureInfo.InvariantCulture,
+                    "profile: {0} {1}{2}{3}",
+                    profile.Gamertag,
+                    profile.IsLive ? "live" : "offline",
+                    profile.Gamertag == owner ? " owner" : string.Empty,
+                    presence.Length > 0 ? " presence: " + presence : string.Empty));
+            }
+
             var dialog = ConsoleShell.OpenDialog;
             if (dialog != null)
             {
@@ -257,6 +310,29 @@ namespace XboxHost
             {
                 CollectTexts(VisualTreeHelper.GetChild(element, i), texts);
             }
+        }
+
+        /// <summary>
+        /// NAME[:offline][:child][:private]
+        /// </summary>
+        private static void SignIn(string spec)
+        {
+            var parts = spec.Split(':');
+            ConsoleShell.SignIn(parts[0], !parts.Contains("offline"), parts.Contains("child"), parts.Contains("private"));
+        }
+
+        /// <summary>
+        /// The profile the app takes as its owner, as the app's gamers provider says.
+        /// </summary>
+        private static string OwnerGamertag()
+        {
+            if (!IoC.IsRegistered(typeof(ISignedInGamersProvider)))
+            {
+                return null;
+            }
+
+            var owner = IoC.Get<ISignedInGamersProvider>().ApplicationOwnerUser;
+            return owner == null ? null : owner.Gamertag;
         }
 
         private static bool IsText(object content)
