@@ -28,7 +28,7 @@ namespace Microsoft.Xbox.Samples.Video.UI.Authentication
         {
             get
             {
-                return BackAction.FallBackToXbox;
+                return BackAction.ExitApp;
             }
         }
 
@@ -68,7 +68,7 @@ namespace Microsoft.Xbox.Samples.Video.UI.Authentication
         {
             get
             {
-                return NavigationItemType.UsageSetting;
+                return NavigationItemType.ModalDialog;
             }
         }
     }

@@ -44,7 +44,7 @@ namespace Microsoft.Xbox.Samples.Video.UI.ErrorPrompt
                 // behaviour.
                 if (isExitAppOnBack)
                 {
-                    return BackAction.FallBackToXbox;
+                    return BackAction.ExitApp;
                 }
                 return base.BackActionValue;
             } 
@@ -76,17 +76,17 @@ namespace Microsoft.Xbox.Samples.Video.UI.ErrorPrompt
 
         private void SetDefaultFocusButton(ErrorOptions errorOptions)
         {
-            // Any value other than Exit, Home or Both throws.
+            // Any value other than ExitButton, HomeOrExitButton or RetryHomeOrExitButton throws.
             switch (errorOptions)
             {
-                case ErrorOptions.Exit:
+                case ErrorOptions.ExitButton:
                     DefaultFocusButton = "ExitButton";
                     break;
-                case ErrorOptions.Home:
+                case ErrorOptions.HomeOrExitButton:
                     DefaultFocusButton = "HomeButton";
                     isExitAppOnBack = false;
                     break;
-                case ErrorOptions.Both:
+                case ErrorOptions.RetryHomeOrExitButton:
                     DefaultFocusButton = "HomeButton";
                     isExitAppOnBack = false;
                     break;
@@ -113,8 +113,8 @@ namespace Microsoft.Xbox.Samples.Video.UI.ErrorPrompt
 
         private void SetButtonState(ErrorOptions availableOptions)
         {
-            // The visual state name comes from the option name; Both becomes "BothState", and the
-            // view must define it.
+            // The visual state name comes from the option name; RetryHomeOrExitButton becomes
+            // "RetryHomeOrExitButtonState", and the view must define it.
             var visualStateName = availableOptions.ToString() + "State";
             this.CurrentVisualStateName = visualStateName;
         }
@@ -132,7 +132,7 @@ namespace Microsoft.Xbox.Samples.Video.UI.ErrorPrompt
     () =>
     {
         return
-            (ErrorOptions == ErrorOptions.Both);
+            (ErrorOptions == ErrorOptions.RetryHomeOrExitButton);
     });
             }
         }
@@ -170,8 +170,8 @@ namespace Microsoft.Xbox.Samples.Video.UI.ErrorPrompt
                         MessengerInstance.Send(new NavigateToMessage(Pages.LandingPage));
                     }, () =>
                     {
-                        return ((ErrorOptions == ErrorOptions.Both)
-                            || (ErrorOptions == ErrorOptions.Home));
+                        return ((ErrorOptions == ErrorOptions.RetryHomeOrExitButton)
+                            || (ErrorOptions == ErrorOptions.HomeOrExitButton));
                     });
             }
         }
@@ -180,7 +180,7 @@ namespace Microsoft.Xbox.Samples.Video.UI.ErrorPrompt
         {
             get
             {
-                return NavigationItemType.UsageSetting;
+                return NavigationItemType.ModalDialog;
             }
         }
     }
