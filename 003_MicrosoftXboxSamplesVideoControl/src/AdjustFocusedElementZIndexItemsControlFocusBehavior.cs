@@ -2,6 +2,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Interactivity;
+using Microsoft.Xbox.Controls;
 
 namespace Microsoft.Xbox.Samples.Video.Controls
 {

@@ -4,7 +4,6 @@ namespace Microsoft.Xbox.Samples.Video.Controls.GamePad
     using System.Collections.Generic;
     using System.Linq;
     using System.Windows;
-    using System.Windows.Automation.Peers;
     using System.Windows.Controls;
     using System.Windows.Controls.Primitives;
     using System.Windows.Input;
@@ -319,7 +318,7 @@ namespace Microsoft.Xbox.Samples.Video.Controls.GamePad
             "WasButtonPreviouslyRegisteredForGamePadEvents",
             typeof(bool),
             typeof(GamePadFocusManager),
-            new PropertyMetadata(null));
+            new PropertyMetadata(false));
 
         /// <summary>
         /// Gets the WasButtonPreviouslyRegisteredForGamePadEvents property.  This dependency property

@@ -12,6 +12,7 @@ using Microsoft.Xbox.Samples.Video.Common.Resources;
 using Microsoft.Xbox.Samples.Video.Controls.KinectHelpers;
 using Microsoft.Xbox.Samples.Video.Controls.Managers;
 using Microsoft.Xbox.Samples.Video.Controls.Vui;
+using Localization = Microsoft.Xbox.Samples.Video.Common.Resources.Localization;
 using Microsoft.Xbox.Samples.Video.Services.Legend;
 using Microsoft.Xbox.Samples.Video.Services.Sound;
 
@@ -176,9 +177,9 @@ namespace Microsoft.Xbox.Samples.Video.Controls.GamePad
                 return;
             }
 
-            UserControl userControl = d as UserControl;
+            FrameworkElement element = (d as XboxBehavior).AssociatedObject;
             bool newValue = (bool)e.NewValue;
-            VuiManager.SetIsContinuousListVuiEnabled(userControl, newValue);
+            VuiManager.SetIsContinuousListVuiEnabled(element, newValue);
         }
 
         [System.ComponentModel.Category("VUI - Voice User Interface")]
@@ -207,9 +208,9 @@ namespace Microsoft.Xbox.Samples.Video.Controls.GamePad
                 return;
             }
 
-            UserControl userControl = d as UserControl;
+            FrameworkElement element = (d as XboxBehavior).AssociatedObject;
             bool newValue = (bool)e.NewValue;
-            VuiManager.SetIsPivotVuiEnabled(userControl, newValue);
+            VuiManager.SetIsPivotVuiEnabled(element, newValue);
         }
 
         [System.ComponentModel.Category("Focus Management")]

@@ -6,11 +6,9 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
-using System.Windows.Automation;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Documents;
-using System.Windows.Ink;
 using System.Windows.Input;
 using System.Windows.Media.Animation;
 using System.Globalization;
@@ -149,7 +147,7 @@ namespace Microsoft.Xbox.Samples.Video.Controls.GridLayout
                 if (this.ContainsFocus() 
                     && contentControls.Any())
                 {
-                    contentControls[focusIndex].FocusOn();
+                    GamePadFocusManager.FocusOn(contentControls[focusIndex]);
                 }
             });
         }

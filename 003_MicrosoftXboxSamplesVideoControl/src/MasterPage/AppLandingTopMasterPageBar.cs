@@ -317,15 +317,11 @@ namespace Microsoft.Xbox.Samples.Video.Controls.MasterPage
         #endregion
 
         #region GamerImage2Visibility
-        /// <summary>
-        /// Metadata default is null for a value type; the visibility is only meaningful after
-        /// SetGamerImage has run for that slot.
-        /// </summary>
         public static readonly DependencyProperty GamerImage2VisibilityProperty = DependencyProperty.Register(
             "GamerImage2Visibility",
             typeof(Visibility),
             typeof(AppLandingTopMasterPageBar),
-            new PropertyMetadata(null));
+            new PropertyMetadata(Visibility.Collapsed));
         #endregion
 
         #region GamerImage3Visibility
@@ -333,7 +329,7 @@ namespace Microsoft.Xbox.Samples.Video.Controls.MasterPage
             "GamerImage3Visibility",
             typeof(Visibility),
             typeof(AppLandingTopMasterPageBar),
-            new PropertyMetadata(null));
+            new PropertyMetadata(Visibility.Collapsed));
         #endregion
 
         #region GamerImage1Visibility
@@ -341,7 +337,7 @@ namespace Microsoft.Xbox.Samples.Video.Controls.MasterPage
             "GamerImage1Visibility",
             typeof(Visibility),
             typeof(AppLandingTopMasterPageBar),
-            new PropertyMetadata(null));
+            new PropertyMetadata(Visibility.Collapsed));
         #endregion
 
         #endregion

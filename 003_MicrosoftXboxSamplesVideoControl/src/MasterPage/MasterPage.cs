@@ -8,8 +8,6 @@ using Microsoft.Xbox.Samples.Video.Controls.GamePad;
 using Microsoft.Xbox.Samples.Video.Services;
 using Microsoft.Xbox.Samples.Video.Services.Messages;
 using Microsoft.Xbox.Samples.Video.Controls.EllipsisTextBlock;
-using Microsoft.Xbox.Samples.Video.Controls.Utilities;
-using Microsoft.Xbox.Samples.Video.Controls.Navigation;
 using Microsoft.Xbox.Samples.Video.Common.Resources;
 
 namespace Microsoft.Xbox.Samples.Video.Controls.MasterPage

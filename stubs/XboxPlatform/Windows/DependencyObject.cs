@@ -33,9 +33,13 @@ namespace System.Windows
             this.DefaultValue = defaultValue;
         }
 
+        /// <summary>
+        /// Without a default value the property's type gives it (false, 0, null).
+        /// </summary>
         public PropertyMetadata(PropertyChangedCallback propertyChangedCallback)
         {
             this.PropertyChangedCallback = propertyChangedCallback;
+            this.UsesTypeDefault = true;
         }
 
         public PropertyMetadata(object defaultValue, PropertyChangedCallback propertyChangedCallback)
@@ -47,6 +51,8 @@ namespace System.Windows
         public object DefaultValue { get; private set; }
 
         public PropertyChangedCallback PropertyChangedCallback { get; private set; }
+
+        internal bool UsesTypeDefault { get; private set; }
     }
 
     public sealed class DependencyProperty
@@ -93,7 +99,7 @@ namespace System.Windows
 
         internal object GetDefaultValue()
         {
-            if (this.Metadata != null)
+            if (this.Metadata != null && !this.Metadata.UsesTypeDefault)
             {
                 return this.Metadata.DefaultValue;
             }

@@ -1,5 +1,6 @@
 // Stands in for the console's XAML runtime and console SDK input: keys, the focus manager and
-// the gamepad events that the shell raises on the focused element.
+// the gamepad events that the shell raises on the focused element (in System.Windows, where the
+// project's code finds them).
 namespace System.Windows.Input
 {
     public enum Key
@@ -84,11 +85,8 @@ namespace System.Windows.Input
     }
 }
 
-namespace Microsoft.Xbox.Input
+namespace System.Windows
 {
-    using System;
-    using System.Windows;
-
     public enum GamePadButton
     {
         A,

@@ -239,11 +239,14 @@ namespace System.Windows.Media
 
 namespace System.Windows.Media.Imaging
 {
+    [Flags]
     public enum BitmapCreateOptions
     {
-        None,
-        DelayCreation,
-        IgnoreImageCache
+        None = 0,
+        DelayCreation = 1,
+        IgnoreImageCache = 2,
+        IgnoreColorProfile = 4,
+        BackgroundCreation = 8
     }
 
     public abstract class BitmapSource : ImageSource

@@ -229,6 +229,7 @@ namespace System.Windows
     {
     }
 
+    [ContentProperty("Setters")]
     public class Style : DependencyObject
     {
         private readonly SetterBaseCollection setters = new SetterBaseCollection();
@@ -338,6 +339,7 @@ namespace System.Windows
         public string Path { get; private set; }
     }
 
+    [ContentProperty("Storyboard")]
     public sealed class VisualState : DependencyObject
     {
         public string Name { get; set; }
@@ -365,6 +367,7 @@ namespace System.Windows
         public Control Control { get; internal set; }
     }
 
+    [ContentProperty("States")]
     public sealed class VisualStateGroup : DependencyObject
     {
         private readonly List<VisualState> states = new List<VisualState>();

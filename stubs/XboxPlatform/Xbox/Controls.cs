@@ -1,5 +1,5 @@
-// Stands in for the console SDK's controls library (Microsoft.Xbox.Controls): its culture, the
-// pivot, the rune and the voice bar. Nothing is drawn.
+// Stands in for the console SDK's controls library (Microsoft.Xbox.Controls): its culture and
+// the voice bar (the pivot, list, timeline and rune have files of their own). Nothing is drawn.
 using System;
 using System.Globalization;
 using System.Windows;
@@ -42,33 +42,6 @@ namespace Microsoft.Xbox.Controls
                     CultureChanged(null, new CultureChangedEventArgs(value));
                 }
             }
-        }
-    }
-
-    public class PivotItem : ContentControl
-    {
-        public static readonly DependencyProperty HeaderProperty =
-            DependencyProperty.Register("Header", typeof(object), typeof(PivotItem), new PropertyMetadata(null));
-
-        public object Header
-        {
-            get { return this.GetValue(HeaderProperty); }
-            set { this.SetValue(HeaderProperty, value); }
-        }
-    }
-
-    /// <summary>
-    /// A text field for short entries with a text shown while empty.
-    /// </summary>
-    public class Rune : Control
-    {
-        public static readonly DependencyProperty EmptyTextStringProperty =
-            DependencyProperty.Register("EmptyTextString", typeof(string), typeof(Rune), new PropertyMetadata(string.Empty));
-
-        public string EmptyTextString
-        {
-            get { return (string)this.GetValue(EmptyTextStringProperty); }
-            set { this.SetValue(EmptyTextStringProperty, value); }
         }
     }
 

@@ -5,7 +5,6 @@ using System.Windows.Documents;
 using System.Windows.Input;
 using System.Windows.Markup;
 using System.Windows.Media;
-using Microsoft.Xbox.Input;
 
 namespace System.Windows.Controls
 {
@@ -125,9 +124,10 @@ namespace System.Windows.Controls
         /// </summary>
         internal override Size MeasureText()
         {
-            var lines = (this.Text ?? string.Empty).Split('\n');
+            var text = this.Text ?? string.Empty;
+            var lines = text.Split('\n');
             var longest = lines.Max(l => l.Length);
-            return new Size(longest * this.FontSize / 2, this.Text.Length == 0 ? 0 : lines.Length * this.FontSize);
+            return new Size(longest * this.FontSize / 2, text.Length == 0 ? 0 : lines.Length * this.FontSize);
         }
 
         protected override Size MeasureOverride(Size availableSize)
@@ -539,6 +539,17 @@ namespace System.Windows.Shapes
     }
 
     public sealed class Ellipse : Shape
+    {
+    }
+}
+
+namespace System.Windows.Controls
+{
+    /// <summary>
+    /// A content control that would animate from the old content to the new; here the new content
+    /// is shown at once.
+    /// </summary>
+    public class TransitioningContentControl : ContentControl
     {
     }
 }

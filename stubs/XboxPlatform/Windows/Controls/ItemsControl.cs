@@ -18,6 +18,21 @@ namespace System.Windows.Controls
     {
     }
 
+    public delegate void SelectionChangedEventHandler(object sender, SelectionChangedEventArgs e);
+
+    public class SelectionChangedEventArgs : RoutedEventArgs
+    {
+        public SelectionChangedEventArgs(IList removedItems, IList addedItems)
+        {
+            this.RemovedItems = removedItems;
+            this.AddedItems = addedItems;
+        }
+
+        public IList AddedItems { get; private set; }
+
+        public IList RemovedItems { get; private set; }
+    }
+
     public sealed class ItemContainerGenerator
     {
         private readonly ItemsControl owner;
@@ -82,7 +97,7 @@ namespace System.Windows.Controls
                 if (this.ItemsSource == null)
                 {
                     this.OnItemsChanged(e);
-                    this.Regenerate();
+                    this.Regenerate(e);
                 }
             };
         }
@@ -228,6 +243,36 @@ namespace System.Windows.Controls
             }
         }
 
+        /// <summary>
+        /// Items added at the end get their containers alone; any other change rebuilds them all.
+        /// </summary>
+        private void Regenerate(NotifyCollectionChangedEventArgs e)
+        {
+            var list = this.ItemList;
+            if (this.itemsHost == null || e.Action != NotifyCollectionChangedAction.Add || e.NewStartingIndex != this.containers.Count || list.Count != this.containers.Count + e.NewItems.Count)
+            {
+                this.Regenerate();
+                return;
+            }
+
+            foreach (var item in e.NewItems)
+            {
+                this.AddContainer(item);
+            }
+        }
+
+        private void AddContainer(object item)
+        {
+            var container = this.IsItemItsOwnContainerOverride(item) ? (DependencyObject)item : this.GetContainerForItemOverride();
+            this.containers.Add(container);
+            this.PrepareContainerForItemOverride(container, item);
+            var element = container as UIElement;
+            if (element != null)
+            {
+                this.itemsHost.Children.Add(element);
+            }
+        }
+
         internal void Regenerate()
         {
             if (this.itemsHost == null)
@@ -245,21 +290,14 @@ namespace System.Windows.Controls
             this.containers.Clear();
             foreach (var item in list)
             {
-                var container = this.IsItemItsOwnContainerOverride(item) ? (DependencyObject)item : this.GetContainerForItemOverride();
-                this.containers.Add(container);
-                this.PrepareContainerForItemOverride(container, item);
-                var element = container as UIElement;
-                if (element != null)
-                {
-                    this.itemsHost.Children.Add(element);
-                }
+                this.AddContainer(item);
             }
         }
 
         private void OnSourceCollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
             this.OnItemsChanged(e);
-            this.Regenerate();
+            this.Regenerate(e);
         }
 
         private static void OnItemsSourceChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
