@@ -2,7 +2,7 @@
 // of its playlist; the plugin fetches the HLS master playlist at the item's URI, lists its variants
 // as the available bitrates (after "Auto", bitrate 0), fetches the media playlist of the variant
 // chosen and reports it playing. Setting SelectedBitrate switches the variant. Nothing is decoded;
-// a failed fetch raises MediaFailed.
+// a failed fetch raises MediaFailed. XBOXAPP_SERVICE_BASE points the fetches at this machine.
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -396,7 +396,8 @@ namespace Microsoft.SilverlightMediaFramework.Plugins.HLS
         }
 
         /// <summary>
-        /// Fetches the URI given off the UI thread and answers on it.
+        /// Fetches the URI off the UI thread and answers on it. Like the app's requests, it goes to
+        /// the scheme and host that XBOXAPP_SERVICE_BASE names when that is set.
         /// </summary>
         private static void Fetch(Uri uri, Action<string> done, Action<Exception> failed)
         {
@@ -404,6 +405,13 @@ namespace Microsoft.SilverlightMediaFramework.Plugins.HLS
             Action<Exception> fail = exception => dispatcher.BeginInvoke(new Action(() => failed(exception)));
             try
             {
+                var serviceBase = Environment.GetEnvironmentVariable("XBOXAPP_SERVICE_BASE");
+                if (!string.IsNullOrEmpty(serviceBase) && uri.IsAbsoluteUri)
+                {
+                    var target = new Uri(serviceBase);
+                    uri = new UriBuilder(uri) { Scheme = target.Scheme, Host = target.Host, Port = target.Port }.Uri;
+                }
+
                 var request = WebRequest.Create(uri);
                 request.BeginGetResponse(ar =>
                 {

@@ -522,6 +522,8 @@ namespace System.Windows
 
         private ResourceDictionary resources;
         private Dictionary<string, object> nameScope;
+        private Size reportedSize;
+        private bool sizeChangedQueued;
 
         static FrameworkElement()
         {
@@ -779,13 +781,27 @@ namespace System.Windows
             return this.MeasureOverride(availableSize);
         }
 
+        /// <summary>
+        /// SizeChanged comes after the layout pass, on the dispatcher, once for the sizes the
+        /// element went through, and only when its size differs from the one last reported.
+        /// </summary>
         internal override Size ArrangeCore(Size finalSize)
         {
-            var previous = this.RenderSize;
             var size = this.ArrangeOverride(finalSize);
-            if (this.SizeChanged != null && (previous.Width != size.Width || previous.Height != size.Height))
+            if (this.SizeChanged != null && !this.sizeChangedQueued && (this.reportedSize.Width != size.Width || this.reportedSize.Height != size.Height))
             {
-                this.SizeChanged(this, new SizeChangedEventArgs(previous, size) { OriginalSource = this });
+                this.sizeChangedQueued = true;
+                this.Dispatcher.BeginInvoke(new Action(() =>
+                {
+                    this.sizeChangedQueued = false;
+                    var previous = this.reportedSize;
+                    var now = this.RenderSize;
+                    if (this.SizeChanged != null && (previous.Width != now.Width || previous.Height != now.Height))
+                    {
+                        this.reportedSize = now;
+                        this.SizeChanged(this, new SizeChangedEventArgs(previous, now) { OriginalSource = this });
+                    }
+                }));
             }
 
             if (this.LayoutUpdated != null)

@@ -1,5 +1,5 @@
 // Stands in for the console SDK's timeline: a position within a duration, with markers. Left and
-// right on the focused timeline scrub it (to the nearer of the next snappable marker and a
+// right on the focused timeline scrub it (to the next snappable marker that way, else by a
 // twentieth of the duration); A ends the scrubbing. Nothing is drawn.
 using System;
 using System.Collections.Generic;
@@ -173,10 +173,9 @@ namespace Microsoft.Xbox.Controls
         {
             var position = this.Position;
             var snaps = (this.Markers ?? new NuiTimelineMarker[0]).Where(m => m.IsSnappable).Select(m => m.Time);
-            var marker = forward ? snaps.Where(t => t > position).DefaultIfEmpty(TimeSpan.MaxValue).Min() : snaps.Where(t => t < position).DefaultIfEmpty(TimeSpan.MinValue).Max();
+            var marker = forward ? snaps.Where(t => t > position).OrderBy(t => t) : snaps.Where(t => t < position).OrderByDescending(t => t);
             var step = TimeSpan.FromTicks(this.Duration.Ticks / 20);
-            var stepped = forward ? position + step : position - step;
-            var next = forward ? (marker < stepped ? marker : stepped) : (marker > stepped ? marker : stepped);
+            var next = marker.Any() ? marker.First() : forward ? position + step : position - step;
             return next < TimeSpan.Zero ? TimeSpan.Zero : next > this.Duration ? this.Duration : next;
         }
     }

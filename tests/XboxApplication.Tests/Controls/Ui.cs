@@ -5,7 +5,9 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
+using System.Windows.Markup;
 using Microsoft.Xbox.Samples.Video.Common.Helpers;
+using XboxPlatform;
 
 namespace XboxApplication.Tests.Controls
 {
@@ -23,6 +25,7 @@ namespace XboxApplication.Tests.Controls
                 new Application();
             }
 
+            Deployment.Current.Dispatcher.AttachToCurrentThread();
             Application.Current.RootVisual = root;
             Pump();
             return root;
@@ -47,26 +50,25 @@ namespace XboxApplication.Tests.Controls
             }
         }
 
-        /// <summary>
-        /// A direction raises its key, then every button raises its gamepad event, on the focused
-        /// element.
-        /// </summary>
         public static void Press(GamePadButton button)
         {
-            var focused = (UIElement)FocusManager.GetFocusedElement();
-            var key = button == GamePadButton.Up ? Key.Up : button == GamePadButton.Down ? Key.Down : button == GamePadButton.Left ? Key.Left : button == GamePadButton.Right ? Key.Right : Key.None;
-            var keyArgs = new KeyEventArgs(key);
-            if (key != Key.None)
-            {
-                focused.RaiseKey(keyArgs, true);
-            }
-
-            if (!keyArgs.Handled)
-            {
-                focused.RaiseGamePadButton(new GamePadButtonEventArgs(button), true);
-            }
-
+            ConsoleInput.PressButton(button);
             Pump();
+        }
+
+        public static DataTemplate Template(string xaml)
+        {
+            return (DataTemplate)XamlReader.Load("<DataTemplate xmlns='http://schemas.microsoft.com/winfx/2006/xaml/presentation'>" + xaml + "</DataTemplate>");
+        }
+
+        /// <summary>
+        /// The current state of a group in the control's template.
+        /// </summary>
+        public static string State(Control control, string group)
+        {
+            var root = (FrameworkElement)System.Windows.Media.VisualTreeHelper.GetChild(control, 0);
+            var state = VisualStateManager.GetVisualStateGroups(root).OfType<VisualStateGroup>().Single(g => g.Name == group).CurrentState;
+            return state == null ? null : state.Name;
         }
 
         public static T Find<T>(DependencyObject root, Func<T, bool> match = null)
@@ -75,11 +77,14 @@ namespace XboxApplication.Tests.Controls
             return root.FindChildrenOfType<T>().First(match ?? (t => true));
         }
 
+        /// <summary>
+        /// The texts of the focused element.
+        /// </summary>
         public static string Focused
         {
             get
             {
-                var element = FocusManager.GetFocusedElement() as ContentControl;
+                var element = FocusManager.GetFocusedElement() as UIElement;
                 return element == null ? null : string.Join(" ", Texts(element));
             }
         }

@@ -52,9 +52,12 @@ namespace System.Windows.Controls
             this.Inlines = new InlineCollection(this);
         }
 
+        /// <summary>
+        /// Never null: a null set or bound reads as empty.
+        /// </summary>
         public string Text
         {
-            get { return (string)this.GetValue(TextProperty); }
+            get { return (string)this.GetValue(TextProperty) ?? string.Empty; }
             set { this.SetValue(TextProperty, value ?? string.Empty); }
         }
 
@@ -153,9 +156,12 @@ namespace System.Windows.Controls
         public static readonly DependencyProperty TextWrappingProperty =
             DependencyProperty.Register("TextWrapping", typeof(TextWrapping), typeof(TextBox), new PropertyMetadata(TextWrapping.NoWrap));
 
+        /// <summary>
+        /// Never null: a null set or bound reads as empty.
+        /// </summary>
         public string Text
         {
-            get { return (string)this.GetValue(TextProperty); }
+            get { return (string)this.GetValue(TextProperty) ?? string.Empty; }
             set { this.SetValue(TextProperty, value ?? string.Empty); }
         }
 

@@ -88,13 +88,14 @@ namespace System.Windows.Controls
         private readonly List<DependencyObject> containers = new List<DependencyObject>();
         private INotifyCollectionChanged observedSource;
         private Panel itemsHost;
+        private bool syncingItems;
 
         public ItemsControl()
         {
             this.ItemContainerGenerator = new ItemContainerGenerator(this);
             this.items.CollectionChanged += (s, e) =>
             {
-                if (this.ItemsSource == null)
+                if (this.ItemsSource == null && !this.syncingItems)
                 {
                     this.OnItemsChanged(e);
                     this.Regenerate(e);
@@ -132,6 +133,9 @@ namespace System.Windows.Controls
             set { this.SetValue(DisplayMemberPathProperty, value); }
         }
 
+        /// <summary>
+        /// The items; with ItemsSource set, a copy of the source's that follows it.
+        /// </summary>
         public ItemCollection Items
         {
             get { return this.items; }
@@ -296,8 +300,26 @@ namespace System.Windows.Controls
 
         private void OnSourceCollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
+            this.SyncItems();
             this.OnItemsChanged(e);
             this.Regenerate(e);
+        }
+
+        private void SyncItems()
+        {
+            this.syncingItems = true;
+            try
+            {
+                this.items.Clear();
+                foreach (var item in this.ItemsSource ?? new object[0])
+                {
+                    this.items.Add(item);
+                }
+            }
+            finally
+            {
+                this.syncingItems = false;
+            }
         }
 
         private static void OnItemsSourceChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
@@ -314,6 +336,7 @@ namespace System.Windows.Controls
                 control.observedSource.CollectionChanged += control.OnSourceCollectionChanged;
             }
 
+            control.SyncItems();
             control.OnItemsChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset));
             control.Regenerate();
         }
