@@ -309,6 +309,14 @@ namespace System.Windows.Media.Imaging
         {
         }
 
+        /// <summary>
+        /// A bitmap of the element's size; nothing is drawn, so its pixels stay blank.
+        /// </summary>
+        public WriteableBitmap(UIElement element, Transform transform)
+            : this((int)((FrameworkElement)element).ActualWidth, (int)((FrameworkElement)element).ActualHeight)
+        {
+        }
+
         public int[] Pixels { get; private set; }
 
         public void Invalidate()

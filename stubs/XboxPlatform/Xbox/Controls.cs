@@ -1,5 +1,5 @@
-// Stands in for the console SDK's controls library (Microsoft.Xbox.Controls): its culture and
-// the voice bar (the pivot, list, timeline and rune have files of their own). Nothing is drawn.
+// Stands in for the console SDK's controls library (Microsoft.Xbox.Controls): its culture (the
+// pivot, list, timeline and rune have files of their own; the voice bar is in Vui.cs).
 using System;
 using System.Globalization;
 using System.Windows;
@@ -42,19 +42,6 @@ namespace Microsoft.Xbox.Controls
                     CultureChanged(null, new CultureChangedEventArgs(value));
                 }
             }
-        }
-    }
-
-    /// <summary>
-    /// The voice bar that lists the commands the user can say.
-    /// </summary>
-    public class VuiBar : Control
-    {
-        private static readonly VuiBar current = new VuiBar();
-
-        public static VuiBar Current
-        {
-            get { return current; }
         }
     }
 }
