@@ -317,11 +317,15 @@ namespace Microsoft.Xbox.Samples.Video.Controls.MasterPage
         #endregion
 
         #region GamerImage2Visibility
+        /// <summary>
+        /// Metadata default is null for a value type; the visibility is only meaningful after
+        /// SetGamerImage has run for that slot.
+        /// </summary>
         public static readonly DependencyProperty GamerImage2VisibilityProperty = DependencyProperty.Register(
             "GamerImage2Visibility",
             typeof(Visibility),
             typeof(AppLandingTopMasterPageBar),
-            new PropertyMetadata(Visibility.Collapsed));
+            new PropertyMetadata(null));
         #endregion
 
         #region GamerImage3Visibility
@@ -329,7 +333,7 @@ namespace Microsoft.Xbox.Samples.Video.Controls.MasterPage
             "GamerImage3Visibility",
             typeof(Visibility),
             typeof(AppLandingTopMasterPageBar),
-            new PropertyMetadata(Visibility.Collapsed));
+            new PropertyMetadata(null));
         #endregion
 
         #region GamerImage1Visibility
@@ -337,7 +341,7 @@ namespace Microsoft.Xbox.Samples.Video.Controls.MasterPage
             "GamerImage1Visibility",
             typeof(Visibility),
             typeof(AppLandingTopMasterPageBar),
-            new PropertyMetadata(Visibility.Collapsed));
+            new PropertyMetadata(null));
         #endregion
 
         #endregion

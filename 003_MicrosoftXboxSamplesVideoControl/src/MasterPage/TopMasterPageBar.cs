@@ -4,6 +4,7 @@ using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using Microsoft.Xbox.Input;
+using InputModality = Microsoft.Xbox.Input.InputModality;
 using Microsoft.Xbox.Samples.Video.Common.Helpers;
 using Microsoft.Xbox.Samples.Video.Controls.GamePad;
 

@@ -4,6 +4,7 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using GalaSoft.MvvmLight.Messaging;
 using Microsoft.Xbox.Input;
+using InputModality = Microsoft.Xbox.Input.InputModality;
 using Microsoft.Xbox.Samples.Video.Common.Helpers;
 using Microsoft.Xbox.Samples.Video.Controls.GamePad;
 using Microsoft.Xbox.Samples.Video.Services.Messages;

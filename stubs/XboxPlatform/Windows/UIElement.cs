@@ -222,11 +222,6 @@ namespace System.Windows
 
             this.IsLive = true;
             this.OnGoingLive();
-            foreach (var child in this.visualChildren.ToArray())
-            {
-                child.GoLive();
-            }
-
             this.loadedRaised = false;
             this.Dispatcher.BeginInvoke(new Action(() =>
             {
@@ -236,6 +231,12 @@ namespace System.Windows
                     this.OnLoaded();
                 }
             }));
+
+            // Loaded is raised on the parent before its children.
+            foreach (var child in this.visualChildren.ToArray())
+            {
+                child.GoLive();
+            }
         }
 
         internal void LeaveLive()

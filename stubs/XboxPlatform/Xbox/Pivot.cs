@@ -1,5 +1,6 @@
 // Stands in for the console SDK's pivot: a row of pages of which the selected one is shown; the
-// shoulder buttons move to the next or previous page. Nothing is drawn.
+// shoulder buttons move to the next or previous page, and an item's voice command selects it.
+// Nothing is drawn.
 using System.Collections;
 using System.Windows;
 using System.Windows.Controls;
@@ -16,6 +17,11 @@ namespace Microsoft.Xbox.Controls
             get { return this.GetValue(HeaderProperty); }
             set { this.SetValue(HeaderProperty, value); }
         }
+
+        /// <summary>
+        /// The voice command that selects this item.
+        /// </summary>
+        public VuiCommand VuiCommand { get; set; }
     }
 
     public class Pivot : ItemsControl

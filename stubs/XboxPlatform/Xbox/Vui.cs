@@ -1,10 +1,12 @@
 // Stands in for the console SDK's voice bar: the commands the user can say, the grammars that
 // turn a heard phrase into a command's semantic value, and recognition. A phrase that the shell
-// stand-in says (XboxPlatform.ConsoleShell.Say) runs the command on the bar with that value.
+// stand-in says (XboxPlatform.ConsoleShell.Say) runs the command on the bar with that value, else
+// clicks the shown button whose command has it, or selects the pivot item that has it.
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
+using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 
@@ -13,7 +15,9 @@ namespace Microsoft.Xbox.Controls
     public enum VuiPersistence
     {
         Local,
-        Transient
+        Transient,
+        AlwaysInactiveDuringSuppression,
+        RemainsEnabledDuringSuppression
     }
 
     public class VuiCommandExecutedEventArgs : EventArgs
@@ -28,9 +32,21 @@ namespace Microsoft.Xbox.Controls
 
     /// <summary>
     /// A command on the voice bar; two commands with the same semantic value are the same command.
+    /// As a button's command it runs its target command.
     /// </summary>
-    public class VuiCommand
+    public class VuiCommand : ICommand
     {
+        public VuiCommand()
+        {
+            this.IsEnabled = true;
+        }
+
+        public event EventHandler CanExecuteChanged;
+
+        public bool IsEnabled { get; set; }
+
+        public bool IsDisambiguationEnabled { get; set; }
+
         public string SemanticValue { get; set; }
 
         public string DisplayText { get; set; }
@@ -52,17 +68,27 @@ namespace Microsoft.Xbox.Controls
             return this.SemanticValue == null ? 0 : this.SemanticValue.ToUpperInvariant().GetHashCode();
         }
 
-        internal void Execute()
+        public bool CanExecute(object parameter)
+        {
+            return this.IsEnabled;
+        }
+
+        public void Execute(object parameter)
         {
             if (this.Executed != null)
             {
                 this.Executed(this, new VuiCommandExecutedEventArgs(this.SemanticValue));
             }
 
-            if (this.TargetCommand != null && this.TargetCommand.CanExecute(null))
+            if (this.TargetCommand != null && this.TargetCommand.CanExecute(parameter))
             {
-                this.TargetCommand.Execute(null);
+                this.TargetCommand.Execute(parameter);
             }
+        }
+
+        internal void Execute()
+        {
+            this.Execute(null);
         }
     }
 
@@ -71,7 +97,29 @@ namespace Microsoft.Xbox.Controls
     /// </summary>
     public static class VuiCommands
     {
-        public static readonly VuiCommand GoBack = new VuiCommand { SemanticValue = "Go back", DisplayText = "Go back" };
+        private static readonly VuiCommand goBack = new VuiCommand { SemanticValue = "Go back", DisplayText = "Go back" };
+        private static readonly VuiCommand previous = new VuiCommand { SemanticValue = "Previous", DisplayText = "Previous" };
+        private static readonly VuiCommand next = new VuiCommand { SemanticValue = "Next", DisplayText = "Next" };
+
+        public static VuiCommand GoBack
+        {
+            get { return goBack; }
+        }
+
+        public static VuiCommand Previous
+        {
+            get { return previous; }
+        }
+
+        public static VuiCommand Next
+        {
+            get { return next; }
+        }
+
+        internal static IEnumerable<VuiCommand> All
+        {
+            get { return new[] { goBack, previous, next }; }
+        }
     }
 
     /// <summary>
@@ -117,6 +165,11 @@ namespace Microsoft.Xbox.Controls
 
         public bool IsRecognitionStarted { get; private set; }
 
+        /// <summary>
+        /// No listening session is ever open here.
+        /// </summary>
+        public bool IsActiveListening { get; private set; }
+
         public void LoadGrammar(VuiGrammar grammar)
         {
             this.grammars.Add(grammar);
@@ -151,7 +204,8 @@ namespace Microsoft.Xbox.Controls
             string semanticValue = null;
             if (!this.grammars.Any(g => g.TryRecognize(phrase, out semanticValue)))
             {
-                semanticValue = string.Equals(phrase, VuiCommands.GoBack.SemanticValue, StringComparison.OrdinalIgnoreCase) ? VuiCommands.GoBack.SemanticValue : null;
+                var builtIn = VuiCommands.All.FirstOrDefault(c => string.Equals(phrase, c.SemanticValue, StringComparison.OrdinalIgnoreCase));
+                semanticValue = builtIn == null ? null : builtIn.SemanticValue;
             }
 
             var command = this.PrimaryCommands.Concat(this.SecondaryCommands).FirstOrDefault(c => string.Equals(c.SemanticValue, semanticValue, StringComparison.OrdinalIgnoreCase));
@@ -159,6 +213,43 @@ namespace Microsoft.Xbox.Controls
             {
                 command.Execute();
             }
+            else if (semanticValue != null && Application.Current != null)
+            {
+                RunShown(Application.Current.RootVisual, semanticValue);
+            }
+        }
+
+        /// <summary>
+        /// Clicks the first shown, enabled button whose command has the value, or selects the
+        /// first shown pivot item that has it; true when one did.
+        /// </summary>
+        private static bool RunShown(UIElement element, string semanticValue)
+        {
+            if (element == null || element.Visibility != Visibility.Visible)
+            {
+                return false;
+            }
+
+            var button = element as Button;
+            var pivotItem = element as PivotItem;
+            var command = button != null ? button.Command as VuiCommand : pivotItem != null ? pivotItem.VuiCommand : null;
+            if (command != null && string.Equals(command.SemanticValue, semanticValue, StringComparison.Ordinal))
+            {
+                if (button != null && button.IsEnabled)
+                {
+                    button.RaiseClick();
+                    return true;
+                }
+
+                var pivot = ItemsControl.ItemsControlFromItemContainer(pivotItem) as Pivot;
+                if (pivot != null)
+                {
+                    pivot.SelectedIndex = pivot.ItemContainerGenerator.IndexFromContainer(pivotItem);
+                    return true;
+                }
+            }
+
+            return element.VisualChildren.ToArray().Any(child => RunShown(child, semanticValue));
         }
     }
 }

@@ -7,6 +7,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Markup;
 using Microsoft.Xbox.Samples.Video.Common.Helpers;
+using Microsoft.Xbox.Samples.Video.Common.InversionOfControl;
 using XboxPlatform;
 
 namespace XboxApplication.Tests.Controls
@@ -17,15 +18,24 @@ namespace XboxApplication.Tests.Controls
     /// </summary>
     internal static class Ui
     {
-        public static T Show<T>(T root)
-            where T : UIElement
+        /// <summary>
+        /// An application (controls read its host), a container ready for use and a fresh
+        /// dispatcher on this thread.
+        /// </summary>
+        public static void Prepare()
         {
             if (Application.Current == null)
             {
                 new Application();
             }
 
+            IoC.DeclareReady();
             Deployment.Current.Dispatcher.AttachToCurrentThread();
+        }
+
+        public static T Show<T>(T root)
+            where T : UIElement
+        {
             Application.Current.RootVisual = root;
             Pump();
             return root;

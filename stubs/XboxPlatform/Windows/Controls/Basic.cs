@@ -377,6 +377,14 @@ namespace System.Windows.Controls.Primitives
         public event RoutedEventHandler Click;
 
         /// <summary>
+        /// Clicks the button as a voice command does.
+        /// </summary>
+        internal void RaiseClick()
+        {
+            this.OnClick();
+        }
+
+        /// <summary>
         /// Raises Click, then runs the command when it can execute.
         /// </summary>
         protected virtual void OnClick()
