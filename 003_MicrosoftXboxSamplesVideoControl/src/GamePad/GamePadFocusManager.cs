@@ -4,7 +4,6 @@ namespace Microsoft.Xbox.Samples.Video.Controls.GamePad
     using System.Collections.Generic;
     using System.Linq;
     using System.Windows;
-    using System.Windows.Automation.Peers;
     using System.Windows.Controls;
     using System.Windows.Controls.Primitives;
     using System.Windows.Input;

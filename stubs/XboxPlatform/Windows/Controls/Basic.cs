@@ -5,7 +5,6 @@ using System.Windows.Documents;
 using System.Windows.Input;
 using System.Windows.Markup;
 using System.Windows.Media;
-using Microsoft.Xbox.Input;
 
 namespace System.Windows.Controls
 {
@@ -53,9 +52,12 @@ namespace System.Windows.Controls
             this.Inlines = new InlineCollection(this);
         }
 
+        /// <summary>
+        /// Never null: a null set or bound reads as empty.
+        /// </summary>
         public string Text
         {
-            get { return (string)this.GetValue(TextProperty); }
+            get { return (string)this.GetValue(TextProperty) ?? string.Empty; }
             set { this.SetValue(TextProperty, value ?? string.Empty); }
         }
 
@@ -125,9 +127,10 @@ namespace System.Windows.Controls
         /// </summary>
         internal override Size MeasureText()
         {
-            var lines = (this.Text ?? string.Empty).Split('\n');
+            var text = this.Text ?? string.Empty;
+            var lines = text.Split('\n');
             var longest = lines.Max(l => l.Length);
-            return new Size(longest * this.FontSize / 2, this.Text.Length == 0 ? 0 : lines.Length * this.FontSize);
+            return new Size(longest * this.FontSize / 2, text.Length == 0 ? 0 : lines.Length * this.FontSize);
         }
 
         protected override Size MeasureOverride(Size availableSize)
@@ -153,9 +156,12 @@ namespace System.Windows.Controls
         public static readonly DependencyProperty TextWrappingProperty =
             DependencyProperty.Register("TextWrapping", typeof(TextWrapping), typeof(TextBox), new PropertyMetadata(TextWrapping.NoWrap));
 
+        /// <summary>
+        /// Never null: a null set or bound reads as empty.
+        /// </summary>
         public string Text
         {
-            get { return (string)this.GetValue(TextProperty); }
+            get { return (string)this.GetValue(TextProperty) ?? string.Empty; }
             set { this.SetValue(TextProperty, value ?? string.Empty); }
         }
 
@@ -371,6 +377,14 @@ namespace System.Windows.Controls.Primitives
         public event RoutedEventHandler Click;
 
         /// <summary>
+        /// Clicks the button as a voice command does.
+        /// </summary>
+        internal void RaiseClick()
+        {
+            this.OnClick();
+        }
+
+        /// <summary>
         /// Raises Click, then runs the command when it can execute.
         /// </summary>
         protected virtual void OnClick()
@@ -534,6 +548,17 @@ namespace System.Windows.Shapes
     }
 
     public sealed class Ellipse : Shape
+    {
+    }
+}
+
+namespace System.Windows.Controls
+{
+    /// <summary>
+    /// A content control that would animate from the old content to the new; here the new content
+    /// is shown at once.
+    /// </summary>
+    public class TransitioningContentControl : ContentControl
     {
     }
 }

@@ -18,6 +18,21 @@ namespace System.Windows.Controls
     {
     }
 
+    public delegate void SelectionChangedEventHandler(object sender, SelectionChangedEventArgs e);
+
+    public class SelectionChangedEventArgs : RoutedEventArgs
+    {
+        public SelectionChangedEventArgs(IList removedItems, IList addedItems)
+        {
+            this.RemovedItems = removedItems;
+            this.AddedItems = addedItems;
+        }
+
+        public IList AddedItems { get; private set; }
+
+        public IList RemovedItems { get; private set; }
+    }
+
     public sealed class ItemContainerGenerator
     {
         private readonly ItemsControl owner;
@@ -73,16 +88,17 @@ namespace System.Windows.Controls
         private readonly List<DependencyObject> containers = new List<DependencyObject>();
         private INotifyCollectionChanged observedSource;
         private Panel itemsHost;
+        private bool syncingItems;
 
         public ItemsControl()
         {
             this.ItemContainerGenerator = new ItemContainerGenerator(this);
             this.items.CollectionChanged += (s, e) =>
             {
-                if (this.ItemsSource == null)
+                if (this.ItemsSource == null && !this.syncingItems)
                 {
                     this.OnItemsChanged(e);
-                    this.Regenerate();
+                    this.Regenerate(e);
                 }
             };
         }
@@ -117,6 +133,9 @@ namespace System.Windows.Controls
             set { this.SetValue(DisplayMemberPathProperty, value); }
         }
 
+        /// <summary>
+        /// The items; with ItemsSource set, a copy of the source's that follows it.
+        /// </summary>
         public ItemCollection Items
         {
             get { return this.items; }
@@ -228,6 +247,36 @@ namespace System.Windows.Controls
             }
         }
 
+        /// <summary>
+        /// Items added at the end get their containers alone; any other change rebuilds them all.
+        /// </summary>
+        private void Regenerate(NotifyCollectionChangedEventArgs e)
+        {
+            var list = this.ItemList;
+            if (this.itemsHost == null || e.Action != NotifyCollectionChangedAction.Add || e.NewStartingIndex != this.containers.Count || list.Count != this.containers.Count + e.NewItems.Count)
+            {
+                this.Regenerate();
+                return;
+            }
+
+            foreach (var item in e.NewItems)
+            {
+                this.AddContainer(item);
+            }
+        }
+
+        private void AddContainer(object item)
+        {
+            var container = this.IsItemItsOwnContainerOverride(item) ? (DependencyObject)item : this.GetContainerForItemOverride();
+            this.containers.Add(container);
+            this.PrepareContainerForItemOverride(container, item);
+            var element = container as UIElement;
+            if (element != null)
+            {
+                this.itemsHost.Children.Add(element);
+            }
+        }
+
         internal void Regenerate()
         {
             if (this.itemsHost == null)
@@ -245,21 +294,32 @@ namespace System.Windows.Controls
             this.containers.Clear();
             foreach (var item in list)
             {
-                var container = this.IsItemItsOwnContainerOverride(item) ? (DependencyObject)item : this.GetContainerForItemOverride();
-                this.containers.Add(container);
-                this.PrepareContainerForItemOverride(container, item);
-                var element = container as UIElement;
-                if (element != null)
-                {
-                    this.itemsHost.Children.Add(element);
-                }
+                this.AddContainer(item);
             }
         }
 
         private void OnSourceCollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
+            this.SyncItems();
             this.OnItemsChanged(e);
-            this.Regenerate();
+            this.Regenerate(e);
+        }
+
+        private void SyncItems()
+        {
+            this.syncingItems = true;
+            try
+            {
+                this.items.Clear();
+                foreach (var item in this.ItemsSource ?? new object[0])
+                {
+                    this.items.Add(item);
+                }
+            }
+            finally
+            {
+                this.syncingItems = false;
+            }
         }
 
         private static void OnItemsSourceChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
@@ -276,6 +336,7 @@ namespace System.Windows.Controls
                 control.observedSource.CollectionChanged += control.OnSourceCollectionChanged;
             }
 
+            control.SyncItems();
             control.OnItemsChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset));
             control.Regenerate();
         }

@@ -4,7 +4,6 @@ using System.Windows.Threading;
 using GalaSoft.MvvmLight.Command;
 using GalaSoft.MvvmLight.Messaging;
 using Microsoft.Xbox.Controls;
-using Microsoft.Xbox.Input;
 using Microsoft.Xbox.Samples.Video.Common.DependencyInjection;
 using Microsoft.Xbox.Samples.Video.Common.Helpers;
 using Microsoft.Xbox.Samples.Video.Common.Resources;
