@@ -10,20 +10,27 @@ namespace Microsoft.Advertising
     public class AdException : Exception
     {
     }
-}
 
-namespace Microsoft.Advertising.Ad
-{
     /// <summary>
-    /// The tracking events an ad reports; timeline marker ids name them too.
+    /// An ad as the SDK answers it: its preview and its video.
     /// </summary>
-    public static class Activity
+    public class Ad
     {
-        public const string Impression = "Impression";
-        public const string ClickThrough = "ClickThrough";
-        public const string Start = "Start";
-        public const string Complete = "Complete";
-        public const string UserDismiss = "UserDismiss";
+        public Creative PreviewAd { get; set; }
+
+        public Creative VideoAd { get; set; }
+
+        /// <summary>
+        /// The tracking events an ad reports; timeline marker ids name them too.
+        /// </summary>
+        public static class Activity
+        {
+            public const string Impression = "Impression";
+            public const string ClickThrough = "ClickThrough";
+            public const string Start = "Start";
+            public const string Complete = "Complete";
+            public const string UserDismiss = "UserDismiss";
+        }
     }
 
     /// <summary>
@@ -39,15 +46,5 @@ namespace Microsoft.Advertising.Ad
         public void ReportActivity(string activity)
         {
         }
-    }
-
-    /// <summary>
-    /// An ad as the SDK answers it: its preview and its video.
-    /// </summary>
-    public class Advertisement
-    {
-        public Creative PreviewAd { get; set; }
-
-        public Creative VideoAd { get; set; }
     }
 }

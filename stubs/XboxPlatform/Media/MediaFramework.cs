@@ -17,6 +17,9 @@ using System.Windows.Controls;
 using Microsoft.SilverlightMediaFramework.Core.Media;
 using Microsoft.SilverlightMediaFramework.Plugins.HLS;
 using Microsoft.SilverlightMediaFramework.Plugins.Primitives;
+using Microsoft.SilverlightMediaFramework.Plugins.Primitives.Advertising;
+using Microsoft.SilverlightMediaFramework.Utilities.Metadata;
+using Microsoft.Xbox.Controls;
 
 namespace Microsoft.SilverlightMediaFramework.Plugins.Primitives
 {
@@ -54,6 +57,26 @@ namespace Microsoft.SilverlightMediaFramework.Core.Media
         public event PropertyChangedEventHandler PropertyChanged;
 
         public DeliveryMethods DeliveryMethod { get; set; }
+
+        public string MediaType { get; set; }
+
+        public string MediaAssetId { get; set; }
+
+        /// <summary>
+        /// Where playback starts; null starts at the beginning (a live stream plays live).
+        /// </summary>
+        public TimeSpan? StartPosition { get; set; }
+
+        public System.Windows.Media.LicenseAcquirer LicenseAcquirer { get; set; }
+
+        /// <summary>
+        /// Data for the ad scheduler, which schedules nothing here.
+        /// </summary>
+        public MetadataCollection CustomMetadata { get; set; }
+
+        public System.Windows.Media.Stretch VideoStretchMode { get; set; }
+
+        public List<TimelineMediaMarker> TimelineMarkers { get; set; }
 
         /// <summary>
         /// A new source makes the player open the item again.
@@ -94,13 +117,37 @@ namespace Microsoft.SilverlightMediaFramework.Core
         public static readonly DependencyProperty PlaylistProperty =
             DependencyProperty.Register("Playlist", typeof(ObservableCollection<PlaylistItem>), typeof(SMFPlayer), new PropertyMetadata(null, OnPlaylistChanged));
 
+        private readonly List<VuiCommand> vuiCommands = new List<VuiCommand>();
         private PlaylistItem currentItem;
 
         public SMFPlayer()
         {
             this.MediaPresenterElement = new ContentControl { IsTabStop = false };
             this.AddVisualChild(this.MediaPresenterElement);
+            this.MediaTransport = new MediaTransport();
+            this.AddVisualChild(this.MediaTransport);
+            this.GlobalConfigMetadata = new Dictionary<string, string>();
+            this.TimelineMarkers = new List<TimelineMediaMarker>();
+            this.AvailableCaptionStreams = new List<CaptionStream>();
         }
+
+        /// <summary>
+        /// The player does not retry a failed item on its own.
+        /// </summary>
+        public enum RetryStateEnum
+        {
+            NoRetry
+        }
+
+        public event EventHandler Back;
+
+        public event EventHandler TimelineChanged;
+
+        public event EventHandler<TimelineMarkerReachedInfo> TimelineMarkerReached;
+
+        public event EventHandler<CustomEventArgs<IAdSource>> AdSucceeded;
+
+        public event EventHandler<CustomEventArgs<IAdSource>> AdFailed;
 
         public event EventHandler MediaOpened;
 
@@ -125,6 +172,94 @@ namespace Microsoft.SilverlightMediaFramework.Core
         public MediaPluginState PlayState { get; private set; }
 
         public long PlaybackBitrate { get; private set; }
+
+        /// <summary>
+        /// A live stream has no timeline to move along, so the position stays at its start.
+        /// </summary>
+        public TimeSpan PlaybackPosition { get; private set; }
+
+        public RetryStateEnum RetryState { get; private set; }
+
+        public MediaTransport MediaTransport { get; private set; }
+
+        /// <summary>
+        /// The markers of the item playing.
+        /// </summary>
+        public List<TimelineMediaMarker> TimelineMarkers { get; private set; }
+
+        /// <summary>
+        /// Caption streams of the media; an HLS stream here carries none.
+        /// </summary>
+        public List<CaptionStream> AvailableCaptionStreams { get; private set; }
+
+        public CaptionStream SelectedCaptionStream { get; set; }
+
+        public bool IsScrubbing { get; private set; }
+
+        /// <summary>
+        /// The ad scheduler's settings; with ads off it schedules none, so no ad ever plays.
+        /// </summary>
+        public Dictionary<string, string> GlobalConfigMetadata { get; private set; }
+
+        public TimeSpan? AdInitTimeout { get; set; }
+
+        public TimeSpan? AdStartTimeout { get; set; }
+
+        public TimeSpan? AdStopTimeout { get; set; }
+
+        public FailurePolicyEnum AdFailurePolicy { get; set; }
+
+        public bool IsAdvertising { get; private set; }
+
+        /// <summary>
+        /// Adds the player's voice commands, "Pause" and "Play", to the voice bar.
+        /// </summary>
+        public void AddDefaultVuiBarCommands()
+        {
+            this.RemoveDefaultVuiBarCommands();
+            this.vuiCommands.Add(this.VuiCommand("Pause", MediaPluginState.Playing, MediaPluginState.Paused));
+            this.vuiCommands.Add(this.VuiCommand("Play", MediaPluginState.Paused, MediaPluginState.Playing));
+            foreach (var command in this.vuiCommands)
+            {
+                VuiBar.Current.PrimaryCommands.Add(command);
+            }
+        }
+
+        public void RemoveDefaultVuiBarCommands()
+        {
+            foreach (var command in this.vuiCommands)
+            {
+                VuiBar.Current.PrimaryCommands.Remove(command);
+            }
+
+            this.vuiCommands.Clear();
+        }
+
+        /// <summary>
+        /// B on the player (or on its transport bar) asks the page to leave it.
+        /// </summary>
+        protected override void OnGamePadButtonDown(GamePadButtonEventArgs e)
+        {
+            base.OnGamePadButtonDown(e);
+            if (e.Button == GamePadButton.B && this.Back != null)
+            {
+                e.Handled = true;
+                this.Back(this, EventArgs.Empty);
+            }
+        }
+
+        private VuiCommand VuiCommand(string phrase, MediaPluginState from, MediaPluginState to)
+        {
+            var command = new VuiCommand { SemanticValue = phrase, DisplayText = phrase };
+            command.Executed += (s, e) =>
+            {
+                if (this.PlayState == from)
+                {
+                    this.SetPlayState(to);
+                }
+            };
+            return command;
+        }
 
         public void Stop()
         {
@@ -152,6 +287,13 @@ namespace Microsoft.SilverlightMediaFramework.Core
             if (opened && this.MediaOpened != null)
             {
                 this.MediaOpened(this, EventArgs.Empty);
+            }
+
+            // Once the media opens, the transport bar's first button takes the focus.
+            var button = opened ? this.MediaTransport.TransportBarButtons.FirstOrDefault() : null;
+            if (button != null)
+            {
+                button.Focus();
             }
 
             this.SetPlayState(MediaPluginState.Playing);
@@ -195,6 +337,7 @@ namespace Microsoft.SilverlightMediaFramework.Core
             }
 
             this.currentItem = item;
+            this.TimelineMarkers = item == null || item.TimelineMarkers == null ? new List<TimelineMediaMarker>() : new List<TimelineMediaMarker>(item.TimelineMarkers);
             if (item != null)
             {
                 item.PropertyChanged += this.OnCurrentItemChanged;

@@ -242,9 +242,12 @@ namespace System.Windows.Data
             this.Unsubscribe();
         }
 
+        /// <summary>
+        /// A binding to an explicit source has nothing in the tree to look up again.
+        /// </summary>
         internal override void OnInheritanceChanged()
         {
-            if (!this.UsesDataContext || this.TargetProperty == FrameworkElement.DataContextProperty)
+            if (this.ParentBinding.Source == null && (!this.UsesDataContext || this.TargetProperty == FrameworkElement.DataContextProperty))
             {
                 this.Refresh();
             }

@@ -13,6 +13,16 @@ namespace Microsoft.Xna.Framework.GamerServices
         Supervised
     }
 
+    /// <summary>
+    /// The content types a profile's limits are set for, by their rating type.
+    /// </summary>
+    public enum ContentType
+    {
+        FeatureFilm = 1,
+        Tv = 2,
+        Unrecognized = 4
+    }
+
     public class ContentAccessConfirmationCompletedEventArgs : EventArgs
     {
         internal ContentAccessConfirmationCompletedEventArgs(bool result, object userState)

@@ -204,6 +204,16 @@ namespace Microsoft.Xna.Framework.GamerServices
         public GamerPresence Presence { get; private set; }
 
         /// <summary>
+        /// The most a profile may watch of a content type: a child's limits deny unrated content
+        /// (level 0), everything else is allowed in full (level 255).
+        /// </summary>
+        public ContentRating GetRating(ContentType contentType)
+        {
+            var allowed = !this.profile.IsChild || contentType != ContentType.Unrecognized;
+            return new ContentRating((int)contentType, 0, allowed ? 255 : 0);
+        }
+
+        /// <summary>
         /// The guide's sign-in, open until a profile signs in or the user cancels it.
         /// </summary>
         public static void ShowSignIn(int paneCount, bool onlineOnly)

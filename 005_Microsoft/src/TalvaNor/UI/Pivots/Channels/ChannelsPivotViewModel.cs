@@ -30,7 +30,7 @@ namespace TalvaNor.UI.Pivots.Channels
         /// Caches the loaded streams so that setting the data again
         /// does not request them over-and-over while they are fresh.
         /// </summary>
-        private readonly ExpirableData<IEnumerable<TalvaNor.Services.Stream>> loadedStreams = new ExpirableData<IEnumerable<TalvaNor.Services.Stream>>(Settings.BackNavigationDataExpiration);
+        private readonly ExpirableData<IEnumerable<TalvaNor.Services.Stream>> loadedStreams = new ExpirableData<IEnumerable<TalvaNor.Services.Stream>>(Microsoft.Xbox.Samples.Video.Common.Settings.BackNavigationDataExpiration);
 
         /// <summary>
         /// Gets the ViewAll button command

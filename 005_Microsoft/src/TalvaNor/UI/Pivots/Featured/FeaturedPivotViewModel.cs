@@ -28,7 +28,7 @@ namespace TalvaNor.UI.Pivots.Featured
         /// To prevent unnecessary memory usage and network activity we cache here results of previous call.
         /// Model serves as storage here - it will automatically expire cached data after time specified in constructor.
         /// </summary>
-        private readonly ExpirableData<IEnumerable<Stream>> loadedStreams = new ExpirableData<IEnumerable<Stream>>(Settings.BackNavigationDataExpiration);
+        private readonly ExpirableData<IEnumerable<Stream>> loadedStreams = new ExpirableData<IEnumerable<Stream>>(Microsoft.Xbox.Samples.Video.Common.Settings.BackNavigationDataExpiration);
 
         [Inject]
         public ITwitchService TwitchService { get; set; }

@@ -87,6 +87,11 @@ namespace Microsoft.Xbox.Samples.Video.Services.Messages
             Steps = 1;
         }
 
+        public NavigateBackMessage(int steps)
+        {
+            Steps = steps;
+        }
+
         public int Steps { get; set; }
     }
 

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
-using Microsoft.Advertising.Ad;
+using static Microsoft.Advertising.Ad;
 using Microsoft.Xbox.Media;
 using Microsoft.Xbox.Samples.Video.Common.Helpers;
 using Microsoft.Xbox.Samples.Video.Common.InversionOfControl;
@@ -178,7 +178,7 @@ namespace Microsoft.Xbox.Samples.Video.UI.AdvertisementPlayer
         /// </summary>
         private void Player_MediaEnded(object sender, EventArgs e)
         {
-            if (Player.RetryState == SMFPlayer.RetryStateEnum.None)
+            if (Player.RetryState == SMFPlayer.RetryStateEnum.NoRetry)
             {
                 this.AdvertisementPlayerViewModel.Advertisement.Advertisement.VideoAd.ReportActivity(Activity.Complete);
                 // Ad playback is done

@@ -156,7 +156,7 @@ namespace Microsoft.Xbox.Samples.Video.UI.ErrorPrompt
             {
                 return new RelayCommand(() =>
                     {
-                        MessengerInstance.Send(new ApplicationShutdownMessage(isForceClose: true));
+                        MessengerInstance.Send(new ApplicationShutdownMessage(promptUserOnExit: false));
                     },() => true);
             }
         }

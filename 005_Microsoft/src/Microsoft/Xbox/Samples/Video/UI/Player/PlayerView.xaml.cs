@@ -12,7 +12,6 @@ using System.Linq;
 using System.Windows.Controls;
 using System.Windows.Threading;
 using Microsoft.Xbox.Controls;
-using Microsoft.Xbox.Input;
 using Microsoft.Xbox.Media;
 using Microsoft.SilverlightMediaFramework.Core;
 using Microsoft.SilverlightMediaFramework.Plugins.HLS;

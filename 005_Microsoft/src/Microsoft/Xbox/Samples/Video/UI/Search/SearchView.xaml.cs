@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Windows;
 using System.Windows.Input;
-using Microsoft.Xbox.Input;
 
 namespace Microsoft.Xbox.Samples.Video.UI.Search
 {

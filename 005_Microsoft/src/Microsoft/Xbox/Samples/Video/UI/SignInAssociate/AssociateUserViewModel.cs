@@ -101,7 +101,7 @@ namespace Microsoft.Xbox.Samples.Video.UI.SignInAssociate
                     {
                         // Cancelling sign-in shuts the application down rather than navigating
                         // back.
-                        this.MessengerInstance.Send(new ApplicationShutdownMessage(isExiting:true));
+                        this.MessengerInstance.Send(new ApplicationShutdownMessage(promptUserOnExit: false));
                     });
             }
         }

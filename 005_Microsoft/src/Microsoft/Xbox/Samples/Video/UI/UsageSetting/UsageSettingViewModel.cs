@@ -32,7 +32,7 @@ namespace Microsoft.Xbox.Samples.Video.UI.UsageSetting
         {
             get
             {
-                return new RelayCommand(() => MessengerInstance.Send(new ApplicationShutdownMessage(isForceClose: true)));
+                return new RelayCommand(() => MessengerInstance.Send(new ApplicationShutdownMessage(promptUserOnExit: false)));
             }
         }
 
