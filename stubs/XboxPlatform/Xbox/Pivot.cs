@@ -71,7 +71,8 @@ namespace Microsoft.Xbox.Controls
         }
 
         /// <summary>
-        /// The right shoulder selects the next page and the left one the previous, wrapping round.
+        /// The right shoulder selects the next page and the left one the previous, wrapping round;
+        /// the focus, which was on the page left, goes to the page shown.
         /// </summary>
         protected override void OnGamePadButtonDown(GamePadButtonEventArgs e)
         {
@@ -84,6 +85,11 @@ namespace Microsoft.Xbox.Controls
 
             e.Handled = true;
             this.SelectedIndex = (this.SelectedIndex + (e.Button == GamePadButton.RightShoulder ? 1 : count - 1)) % count;
+            var container = this.ItemContainerGenerator.ContainerFromIndex(this.SelectedIndex) as Control;
+            if (container != null)
+            {
+                container.Focus();
+            }
         }
 
         private static void OnSelectedIndexChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
