@@ -228,6 +228,12 @@ namespace XboxHost
             if (focused != null)
             {
                 var texts = new List<string>();
+                var pivotItem = focused as PivotItem;
+                if (pivotItem != null && pivotItem.Header != null)
+                {
+                    texts.Add(pivotItem.Header.ToString());
+                }
+
                 CollectTexts(focused, texts);
                 lines.Add(string.Format(CultureInfo.InvariantCulture, "focus: {0} {1} \"{2}\"", focused.GetType().Name, focused.Name, texts.FirstOrDefault() ?? string.Empty));
             }

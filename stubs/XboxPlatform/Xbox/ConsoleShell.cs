@@ -97,6 +97,7 @@ namespace XboxPlatform
             }
 
             ResetProfiles();
+            Microsoft.Xna.Framework.GamerServices.SignedInGamer.ForgetListeners();
         }
     }
 }

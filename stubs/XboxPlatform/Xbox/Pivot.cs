@@ -1,9 +1,12 @@
-// Stands in for the console SDK's pivot: a row of pages of which the selected one is shown; the
-// shoulder buttons move to the next or previous page, and an item's voice command selects it.
-// Nothing is drawn.
+// Stands in for the console SDK's pivot: a row of page headers and the pages, of which the
+// selected one is shown; the shoulder buttons move to the next or previous page, and an item's
+// voice command selects it. Nothing is drawn.
 using System.Collections;
+using System.Collections.Specialized;
+using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Data;
 
 namespace Microsoft.Xbox.Controls
 {
@@ -49,7 +52,40 @@ namespace Microsoft.Xbox.Controls
             }
         }
 
+        private readonly StackPanel headers = new StackPanel { Orientation = Orientation.Horizontal };
+
         public event SelectionChangedEventHandler SelectionChanged;
+
+        internal override void OnGoingLive()
+        {
+            base.OnGoingLive();
+            if (!this.VisualChildren.Contains(this.headers))
+            {
+                this.InsertVisualChild(0, this.headers);
+            }
+
+            this.ShowHeaders();
+        }
+
+        protected override void OnItemsChanged(NotifyCollectionChangedEventArgs e)
+        {
+            base.OnItemsChanged(e);
+            this.ShowHeaders();
+        }
+
+        /// <summary>
+        /// One text a page, showing its header.
+        /// </summary>
+        private void ShowHeaders()
+        {
+            this.headers.Children.Clear();
+            foreach (var item in this.ItemList.OfType<PivotItem>())
+            {
+                var header = new TextBlock();
+                header.SetBinding(TextBlock.TextProperty, new Binding("Header") { Source = item });
+                this.headers.Children.Add(header);
+            }
+        }
 
         protected override DependencyObject GetContainerForItemOverride()
         {

@@ -299,6 +299,15 @@ namespace Microsoft.Xna.Framework.GamerServices
             get { return this.profile; }
         }
 
+        /// <summary>
+        /// A new run of the app starts with no one listening.
+        /// </summary>
+        internal static void ForgetListeners()
+        {
+            SignedIn = null;
+            SignedOut = null;
+        }
+
         internal static void RaiseSignedIn(SignedInGamer gamer)
         {
             var handler = SignedIn;
