@@ -1,6 +1,6 @@
-// Stands in for the console's XAML runtime: data binding over DataContext, Source, ElementName
-// and the templated parent, following INotifyPropertyChanged and dependency properties along the
-// path, with converters and two-way write-back.
+// Stands in for the console's XAML runtime: data binding over DataContext, Source and
+// ElementName, following INotifyPropertyChanged and dependency properties along the
+// path, with converters and two-way write-back; and TemplateBinding from the templated parent.
 using System.Collections;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -14,21 +14,7 @@ namespace System.Windows.Data
     public enum BindingMode
     {
         OneWay = 1,
-        OneTime = 2,
         TwoWay = 3
-    }
-
-    public enum UpdateSourceTrigger
-    {
-        Default,
-        PropertyChanged,
-        Explicit
-    }
-
-    public enum RelativeSourceMode
-    {
-        TemplatedParent = 1,
-        Self = 2
     }
 
     public interface IValueConverter
@@ -38,30 +24,7 @@ namespace System.Windows.Data
         object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture);
     }
 
-    public class RelativeSource
-    {
-        public RelativeSource()
-        {
-        }
-
-        public RelativeSource(RelativeSourceMode mode)
-        {
-            this.Mode = mode;
-        }
-
-        public RelativeSourceMode Mode { get; set; }
-    }
-
-    public abstract class BindingBase
-    {
-        public object FallbackValue { get; set; }
-
-        public object TargetNullValue { get; set; }
-
-        public string StringFormat { get; set; }
-    }
-
-    public class Binding : BindingBase
+    public class Binding
     {
         public Binding()
         {
@@ -82,26 +45,16 @@ namespace System.Windows.Data
 
         public object ConverterParameter { get; set; }
 
-        public CultureInfo ConverterCulture { get; set; }
-
         public object Source { get; set; }
 
         public string ElementName { get; set; }
-
-        public RelativeSource RelativeSource { get; set; }
-
-        public UpdateSourceTrigger UpdateSourceTrigger { get; set; }
-
-        public bool ValidatesOnExceptions { get; set; }
-
-        public bool NotifyOnValidationError { get; set; }
     }
 
     public static class BindingOperations
     {
-        public static BindingExpressionBase SetBinding(DependencyObject target, DependencyProperty dp, BindingBase binding)
+        public static BindingExpressionBase SetBinding(DependencyObject target, DependencyProperty dp, Binding binding)
         {
-            var expression = new BindingExpression((Binding)binding);
+            var expression = new BindingExpression(binding);
             target.SetExpression(dp, expression);
             return expression;
         }
@@ -207,11 +160,6 @@ namespace System.Windows.Data
 
         public Binding ParentBinding { get; private set; }
 
-        /// <summary>
-        /// The object the path starts from.
-        /// </summary>
-        public object DataItem { get; private set; }
-
         internal override bool IsTwoWay
         {
             get { return this.ParentBinding.Mode == BindingMode.TwoWay; }
@@ -222,7 +170,7 @@ namespace System.Windows.Data
             get
             {
                 var binding = this.ParentBinding;
-                return binding.Source == null && binding.ElementName == null && binding.RelativeSource == null;
+                return binding.Source == null && binding.ElementName == null;
             }
         }
 
@@ -253,11 +201,6 @@ namespace System.Windows.Data
             }
         }
 
-        public void UpdateSource()
-        {
-            this.OnTargetChanged();
-        }
-
         /// <summary>
         /// Writes the target's value back to the source property (two-way bindings).
         /// </summary>
@@ -278,7 +221,7 @@ namespace System.Windows.Data
 
             if (binding.Converter != null)
             {
-                value = binding.Converter.ConvertBack(value, property.PropertyType, binding.ConverterParameter, binding.ConverterCulture ?? CultureInfo.CurrentCulture);
+                value = binding.Converter.ConvertBack(value, property.PropertyType, binding.ConverterParameter, CultureInfo.CurrentCulture);
             }
 
             this.updatingSource = true;
@@ -309,11 +252,6 @@ namespace System.Windows.Data
                 return named;
             }
 
-            if (binding.RelativeSource != null)
-            {
-                return binding.RelativeSource.Mode == RelativeSourceMode.Self ? this.Target : (element == null ? null : element.TemplatedParent);
-            }
-
             if (element == null)
             {
                 found = false;
@@ -339,7 +277,6 @@ namespace System.Windows.Data
             this.Unsubscribe();
             bool found;
             var current = this.ResolveRoot(out found);
-            this.DataItem = current;
             this.leafObject = null;
             this.leafProperty = null;
             var segments = PathSegments(this.ParentBinding.Path == null ? string.Empty : this.ParentBinding.Path.Path);
@@ -364,25 +301,14 @@ namespace System.Windows.Data
             var binding = this.ParentBinding;
             if (!found)
             {
-                this.SetTarget(binding.FallbackValue ?? this.TargetProperty.GetDefaultValue());
+                this.SetTarget(this.TargetProperty.GetDefaultValue());
                 return;
             }
 
             var value = current;
             if (binding.Converter != null)
             {
-                value = binding.Converter.Convert(value, this.TargetProperty.PropertyType, binding.ConverterParameter, binding.ConverterCulture ?? CultureInfo.CurrentCulture);
-            }
-
-            if (value != null && binding.StringFormat != null)
-            {
-                var format = binding.StringFormat.Contains("{") ? binding.StringFormat : "{0:" + binding.StringFormat + "}";
-                value = string.Format(CultureInfo.CurrentCulture, format, value);
-            }
-
-            if (value == null && binding.TargetNullValue != null)
-            {
-                value = binding.TargetNullValue;
+                value = binding.Converter.Convert(value, this.TargetProperty.PropertyType, binding.ConverterParameter, CultureInfo.CurrentCulture);
             }
 
             this.SetTarget(value);

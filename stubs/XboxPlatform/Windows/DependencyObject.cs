@@ -92,11 +92,6 @@ namespace System.Windows
             return Add(new DependencyProperty(name, propertyType, ownerType, defaultMetadata, true));
         }
 
-        public PropertyMetadata GetMetadata(Type forType)
-        {
-            return this.Metadata ?? new PropertyMetadata(this.GetDefaultValue());
-        }
-
         internal object GetDefaultValue()
         {
             if (this.Metadata != null && !this.Metadata.UsesTypeDefault)

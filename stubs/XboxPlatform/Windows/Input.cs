@@ -26,15 +26,6 @@ namespace System.Windows.Input
         Unknown
     }
 
-    [Flags]
-    public enum ModifierKeys
-    {
-        None = 0,
-        Alt = 1,
-        Control = 2,
-        Shift = 4
-    }
-
     public delegate void KeyEventHandler(object sender, KeyEventArgs e);
 
     public sealed class KeyEventArgs : RoutedEventArgs
@@ -45,8 +36,6 @@ namespace System.Windows.Input
         }
 
         public Key Key { get; private set; }
-
-        public int PlatformKeyCode { get; internal set; }
 
         public bool Handled { get; set; }
     }
@@ -124,8 +113,6 @@ namespace System.Windows
         public GamePadButton Button { get; private set; }
 
         public bool Handled { get; set; }
-
-        public bool IsRepeat { get; internal set; }
     }
 
     public class GamePadThumbStickMovedEventArgs : RoutedEventArgs

@@ -36,188 +36,22 @@ namespace System.Windows.Media
             var element = reference as UIElement;
             return element == null ? null : element.VisualParent;
         }
-
-        public static IEnumerable<UIElement> FindElementsInHostCoordinates(Point intersectingPoint, UIElement subtree)
-        {
-            return new UIElement[0];
-        }
-    }
-
-    public struct Color
-    {
-        public byte A { get; set; }
-
-        public byte R { get; set; }
-
-        public byte G { get; set; }
-
-        public byte B { get; set; }
-
-        public static Color FromArgb(byte a, byte r, byte g, byte b)
-        {
-            return new Color { A = a, R = r, G = g, B = b };
-        }
-
-        public override string ToString()
-        {
-            return string.Format(CultureInfo.InvariantCulture, "#{0:X2}{1:X2}{2:X2}{3:X2}", this.A, this.R, this.G, this.B);
-        }
-    }
-
-    public static class Colors
-    {
-        public static Color Transparent
-        {
-            get { return Color.FromArgb(0, 255, 255, 255); }
-        }
-
-        public static Color White
-        {
-            get { return Color.FromArgb(255, 255, 255, 255); }
-        }
-
-        public static Color Black
-        {
-            get { return Color.FromArgb(255, 0, 0, 0); }
-        }
     }
 
     public abstract class Brush : DependencyObject
     {
-        public double Opacity { get; set; }
-    }
-
-    public sealed class SolidColorBrush : Brush
-    {
-        public SolidColorBrush()
-        {
-        }
-
-        public SolidColorBrush(Color color)
-        {
-            this.Color = color;
-        }
-
-        public Color Color { get; set; }
-    }
-
-    public sealed class ImageBrush : Brush
-    {
-        public ImageSource ImageSource { get; set; }
-
-        public Stretch Stretch { get; set; }
-    }
-
-    public sealed class FontFamily
-    {
-        public FontFamily(string familyName)
-        {
-            this.Source = familyName;
-        }
-
-        public string Source { get; private set; }
-
-        public override string ToString()
-        {
-            return this.Source;
-        }
     }
 
     public abstract class ImageSource : DependencyObject
     {
     }
 
-    public abstract class GeneralTransform : DependencyObject
+    public abstract class Transform : DependencyObject
     {
-        public Point Transform(Point point)
-        {
-            Point result;
-            this.TryTransform(point, out result);
-            return result;
-        }
-
-        public virtual bool TryTransform(Point inPoint, out Point outPoint)
-        {
-            outPoint = inPoint;
-            return true;
-        }
-
-        public Rect TransformBounds(Rect rect)
-        {
-            var topLeft = this.Transform(new Point(rect.X, rect.Y));
-            return new Rect(topLeft.X, topLeft.Y, rect.Width, rect.Height);
-        }
-    }
-
-    public abstract class Transform : GeneralTransform
-    {
-    }
-
-    public sealed class TranslateTransform : Transform
-    {
-        public static readonly DependencyProperty XProperty =
-            DependencyProperty.Register("X", typeof(double), typeof(TranslateTransform), new PropertyMetadata(0.0));
-
-        public static readonly DependencyProperty YProperty =
-            DependencyProperty.Register("Y", typeof(double), typeof(TranslateTransform), new PropertyMetadata(0.0));
-
-        public double X
-        {
-            get { return (double)this.GetValue(XProperty); }
-            set { this.SetValue(XProperty, value); }
-        }
-
-        public double Y
-        {
-            get { return (double)this.GetValue(YProperty); }
-            set { this.SetValue(YProperty, value); }
-        }
-
-        public override bool TryTransform(Point inPoint, out Point outPoint)
-        {
-            outPoint = new Point(inPoint.X + this.X, inPoint.Y + this.Y);
-            return true;
-        }
-    }
-
-    public sealed class ScaleTransform : Transform
-    {
-        public double ScaleX { get; set; }
-
-        public double ScaleY { get; set; }
-    }
-
-    public sealed class CompositeTransform : Transform
-    {
-        public double TranslateX { get; set; }
-
-        public double TranslateY { get; set; }
-
-        public double ScaleX { get; set; }
-
-        public double ScaleY { get; set; }
-    }
-
-    public abstract class Projection : DependencyObject
-    {
-    }
-
-    public sealed class PlaneProjection : Projection
-    {
-        public double RotationX { get; set; }
-
-        public double RotationY { get; set; }
-
-        public double GlobalOffsetZ { get; set; }
     }
 
     public abstract class Geometry : DependencyObject
     {
-    }
-
-    public sealed class RectangleGeometry : Geometry
-    {
-        public Rect Rect { get; set; }
     }
 
     /// <summary>
@@ -226,14 +60,6 @@ namespace System.Windows.Media
     public sealed class PathGeometry : Geometry
     {
         internal string Markup { get; set; }
-    }
-
-    public abstract class CacheMode : DependencyObject
-    {
-    }
-
-    public sealed class BitmapCache : CacheMode
-    {
     }
 }
 
@@ -282,17 +108,10 @@ namespace System.Windows.Media.Imaging
 
         public event EventHandler<ExceptionRoutedEventArgs> ImageFailed;
 
-        public event EventHandler<DownloadProgressEventArgs> DownloadProgress;
-
         public override string ToString()
         {
             return this.UriSource == null ? string.Empty : this.UriSource.OriginalString;
         }
-    }
-
-    public sealed class DownloadProgressEventArgs : EventArgs
-    {
-        public int Progress { get; internal set; }
     }
 
     public sealed class WriteableBitmap : BitmapSource
@@ -318,10 +137,6 @@ namespace System.Windows.Media.Imaging
         }
 
         public int[] Pixels { get; private set; }
-
-        public void Invalidate()
-        {
-        }
     }
 }
 
@@ -329,12 +144,6 @@ namespace System.Windows.Media.Animation
 {
     public abstract class Timeline : DependencyObject
     {
-        public Duration Duration { get; set; }
-
-        public TimeSpan? BeginTime { get; set; }
-
-        public bool AutoReverse { get; set; }
-
         public event EventHandler Completed;
 
         internal void RaiseCompleted()
@@ -473,10 +282,6 @@ namespace System.Windows.Media.Animation
         {
         }
 
-        public void SkipToFill()
-        {
-        }
-
         private DependencyObject ResolveTarget(Timeline child, FrameworkElement scope)
         {
             DependencyObject target;
@@ -493,32 +298,6 @@ namespace System.Windows.Media.Animation
 
             var root = scope ?? this.Scope;
             return root == null ? null : root.FindName(name) as DependencyObject;
-        }
-    }
-
-    public sealed class DoubleAnimation : Timeline
-    {
-        public double? From { get; set; }
-
-        public double? To { get; set; }
-
-        public double? By { get; set; }
-
-        public IEasingFunction EasingFunction { get; set; }
-
-        internal override object EndValue
-        {
-            get { return this.To.HasValue ? (object)this.To.Value : DependencyProperty.UnsetValue; }
-        }
-    }
-
-    public sealed class ColorAnimation : Timeline
-    {
-        public Color? To { get; set; }
-
-        internal override object EndValue
-        {
-            get { return this.To.HasValue ? (object)this.To.Value : DependencyProperty.UnsetValue; }
         }
     }
 
@@ -553,46 +332,6 @@ namespace System.Windows.Media.Animation
         }
     }
 
-    public abstract class DoubleKeyFrame : DependencyObject
-    {
-        public double Value { get; set; }
-
-        public KeyTime KeyTime { get; set; }
-    }
-
-    public sealed class EasingDoubleKeyFrame : DoubleKeyFrame
-    {
-        public IEasingFunction EasingFunction { get; set; }
-    }
-
-    public sealed class LinearDoubleKeyFrame : DoubleKeyFrame
-    {
-    }
-
-    public sealed class DiscreteDoubleKeyFrame : DoubleKeyFrame
-    {
-    }
-
-    public sealed class DoubleKeyFrameCollection : Collection<DoubleKeyFrame>
-    {
-    }
-
-    [ContentProperty("KeyFrames")]
-    public sealed class DoubleAnimationUsingKeyFrames : Timeline
-    {
-        private readonly DoubleKeyFrameCollection keyFrames = new DoubleKeyFrameCollection();
-
-        public DoubleKeyFrameCollection KeyFrames
-        {
-            get { return this.keyFrames; }
-        }
-
-        internal override object EndValue
-        {
-            get { return this.keyFrames.Count == 0 ? DependencyProperty.UnsetValue : (object)this.keyFrames.Last().Value; }
-        }
-    }
-
     public struct KeyTime
     {
         public TimeSpan TimeSpan { get; private set; }
@@ -601,44 +340,5 @@ namespace System.Windows.Media.Animation
         {
             return new KeyTime { TimeSpan = timeSpan };
         }
-    }
-
-    public interface IEasingFunction
-    {
-        double Ease(double normalizedTime);
-    }
-
-    public enum EasingMode
-    {
-        EaseOut,
-        EaseIn,
-        EaseInOut
-    }
-
-    public abstract class EasingFunctionBase : DependencyObject, IEasingFunction
-    {
-        public EasingMode EasingMode { get; set; }
-
-        public double Ease(double normalizedTime)
-        {
-            return normalizedTime;
-        }
-    }
-
-    public sealed class CubicEase : EasingFunctionBase
-    {
-    }
-
-    public sealed class QuadraticEase : EasingFunctionBase
-    {
-    }
-
-    public sealed class ExponentialEase : EasingFunctionBase
-    {
-        public double Exponent { get; set; }
-    }
-
-    public sealed class SineEase : EasingFunctionBase
-    {
     }
 }

@@ -66,53 +66,6 @@ namespace System.Windows.Navigation
 
         public NavigationMode NavigationMode { get; private set; }
     }
-
-    public sealed class NavigationService
-    {
-        private readonly Controls.Frame frame;
-
-        internal NavigationService(Controls.Frame frame)
-        {
-            this.frame = frame;
-        }
-
-        public bool CanGoBack
-        {
-            get { return this.frame.CanGoBack; }
-        }
-
-        public Uri CurrentSource
-        {
-            get { return this.frame.CurrentSource; }
-        }
-
-        public bool Navigate(Uri source)
-        {
-            return this.frame.Navigate(source);
-        }
-
-        public void GoBack()
-        {
-            this.frame.GoBack();
-        }
-    }
-
-    public delegate void NavigationFailedEventHandler(object sender, NavigationFailedEventArgs e);
-
-    public sealed class NavigationFailedEventArgs : EventArgs
-    {
-        internal NavigationFailedEventArgs(Uri uri, Exception exception)
-        {
-            this.Uri = uri;
-            this.Exception = exception;
-        }
-
-        public Uri Uri { get; private set; }
-
-        public Exception Exception { get; private set; }
-
-        public bool Handled { get; set; }
-    }
 }
 
 namespace System.Windows.Controls
@@ -121,11 +74,7 @@ namespace System.Windows.Controls
     {
         public NavigationContext NavigationContext { get; internal set; }
 
-        public NavigationService NavigationService { get; internal set; }
-
         public NavigationCacheMode NavigationCacheMode { get; set; }
-
-        public string Title { get; set; }
 
         protected virtual void OnNavigatedTo(NavigationEventArgs e)
         {
@@ -165,12 +114,6 @@ namespace System.Windows.Controls
             this.IsTabStop = false;
         }
 
-        public Uri Source
-        {
-            get { return this.CurrentSource; }
-            set { this.Navigate(value); }
-        }
-
         public Uri CurrentSource { get; private set; }
 
         public bool CanGoBack
@@ -178,16 +121,9 @@ namespace System.Windows.Controls
             get { return this.backStack.Count > 0; }
         }
 
-        public bool CanGoForward
-        {
-            get { return false; }
-        }
-
         public event NavigatedEventHandler Navigated;
 
         public event NavigatingCancelEventHandler Navigating;
-
-        public event NavigationFailedEventHandler NavigationFailed;
 
         /// <summary>
         /// Navigation completes on the dispatcher, after the caller returns.
@@ -207,10 +143,6 @@ namespace System.Windows.Controls
 
             var source = this.backStack.Pop();
             this.NavigateCore(source, NavigationMode.Back);
-        }
-
-        public void StopLoading()
-        {
         }
 
         private void NavigateCore(Uri source, NavigationMode mode)
@@ -237,26 +169,7 @@ namespace System.Windows.Controls
                 return;
             }
 
-            Page page;
-            try
-            {
-                page = this.GetPage(source, mode);
-            }
-            catch (Exception exception)
-            {
-                var failed = new NavigationFailedEventArgs(source, exception);
-                if (this.NavigationFailed != null)
-                {
-                    this.NavigationFailed(this, failed);
-                }
-
-                if (!failed.Handled)
-                {
-                    throw;
-                }
-
-                return;
-            }
+            var page = this.GetPage(source);
 
             if (mode == NavigationMode.New && this.CurrentSource != null)
             {
@@ -271,7 +184,6 @@ namespace System.Windows.Controls
 
             this.CurrentSource = source;
             page.NavigationContext = new NavigationContext(ParseQuery(source));
-            page.NavigationService = new NavigationService(this);
             this.Content = page;
             page.RaiseNavigatedTo(args);
             if (this.Navigated != null)
@@ -280,7 +192,7 @@ namespace System.Windows.Controls
             }
         }
 
-        private Page GetPage(Uri source, NavigationMode mode)
+        private Page GetPage(Uri source)
         {
             Page page;
             var key = source.OriginalString;

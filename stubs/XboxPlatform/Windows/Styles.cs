@@ -200,7 +200,6 @@ namespace System.Windows
 
     public abstract class SetterBase : DependencyObject
     {
-        public bool IsSealed { get; internal set; }
     }
 
     public sealed class Setter : SetterBase
@@ -245,27 +244,13 @@ namespace System.Windows
 
         public Type TargetType { get; set; }
 
-        public Style BasedOn { get; set; }
-
         public SetterBaseCollection Setters
         {
             get { return this.setters; }
         }
 
-        public bool IsSealed { get; private set; }
-
-        public void Seal()
-        {
-            this.IsSealed = true;
-        }
-
         internal void ApplyTo(FrameworkElement element, bool theme)
         {
-            if (this.BasedOn != null)
-            {
-                this.BasedOn.ApplyTo(element, theme);
-            }
-
             foreach (var setter in this.setters.OfType<Setter>())
             {
                 var property = setter.Property ?? XamlLoader.FindProperty(this.TargetType ?? element.GetType(), setter.PropertyName);
@@ -347,17 +332,6 @@ namespace System.Windows
         public Storyboard Storyboard { get; set; }
     }
 
-    public class VisualTransition : DependencyObject
-    {
-        public string From { get; set; }
-
-        public string To { get; set; }
-
-        public Duration GeneratedDuration { get; set; }
-
-        public Storyboard Storyboard { get; set; }
-    }
-
     public sealed class VisualStateChangedEventArgs : EventArgs
     {
         public VisualState OldState { get; internal set; }
@@ -371,18 +345,12 @@ namespace System.Windows
     public sealed class VisualStateGroup : DependencyObject
     {
         private readonly List<VisualState> states = new List<VisualState>();
-        private readonly List<VisualTransition> transitions = new List<VisualTransition>();
 
         public string Name { get; set; }
 
         public IList States
         {
             get { return this.states; }
-        }
-
-        public IList Transitions
-        {
-            get { return this.transitions; }
         }
 
         public VisualState CurrentState { get; internal set; }
@@ -413,9 +381,6 @@ namespace System.Windows
         public static readonly DependencyProperty VisualStateGroupsProperty =
             DependencyProperty.RegisterAttached("VisualStateGroups", typeof(IList), typeof(VisualStateManager), new PropertyMetadata(null));
 
-        public static readonly DependencyProperty CustomVisualStateManagerProperty =
-            DependencyProperty.RegisterAttached("CustomVisualStateManager", typeof(VisualStateManager), typeof(VisualStateManager), new PropertyMetadata(null));
-
         public static IList GetVisualStateGroups(FrameworkElement obj)
         {
             var groups = (IList)obj.GetValue(VisualStateGroupsProperty);
@@ -426,16 +391,6 @@ namespace System.Windows
             }
 
             return groups;
-        }
-
-        public static VisualStateManager GetCustomVisualStateManager(FrameworkElement obj)
-        {
-            return (VisualStateManager)obj.GetValue(CustomVisualStateManagerProperty);
-        }
-
-        public static void SetCustomVisualStateManager(FrameworkElement obj, VisualStateManager value)
-        {
-            obj.SetValue(CustomVisualStateManagerProperty, value);
         }
 
         /// <summary>
@@ -459,13 +414,7 @@ namespace System.Windows
                         continue;
                     }
 
-                    var custom = GetCustomVisualStateManager(root);
-                    if (custom != null)
-                    {
-                        return custom.GoToStateCore(control, root, stateName, group, state, useTransitions);
-                    }
-
-                    return new VisualStateManager().GoToStateCore(control, root, stateName, group, state, useTransitions);
+                    return GoToState(control, root, group, state);
                 }
             }
 
@@ -488,7 +437,7 @@ namespace System.Windows
             yield return control;
         }
 
-        protected virtual bool GoToStateCore(Control control, FrameworkElement templateRoot, string stateName, VisualStateGroup group, VisualState state, bool useTransitions)
+        private static bool GoToState(Control control, FrameworkElement templateRoot, VisualStateGroup group, VisualState state)
         {
             var old = group.CurrentState;
             if (old == state)

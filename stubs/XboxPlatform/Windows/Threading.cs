@@ -69,17 +69,6 @@ namespace System.Windows.Threading
             return operation;
         }
 
-        public bool HasQueuedOperations
-        {
-            get
-            {
-                lock (this.queue)
-                {
-                    return this.queue.Count > 0;
-                }
-            }
-        }
-
         /// <summary>
         /// Timers started and not yet fired whose first tick is due within the given span.
         /// </summary>

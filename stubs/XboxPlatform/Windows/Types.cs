@@ -26,30 +26,10 @@ namespace System.Windows
         Stretch
     }
 
-    public enum TextAlignment
-    {
-        Center,
-        Left,
-        Right,
-        Justify
-    }
-
     public enum TextWrapping
     {
         Wrap,
         NoWrap
-    }
-
-    public enum TextTrimming
-    {
-        None,
-        WordEllipsis
-    }
-
-    public enum FlowDirection
-    {
-        LeftToRight,
-        RightToLeft
     }
 
     public enum GridUnitType
@@ -57,39 +37,6 @@ namespace System.Windows
         Auto,
         Pixel,
         Star
-    }
-
-    public struct FontWeight
-    {
-        internal int Weight;
-
-        public override string ToString()
-        {
-            return this.Weight.ToString(CultureInfo.InvariantCulture);
-        }
-    }
-
-    public static class FontWeights
-    {
-        public static FontWeight Normal
-        {
-            get { return new FontWeight { Weight = 400 }; }
-        }
-
-        public static FontWeight Bold
-        {
-            get { return new FontWeight { Weight = 700 }; }
-        }
-    }
-
-    public struct FontStyle
-    {
-        internal int Style;
-    }
-
-    public struct FontStretch
-    {
-        internal int Stretch;
     }
 
     public struct Size
@@ -104,11 +51,6 @@ namespace System.Windows
         public double Width { get; set; }
 
         public double Height { get; set; }
-
-        public static Size Empty
-        {
-            get { return new Size(double.NegativeInfinity, double.NegativeInfinity); }
-        }
 
         public override string ToString()
         {
@@ -153,68 +95,6 @@ namespace System.Windows
         public double Width { get; set; }
 
         public double Height { get; set; }
-
-        public double Left
-        {
-            get { return this.X; }
-        }
-
-        public double Top
-        {
-            get { return this.Y; }
-        }
-
-        public double Right
-        {
-            get { return this.X + this.Width; }
-        }
-
-        public double Bottom
-        {
-            get { return this.Y + this.Height; }
-        }
-    }
-
-    public struct Thickness
-    {
-        public Thickness(double uniformLength)
-            : this(uniformLength, uniformLength, uniformLength, uniformLength)
-        {
-        }
-
-        public Thickness(double left, double top, double right, double bottom)
-            : this()
-        {
-            this.Left = left;
-            this.Top = top;
-            this.Right = right;
-            this.Bottom = bottom;
-        }
-
-        public double Left { get; set; }
-
-        public double Top { get; set; }
-
-        public double Right { get; set; }
-
-        public double Bottom { get; set; }
-    }
-
-    public struct CornerRadius
-    {
-        public CornerRadius(double uniformRadius)
-            : this()
-        {
-            this.TopLeft = this.TopRight = this.BottomRight = this.BottomLeft = uniformRadius;
-        }
-
-        public double TopLeft { get; set; }
-
-        public double TopRight { get; set; }
-
-        public double BottomRight { get; set; }
-
-        public double BottomLeft { get; set; }
     }
 
     public struct GridLength
@@ -239,39 +119,5 @@ namespace System.Windows
         public double Value { get; private set; }
 
         public GridUnitType GridUnitType { get; private set; }
-
-        public bool IsAuto
-        {
-            get { return this.GridUnitType == GridUnitType.Auto; }
-        }
-
-        public bool IsStar
-        {
-            get { return this.GridUnitType == GridUnitType.Star; }
-        }
-    }
-
-    public struct Duration
-    {
-        public Duration(TimeSpan timeSpan)
-            : this()
-        {
-            this.TimeSpan = timeSpan;
-            this.HasTimeSpan = true;
-        }
-
-        public bool HasTimeSpan { get; private set; }
-
-        public TimeSpan TimeSpan { get; private set; }
-
-        public static Duration Automatic
-        {
-            get { return new Duration(); }
-        }
-
-        public static implicit operator Duration(TimeSpan timeSpan)
-        {
-            return new Duration(timeSpan);
-        }
     }
 }

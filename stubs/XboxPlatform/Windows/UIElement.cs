@@ -58,21 +58,6 @@ namespace System.Windows
         public static readonly DependencyProperty IsHitTestVisibleProperty =
             DependencyProperty.Register("IsHitTestVisible", typeof(bool), typeof(UIElement), new PropertyMetadata(true));
 
-        public static readonly DependencyProperty RenderTransformProperty =
-            DependencyProperty.Register("RenderTransform", typeof(Transform), typeof(UIElement), new PropertyMetadata(null));
-
-        public static readonly DependencyProperty RenderTransformOriginProperty =
-            DependencyProperty.Register("RenderTransformOrigin", typeof(Point), typeof(UIElement), new PropertyMetadata(default(Point)));
-
-        public static readonly DependencyProperty ProjectionProperty =
-            DependencyProperty.Register("Projection", typeof(Projection), typeof(UIElement), new PropertyMetadata(null));
-
-        public static readonly DependencyProperty ClipProperty =
-            DependencyProperty.Register("Clip", typeof(Geometry), typeof(UIElement), new PropertyMetadata(null));
-
-        public static readonly DependencyProperty CacheModeProperty =
-            DependencyProperty.Register("CacheMode", typeof(CacheMode), typeof(UIElement), new PropertyMetadata(null));
-
         private readonly List<UIElement> visualChildren = new List<UIElement>();
         private bool loadedRaised;
 
@@ -94,51 +79,17 @@ namespace System.Windows
             set { this.SetValue(IsHitTestVisibleProperty, value); }
         }
 
-        public Transform RenderTransform
-        {
-            get { return (Transform)this.GetValue(RenderTransformProperty); }
-            set { this.SetValue(RenderTransformProperty, value); }
-        }
-
-        public Point RenderTransformOrigin
-        {
-            get { return (Point)this.GetValue(RenderTransformOriginProperty); }
-            set { this.SetValue(RenderTransformOriginProperty, value); }
-        }
-
-        public Projection Projection
-        {
-            get { return (Projection)this.GetValue(ProjectionProperty); }
-            set { this.SetValue(ProjectionProperty, value); }
-        }
-
-        public Geometry Clip
-        {
-            get { return (Geometry)this.GetValue(ClipProperty); }
-            set { this.SetValue(ClipProperty, value); }
-        }
-
-        public CacheMode CacheMode
-        {
-            get { return (CacheMode)this.GetValue(CacheModeProperty); }
-            set { this.SetValue(CacheModeProperty, value); }
-        }
-
         public Size DesiredSize { get; private set; }
 
         public Size RenderSize { get; private set; }
 
         public event KeyEventHandler KeyDown;
 
-        public event KeyEventHandler KeyUp;
-
         public event RoutedEventHandler GotFocus;
 
         public event RoutedEventHandler LostFocus;
 
         public event EventHandler<GamePadButtonEventArgs> GamePadButtonDown;
-
-        public event EventHandler<GamePadButtonEventArgs> GamePadButtonUp;
 
         public event EventHandler<GamePadThumbStickMovedEventArgs> GamePadThumbStickMoved;
 
@@ -356,24 +307,11 @@ namespace System.Windows
             get { return new Size(0, 0); }
         }
 
-        public GeneralTransform TransformToVisual(UIElement visual)
-        {
-            return new TranslateTransform();
-        }
-
         protected virtual void OnGamePadButtonDown(GamePadButtonEventArgs e)
         {
         }
 
-        protected virtual void OnGamePadButtonUp(GamePadButtonEventArgs e)
-        {
-        }
-
         internal virtual void OnKeyDownInternal(KeyEventArgs e)
-        {
-        }
-
-        internal virtual void OnKeyUpInternal(KeyEventArgs e)
         {
         }
 
@@ -386,62 +324,29 @@ namespace System.Windows
         }
 
         /// <summary>
-        /// Raises a key event on this element and each parent in turn until one handles it.
+        /// Raises a key press on this element and each parent in turn until one handles it.
         /// </summary>
-        internal void RaiseKey(KeyEventArgs e, bool down)
+        internal void RaiseKeyDown(KeyEventArgs e)
         {
             e.OriginalSource = this;
             for (var element = this; element != null && !e.Handled; element = element.VisualParent)
             {
-                if (down)
+                element.OnKeyDownInternal(e);
+                if (!e.Handled && element.KeyDown != null)
                 {
-                    element.OnKeyDownInternal(e);
-                    if (!e.Handled && element.KeyDown != null)
-                    {
-                        element.KeyDown(element, e);
-                    }
-                }
-                else
-                {
-                    element.OnKeyUpInternal(e);
-                    if (!e.Handled && element.KeyUp != null)
-                    {
-                        element.KeyUp(element, e);
-                    }
+                    element.KeyDown(element, e);
                 }
             }
         }
 
-        internal void RaiseGamePadButton(GamePadButtonEventArgs e, bool down)
+        internal void RaiseGamePadButtonDown(GamePadButtonEventArgs e)
         {
             for (var element = this; element != null && !e.Handled; element = element.VisualParent)
             {
-                if (down)
+                element.OnGamePadButtonDown(e);
+                if (!e.Handled && element.GamePadButtonDown != null)
                 {
-                    element.OnGamePadButtonDown(e);
-                    if (!e.Handled && element.GamePadButtonDown != null)
-                    {
-                        element.GamePadButtonDown(element, e);
-                    }
-                }
-                else
-                {
-                    element.OnGamePadButtonUp(e);
-                    if (!e.Handled && element.GamePadButtonUp != null)
-                    {
-                        element.GamePadButtonUp(element, e);
-                    }
-                }
-            }
-        }
-
-        internal void RaiseThumbStick(GamePadThumbStickMovedEventArgs e)
-        {
-            for (var element = this; element != null && !e.Handled; element = element.VisualParent)
-            {
-                if (element.GamePadThumbStickMoved != null)
-                {
-                    element.GamePadThumbStickMoved(element, e);
+                    element.GamePadButtonDown(element, e);
                 }
             }
         }
@@ -485,21 +390,6 @@ namespace System.Windows
         public static readonly DependencyProperty HeightProperty =
             DependencyProperty.Register("Height", typeof(double), typeof(FrameworkElement), new PropertyMetadata(double.NaN));
 
-        public static readonly DependencyProperty MinWidthProperty =
-            DependencyProperty.Register("MinWidth", typeof(double), typeof(FrameworkElement), new PropertyMetadata(0.0));
-
-        public static readonly DependencyProperty MinHeightProperty =
-            DependencyProperty.Register("MinHeight", typeof(double), typeof(FrameworkElement), new PropertyMetadata(0.0));
-
-        public static readonly DependencyProperty MaxWidthProperty =
-            DependencyProperty.Register("MaxWidth", typeof(double), typeof(FrameworkElement), new PropertyMetadata(double.PositiveInfinity));
-
-        public static readonly DependencyProperty MaxHeightProperty =
-            DependencyProperty.Register("MaxHeight", typeof(double), typeof(FrameworkElement), new PropertyMetadata(double.PositiveInfinity));
-
-        public static readonly DependencyProperty MarginProperty =
-            DependencyProperty.Register("Margin", typeof(Thickness), typeof(FrameworkElement), new PropertyMetadata(default(Thickness)));
-
         public static readonly DependencyProperty HorizontalAlignmentProperty =
             DependencyProperty.Register("HorizontalAlignment", typeof(HorizontalAlignment), typeof(FrameworkElement), new PropertyMetadata(HorizontalAlignment.Stretch));
 
@@ -511,9 +401,6 @@ namespace System.Windows
 
         public static readonly DependencyProperty TagProperty =
             DependencyProperty.Register("Tag", typeof(object), typeof(FrameworkElement), new PropertyMetadata(null));
-
-        public static readonly DependencyProperty LanguageProperty =
-            DependencyProperty.Register("Language", typeof(XmlLanguage), typeof(FrameworkElement), new PropertyMetadata(null));
 
         public static readonly DependencyProperty ActualWidthProperty =
             DependencyProperty.Register("ActualWidth", typeof(double), typeof(FrameworkElement), new PropertyMetadata(0.0));
@@ -559,30 +446,6 @@ namespace System.Windows
             set { this.SetValue(HeightProperty, value); }
         }
 
-        public double MinWidth
-        {
-            get { return (double)this.GetValue(MinWidthProperty); }
-            set { this.SetValue(MinWidthProperty, value); }
-        }
-
-        public double MinHeight
-        {
-            get { return (double)this.GetValue(MinHeightProperty); }
-            set { this.SetValue(MinHeightProperty, value); }
-        }
-
-        public double MaxWidth
-        {
-            get { return (double)this.GetValue(MaxWidthProperty); }
-            set { this.SetValue(MaxWidthProperty, value); }
-        }
-
-        public double MaxHeight
-        {
-            get { return (double)this.GetValue(MaxHeightProperty); }
-            set { this.SetValue(MaxHeightProperty, value); }
-        }
-
         /// <summary>
         /// Width where set, else what the element measures (0 for most).
         /// </summary>
@@ -594,12 +457,6 @@ namespace System.Windows
         public double ActualHeight
         {
             get { return double.IsNaN(this.Height) ? this.MeasureText().Height : this.Height; }
-        }
-
-        public Thickness Margin
-        {
-            get { return (Thickness)this.GetValue(MarginProperty); }
-            set { this.SetValue(MarginProperty, value); }
         }
 
         public HorizontalAlignment HorizontalAlignment
@@ -624,12 +481,6 @@ namespace System.Windows
         {
             get { return this.GetValue(TagProperty); }
             set { this.SetValue(TagProperty, value); }
-        }
-
-        public XmlLanguage Language
-        {
-            get { return (XmlLanguage)this.GetValue(LanguageProperty); }
-            set { this.SetValue(LanguageProperty, value); }
         }
 
         public ResourceDictionary Resources
@@ -664,8 +515,6 @@ namespace System.Windows
         public event RoutedEventHandler Unloaded;
 
         public event SizeChangedEventHandler SizeChanged;
-
-        public event EventHandler LayoutUpdated;
 
         internal bool HasNameScope
         {
@@ -805,11 +654,6 @@ namespace System.Windows
                 }));
             }
 
-            if (this.LayoutUpdated != null)
-            {
-                this.LayoutUpdated(this, EventArgs.Empty);
-            }
-
             return size;
         }
 
@@ -888,35 +732,6 @@ namespace System.Windows
             {
                 style.ApplyTo(element, false);
             }
-        }
-    }
-
-    /// <summary>
-    /// Language tag of an element.
-    /// </summary>
-    public sealed class XmlLanguage
-    {
-        private XmlLanguage(string tag)
-        {
-            this.IetfLanguageTag = tag;
-        }
-
-        public string IetfLanguageTag { get; private set; }
-
-        public static XmlLanguage GetLanguage(string ietfLanguageTag)
-        {
-            return new XmlLanguage(ietfLanguageTag);
-        }
-
-        public override bool Equals(object obj)
-        {
-            var other = obj as XmlLanguage;
-            return other != null && string.Equals(other.IetfLanguageTag, this.IetfLanguageTag, StringComparison.OrdinalIgnoreCase);
-        }
-
-        public override int GetHashCode()
-        {
-            return (this.IetfLanguageTag ?? string.Empty).ToLowerInvariant().GetHashCode();
         }
     }
 }

@@ -1,5 +1,5 @@
 // Stands in for the console's input system: a controller button goes to an open system dialog,
-// else to the focused element as a routed gamepad event and, unless handled, as a key; the
+// else to the focused element as a routed gamepad press and, unless handled, as a key press; the
 // virtual keyboard types into the focused text box.
 using System;
 using System.Windows;
@@ -26,15 +26,12 @@ namespace XboxPlatform
             }
 
             var down = new GamePadButtonEventArgs(button) { OriginalSource = target };
-            target.RaiseGamePadButton(down, true);
+            target.RaiseGamePadButtonDown(down);
             var key = KeyOf(button);
             if (!down.Handled && key != Key.None)
             {
-                target.RaiseKey(new KeyEventArgs(key), true);
-                target.RaiseKey(new KeyEventArgs(key), false);
+                target.RaiseKeyDown(new KeyEventArgs(key));
             }
-
-            target.RaiseGamePadButton(new GamePadButtonEventArgs(button) { OriginalSource = target }, false);
         }
 
         /// <summary>

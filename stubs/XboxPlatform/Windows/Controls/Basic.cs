@@ -23,29 +23,8 @@ namespace System.Windows.Controls
         public static readonly DependencyProperty FontSizeProperty =
             DependencyProperty.Register("FontSize", typeof(double), typeof(TextBlock), new PropertyMetadata(11.0));
 
-        public static readonly DependencyProperty FontFamilyProperty =
-            DependencyProperty.Register("FontFamily", typeof(FontFamily), typeof(TextBlock), new PropertyMetadata(null));
-
-        public static readonly DependencyProperty FontWeightProperty =
-            DependencyProperty.Register("FontWeight", typeof(FontWeight), typeof(TextBlock), new PropertyMetadata(FontWeights.Normal));
-
-        public static readonly DependencyProperty ForegroundProperty =
-            DependencyProperty.Register("Foreground", typeof(Brush), typeof(TextBlock), new PropertyMetadata(null));
-
         public static readonly DependencyProperty TextWrappingProperty =
             DependencyProperty.Register("TextWrapping", typeof(TextWrapping), typeof(TextBlock), new PropertyMetadata(TextWrapping.NoWrap));
-
-        public static readonly DependencyProperty TextTrimmingProperty =
-            DependencyProperty.Register("TextTrimming", typeof(TextTrimming), typeof(TextBlock), new PropertyMetadata(TextTrimming.None));
-
-        public static readonly DependencyProperty TextAlignmentProperty =
-            DependencyProperty.Register("TextAlignment", typeof(TextAlignment), typeof(TextBlock), new PropertyMetadata(TextAlignment.Left));
-
-        public static readonly DependencyProperty LineHeightProperty =
-            DependencyProperty.Register("LineHeight", typeof(double), typeof(TextBlock), new PropertyMetadata(0.0));
-
-        public static readonly DependencyProperty PaddingProperty =
-            DependencyProperty.Register("Padding", typeof(Thickness), typeof(TextBlock), new PropertyMetadata(default(Thickness)));
 
         public TextBlock()
         {
@@ -67,52 +46,10 @@ namespace System.Windows.Controls
             set { this.SetValue(FontSizeProperty, value); }
         }
 
-        public FontFamily FontFamily
-        {
-            get { return (FontFamily)this.GetValue(FontFamilyProperty); }
-            set { this.SetValue(FontFamilyProperty, value); }
-        }
-
-        public FontWeight FontWeight
-        {
-            get { return (FontWeight)this.GetValue(FontWeightProperty); }
-            set { this.SetValue(FontWeightProperty, value); }
-        }
-
-        public Brush Foreground
-        {
-            get { return (Brush)this.GetValue(ForegroundProperty); }
-            set { this.SetValue(ForegroundProperty, value); }
-        }
-
         public TextWrapping TextWrapping
         {
             get { return (TextWrapping)this.GetValue(TextWrappingProperty); }
             set { this.SetValue(TextWrappingProperty, value); }
-        }
-
-        public TextTrimming TextTrimming
-        {
-            get { return (TextTrimming)this.GetValue(TextTrimmingProperty); }
-            set { this.SetValue(TextTrimmingProperty, value); }
-        }
-
-        public TextAlignment TextAlignment
-        {
-            get { return (TextAlignment)this.GetValue(TextAlignmentProperty); }
-            set { this.SetValue(TextAlignmentProperty, value); }
-        }
-
-        public double LineHeight
-        {
-            get { return (double)this.GetValue(LineHeightProperty); }
-            set { this.SetValue(LineHeightProperty, value); }
-        }
-
-        public Thickness Padding
-        {
-            get { return (Thickness)this.GetValue(PaddingProperty); }
-            set { this.SetValue(PaddingProperty, value); }
         }
 
         public InlineCollection Inlines { get; private set; }
@@ -144,18 +81,6 @@ namespace System.Windows.Controls
         public static readonly DependencyProperty TextProperty =
             DependencyProperty.Register("Text", typeof(string), typeof(TextBox), new PropertyMetadata(string.Empty, OnTextChanged));
 
-        public static readonly DependencyProperty MaxLengthProperty =
-            DependencyProperty.Register("MaxLength", typeof(int), typeof(TextBox), new PropertyMetadata(0));
-
-        public static readonly DependencyProperty IsReadOnlyProperty =
-            DependencyProperty.Register("IsReadOnly", typeof(bool), typeof(TextBox), new PropertyMetadata(false));
-
-        public static readonly DependencyProperty AcceptsReturnProperty =
-            DependencyProperty.Register("AcceptsReturn", typeof(bool), typeof(TextBox), new PropertyMetadata(false));
-
-        public static readonly DependencyProperty TextWrappingProperty =
-            DependencyProperty.Register("TextWrapping", typeof(TextWrapping), typeof(TextBox), new PropertyMetadata(TextWrapping.NoWrap));
-
         /// <summary>
         /// Never null: a null set or bound reads as empty.
         /// </summary>
@@ -165,46 +90,7 @@ namespace System.Windows.Controls
             set { this.SetValue(TextProperty, value ?? string.Empty); }
         }
 
-        public int MaxLength
-        {
-            get { return (int)this.GetValue(MaxLengthProperty); }
-            set { this.SetValue(MaxLengthProperty, value); }
-        }
-
-        public bool IsReadOnly
-        {
-            get { return (bool)this.GetValue(IsReadOnlyProperty); }
-            set { this.SetValue(IsReadOnlyProperty, value); }
-        }
-
-        public bool AcceptsReturn
-        {
-            get { return (bool)this.GetValue(AcceptsReturnProperty); }
-            set { this.SetValue(AcceptsReturnProperty, value); }
-        }
-
-        public TextWrapping TextWrapping
-        {
-            get { return (TextWrapping)this.GetValue(TextWrappingProperty); }
-            set { this.SetValue(TextWrappingProperty, value); }
-        }
-
-        public int SelectionStart { get; set; }
-
-        public int SelectionLength { get; set; }
-
         public event TextChangedEventHandler TextChanged;
-
-        public void Select(int start, int length)
-        {
-            this.SelectionStart = start;
-            this.SelectionLength = length;
-        }
-
-        public void SelectAll()
-        {
-            this.Select(0, this.Text.Length);
-        }
 
         private static void OnTextChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
@@ -289,23 +175,8 @@ namespace System.Windows.Controls
         public bool IsSelected { get; set; }
     }
 
-    public class ProgressBar : Primitives.RangeBase
+    public class ProgressBar : Control
     {
-        public static readonly DependencyProperty IsIndeterminateProperty =
-            DependencyProperty.Register("IsIndeterminate", typeof(bool), typeof(ProgressBar), new PropertyMetadata(false));
-
-        public bool IsIndeterminate
-        {
-            get { return (bool)this.GetValue(IsIndeterminateProperty); }
-            set { this.SetValue(IsIndeterminateProperty, value); }
-        }
-    }
-
-    public enum ClickMode
-    {
-        Release,
-        Press,
-        Hover
     }
 
     public class Button : Primitives.ButtonBase
@@ -322,11 +193,6 @@ namespace System.Windows.Controls
             set { this.SetValue(IsMagneticProperty, value); }
         }
     }
-
-    public class HyperlinkButton : Primitives.ButtonBase
-    {
-        public Uri NavigateUri { get; set; }
-    }
 }
 
 namespace System.Windows.Controls.Primitives
@@ -339,12 +205,6 @@ namespace System.Windows.Controls.Primitives
         public static readonly DependencyProperty CommandParameterProperty =
             DependencyProperty.Register("CommandParameter", typeof(object), typeof(ButtonBase), new PropertyMetadata(null));
 
-        public static readonly DependencyProperty ClickModeProperty =
-            DependencyProperty.Register("ClickMode", typeof(ClickMode), typeof(ButtonBase), new PropertyMetadata(ClickMode.Release));
-
-        public static readonly DependencyProperty IsPressedProperty =
-            DependencyProperty.Register("IsPressed", typeof(bool), typeof(ButtonBase), new PropertyMetadata(false));
-
         public ICommand Command
         {
             get { return (ICommand)this.GetValue(CommandProperty); }
@@ -355,23 +215,6 @@ namespace System.Windows.Controls.Primitives
         {
             get { return this.GetValue(CommandParameterProperty); }
             set { this.SetValue(CommandParameterProperty, value); }
-        }
-
-        public ClickMode ClickMode
-        {
-            get { return (ClickMode)this.GetValue(ClickModeProperty); }
-            set { this.SetValue(ClickModeProperty, value); }
-        }
-
-        public bool IsPressed
-        {
-            get { return (bool)this.GetValue(IsPressedProperty); }
-            protected internal set { this.SetValue(IsPressedProperty, value); }
-        }
-
-        public bool IsFocused
-        {
-            get { return FocusManager.GetFocusedElement() == this; }
         }
 
         public event RoutedEventHandler Click;
@@ -414,47 +257,6 @@ namespace System.Windows.Controls.Primitives
             }
         }
     }
-
-    public abstract class RangeBase : Control
-    {
-        public static readonly DependencyProperty MinimumProperty =
-            DependencyProperty.Register("Minimum", typeof(double), typeof(RangeBase), new PropertyMetadata(0.0));
-
-        public static readonly DependencyProperty MaximumProperty =
-            DependencyProperty.Register("Maximum", typeof(double), typeof(RangeBase), new PropertyMetadata(1.0));
-
-        public static readonly DependencyProperty ValueProperty =
-            DependencyProperty.Register("Value", typeof(double), typeof(RangeBase), new PropertyMetadata(0.0, OnValueChanged));
-
-        public double Minimum
-        {
-            get { return (double)this.GetValue(MinimumProperty); }
-            set { this.SetValue(MinimumProperty, value); }
-        }
-
-        public double Maximum
-        {
-            get { return (double)this.GetValue(MaximumProperty); }
-            set { this.SetValue(MaximumProperty, value); }
-        }
-
-        public double Value
-        {
-            get { return (double)this.GetValue(ValueProperty); }
-            set { this.SetValue(ValueProperty, value); }
-        }
-
-        public event RoutedPropertyChangedEventHandler<double> ValueChanged;
-
-        private static void OnValueChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
-        {
-            var range = (RangeBase)d;
-            if (range.ValueChanged != null)
-            {
-                range.ValueChanged(range, new RoutedPropertyChangedEventArgs<double>((double)e.OldValue, (double)e.NewValue) { OriginalSource = range });
-            }
-        }
-    }
 }
 
 namespace System.Windows.Documents
@@ -474,10 +276,6 @@ namespace System.Windows.Documents
             get { return (string)this.GetValue(TextProperty); }
             set { this.SetValue(TextProperty, value); }
         }
-    }
-
-    public sealed class LineBreak : Inline
-    {
     }
 
     public sealed class InlineCollection : System.Collections.ObjectModel.Collection<Inline>
@@ -515,19 +313,10 @@ namespace System.Windows.Shapes
         public static readonly DependencyProperty FillProperty =
             DependencyProperty.Register("Fill", typeof(Media.Brush), typeof(Shape), new PropertyMetadata(null));
 
-        public static readonly DependencyProperty StrokeProperty =
-            DependencyProperty.Register("Stroke", typeof(Media.Brush), typeof(Shape), new PropertyMetadata(null));
-
         public Media.Brush Fill
         {
             get { return (Media.Brush)this.GetValue(FillProperty); }
             set { this.SetValue(FillProperty, value); }
-        }
-
-        public Media.Brush Stroke
-        {
-            get { return (Media.Brush)this.GetValue(StrokeProperty); }
-            set { this.SetValue(StrokeProperty, value); }
         }
     }
 
@@ -541,10 +330,6 @@ namespace System.Windows.Shapes
             get { return (Media.Geometry)this.GetValue(DataProperty); }
             set { this.SetValue(DataProperty, value); }
         }
-    }
-
-    public sealed class Rectangle : Shape
-    {
     }
 
     public sealed class Ellipse : Shape

@@ -12,13 +12,6 @@ namespace System.Windows.Controls
         Horizontal
     }
 
-    public enum KeyboardNavigationMode
-    {
-        Local,
-        Cycle,
-        Once
-    }
-
     public class ControlTemplate : FrameworkTemplate
     {
         public Type TargetType { get; set; }
@@ -30,46 +23,10 @@ namespace System.Windows.Controls
             DependencyProperty.Register("Template", typeof(ControlTemplate), typeof(Control), new PropertyMetadata(null, OnTemplateChanged));
 
         public static readonly DependencyProperty IsEnabledProperty =
-            DependencyProperty.Register("IsEnabled", typeof(bool), typeof(Control), new PropertyMetadata(true, OnIsEnabledChanged));
+            DependencyProperty.Register("IsEnabled", typeof(bool), typeof(Control), new PropertyMetadata(true));
 
         public static readonly DependencyProperty IsTabStopProperty =
             DependencyProperty.Register("IsTabStop", typeof(bool), typeof(Control), new PropertyMetadata(true));
-
-        public static readonly DependencyProperty TabIndexProperty =
-            DependencyProperty.Register("TabIndex", typeof(int), typeof(Control), new PropertyMetadata(int.MaxValue));
-
-        public static readonly DependencyProperty TabNavigationProperty =
-            DependencyProperty.Register("TabNavigation", typeof(KeyboardNavigationMode), typeof(Control), new PropertyMetadata(KeyboardNavigationMode.Local));
-
-        public static readonly DependencyProperty BackgroundProperty =
-            DependencyProperty.Register("Background", typeof(Brush), typeof(Control), new PropertyMetadata(null));
-
-        public static readonly DependencyProperty ForegroundProperty =
-            DependencyProperty.Register("Foreground", typeof(Brush), typeof(Control), new PropertyMetadata(null));
-
-        public static readonly DependencyProperty BorderBrushProperty =
-            DependencyProperty.Register("BorderBrush", typeof(Brush), typeof(Control), new PropertyMetadata(null));
-
-        public static readonly DependencyProperty BorderThicknessProperty =
-            DependencyProperty.Register("BorderThickness", typeof(Thickness), typeof(Control), new PropertyMetadata(default(Thickness)));
-
-        public static readonly DependencyProperty PaddingProperty =
-            DependencyProperty.Register("Padding", typeof(Thickness), typeof(Control), new PropertyMetadata(default(Thickness)));
-
-        public static readonly DependencyProperty FontSizeProperty =
-            DependencyProperty.Register("FontSize", typeof(double), typeof(Control), new PropertyMetadata(11.0));
-
-        public static readonly DependencyProperty FontFamilyProperty =
-            DependencyProperty.Register("FontFamily", typeof(FontFamily), typeof(Control), new PropertyMetadata(null));
-
-        public static readonly DependencyProperty FontWeightProperty =
-            DependencyProperty.Register("FontWeight", typeof(FontWeight), typeof(Control), new PropertyMetadata(FontWeights.Normal));
-
-        public static readonly DependencyProperty HorizontalContentAlignmentProperty =
-            DependencyProperty.Register("HorizontalContentAlignment", typeof(HorizontalAlignment), typeof(Control), new PropertyMetadata(HorizontalAlignment.Center));
-
-        public static readonly DependencyProperty VerticalContentAlignmentProperty =
-            DependencyProperty.Register("VerticalContentAlignment", typeof(VerticalAlignment), typeof(Control), new PropertyMetadata(VerticalAlignment.Center));
 
         private bool themeStyleApplied;
 
@@ -95,81 +52,7 @@ namespace System.Windows.Controls
             set { this.SetValue(IsTabStopProperty, value); }
         }
 
-        public int TabIndex
-        {
-            get { return (int)this.GetValue(TabIndexProperty); }
-            set { this.SetValue(TabIndexProperty, value); }
-        }
-
-        public KeyboardNavigationMode TabNavigation
-        {
-            get { return (KeyboardNavigationMode)this.GetValue(TabNavigationProperty); }
-            set { this.SetValue(TabNavigationProperty, value); }
-        }
-
-        public Brush Background
-        {
-            get { return (Brush)this.GetValue(BackgroundProperty); }
-            set { this.SetValue(BackgroundProperty, value); }
-        }
-
-        public Brush Foreground
-        {
-            get { return (Brush)this.GetValue(ForegroundProperty); }
-            set { this.SetValue(ForegroundProperty, value); }
-        }
-
-        public Brush BorderBrush
-        {
-            get { return (Brush)this.GetValue(BorderBrushProperty); }
-            set { this.SetValue(BorderBrushProperty, value); }
-        }
-
-        public Thickness BorderThickness
-        {
-            get { return (Thickness)this.GetValue(BorderThicknessProperty); }
-            set { this.SetValue(BorderThicknessProperty, value); }
-        }
-
-        public Thickness Padding
-        {
-            get { return (Thickness)this.GetValue(PaddingProperty); }
-            set { this.SetValue(PaddingProperty, value); }
-        }
-
-        public double FontSize
-        {
-            get { return (double)this.GetValue(FontSizeProperty); }
-            set { this.SetValue(FontSizeProperty, value); }
-        }
-
-        public FontFamily FontFamily
-        {
-            get { return (FontFamily)this.GetValue(FontFamilyProperty); }
-            set { this.SetValue(FontFamilyProperty, value); }
-        }
-
-        public FontWeight FontWeight
-        {
-            get { return (FontWeight)this.GetValue(FontWeightProperty); }
-            set { this.SetValue(FontWeightProperty, value); }
-        }
-
-        public HorizontalAlignment HorizontalContentAlignment
-        {
-            get { return (HorizontalAlignment)this.GetValue(HorizontalContentAlignmentProperty); }
-            set { this.SetValue(HorizontalContentAlignmentProperty, value); }
-        }
-
-        public VerticalAlignment VerticalContentAlignment
-        {
-            get { return (VerticalAlignment)this.GetValue(VerticalContentAlignmentProperty); }
-            set { this.SetValue(VerticalContentAlignmentProperty, value); }
-        }
-
         protected object DefaultStyleKey { get; set; }
-
-        public event DependencyPropertyChangedEventHandler IsEnabledChanged;
 
         /// <summary>
         /// The root of the applied template, if any.
@@ -261,10 +144,6 @@ namespace System.Windows.Controls
         {
         }
 
-        protected virtual void OnKeyUp(KeyEventArgs e)
-        {
-        }
-
         internal override void OnGotFocusInternal(RoutedEventArgs e)
         {
             this.OnGotFocus(e);
@@ -280,11 +159,6 @@ namespace System.Windows.Controls
             this.OnKeyDown(e);
         }
 
-        internal override void OnKeyUpInternal(KeyEventArgs e)
-        {
-            this.OnKeyUp(e);
-        }
-
         private static void OnTemplateChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             var control = (Control)d;
@@ -296,15 +170,6 @@ namespace System.Windows.Controls
                 {
                     control.ApplyTemplate();
                 }
-            }
-        }
-
-        private static void OnIsEnabledChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
-        {
-            var control = (Control)d;
-            if (control.IsEnabledChanged != null)
-            {
-                control.IsEnabledChanged(control, e);
             }
         }
     }

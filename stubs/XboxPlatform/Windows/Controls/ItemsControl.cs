@@ -58,12 +58,6 @@ namespace System.Windows.Controls
         {
             return this.owner.Containers.IndexOf(container);
         }
-
-        public object ItemFromContainer(DependencyObject container)
-        {
-            var index = this.IndexFromContainer(container);
-            return index >= 0 && index < this.owner.ItemList.Count ? this.owner.ItemList[index] : DependencyProperty.UnsetValue;
-        }
     }
 
     [ContentProperty("Items")]
@@ -77,12 +71,6 @@ namespace System.Windows.Controls
 
         public static readonly DependencyProperty ItemsPanelProperty =
             DependencyProperty.Register("ItemsPanel", typeof(ItemsPanelTemplate), typeof(ItemsControl), new PropertyMetadata(null, OnItemTemplateChanged));
-
-        public static readonly DependencyProperty ItemContainerStyleProperty =
-            DependencyProperty.Register("ItemContainerStyle", typeof(Style), typeof(ItemsControl), new PropertyMetadata(null, OnItemTemplateChanged));
-
-        public static readonly DependencyProperty DisplayMemberPathProperty =
-            DependencyProperty.Register("DisplayMemberPath", typeof(string), typeof(ItemsControl), new PropertyMetadata(null));
 
         private readonly ItemCollection items = new ItemCollection();
         private readonly List<DependencyObject> containers = new List<DependencyObject>();
@@ -121,18 +109,6 @@ namespace System.Windows.Controls
             set { this.SetValue(ItemsPanelProperty, value); }
         }
 
-        public Style ItemContainerStyle
-        {
-            get { return (Style)this.GetValue(ItemContainerStyleProperty); }
-            set { this.SetValue(ItemContainerStyleProperty, value); }
-        }
-
-        public string DisplayMemberPath
-        {
-            get { return (string)this.GetValue(DisplayMemberPathProperty); }
-            set { this.SetValue(DisplayMemberPathProperty, value); }
-        }
-
         /// <summary>
         /// The items; with ItemsSource set, a copy of the source's that follows it.
         /// </summary>
@@ -158,12 +134,6 @@ namespace System.Windows.Controls
         internal IList<DependencyObject> Containers
         {
             get { return this.containers; }
-        }
-
-        public static ItemsControl GetItemsOwner(DependencyObject element)
-        {
-            var panel = element as Panel;
-            return panel == null ? null : panel.ItemsOwner;
         }
 
         public static ItemsControl ItemsControlFromItemContainer(DependencyObject container)
@@ -200,11 +170,6 @@ namespace System.Windows.Controls
             }
             else if (contentControl != null)
             {
-                if (this.ItemContainerStyle != null && contentControl.ReadLocalValue(StyleProperty) == DependencyProperty.UnsetValue)
-                {
-                    contentControl.Style = this.ItemContainerStyle;
-                }
-
                 contentControl.ContentTemplate = this.ItemTemplate;
                 contentControl.Content = item;
                 contentControl.DataContext = item;
@@ -414,26 +379,12 @@ namespace System.Windows.Controls
     [ContentProperty("Children")]
     public abstract class Panel : FrameworkElement
     {
-        public static readonly DependencyProperty BackgroundProperty =
-            DependencyProperty.Register("Background", typeof(Brush), typeof(Panel), new PropertyMetadata(null));
-
         protected Panel()
         {
             this.Children = new UIElementCollection(this);
         }
 
         public UIElementCollection Children { get; private set; }
-
-        public Brush Background
-        {
-            get { return (Brush)this.GetValue(BackgroundProperty); }
-            set { this.SetValue(BackgroundProperty, value); }
-        }
-
-        public bool IsItemsHost
-        {
-            get { return this.ItemsOwner != null; }
-        }
 
         internal ItemsControl ItemsOwner { get; set; }
     }
@@ -450,40 +401,10 @@ namespace System.Windows.Controls
         }
     }
 
-    public class VirtualizingStackPanel : StackPanel
-    {
-    }
-
     public class Canvas : Panel
     {
-        public static readonly DependencyProperty LeftProperty =
-            DependencyProperty.RegisterAttached("Left", typeof(double), typeof(Canvas), new PropertyMetadata(0.0));
-
-        public static readonly DependencyProperty TopProperty =
-            DependencyProperty.RegisterAttached("Top", typeof(double), typeof(Canvas), new PropertyMetadata(0.0));
-
         public static readonly DependencyProperty ZIndexProperty =
             DependencyProperty.RegisterAttached("ZIndex", typeof(int), typeof(Canvas), new PropertyMetadata(0));
-
-        public static double GetLeft(UIElement element)
-        {
-            return (double)element.GetValue(LeftProperty);
-        }
-
-        public static void SetLeft(UIElement element, double length)
-        {
-            element.SetValue(LeftProperty, length);
-        }
-
-        public static double GetTop(UIElement element)
-        {
-            return (double)element.GetValue(TopProperty);
-        }
-
-        public static void SetTop(UIElement element, double length)
-        {
-            element.SetValue(TopProperty, length);
-        }
 
         public static int GetZIndex(UIElement element)
         {
@@ -528,12 +449,6 @@ namespace System.Windows.Controls
         public static readonly DependencyProperty ColumnProperty =
             DependencyProperty.RegisterAttached("Column", typeof(int), typeof(Grid), new PropertyMetadata(0));
 
-        public static readonly DependencyProperty RowSpanProperty =
-            DependencyProperty.RegisterAttached("RowSpan", typeof(int), typeof(Grid), new PropertyMetadata(1));
-
-        public static readonly DependencyProperty ColumnSpanProperty =
-            DependencyProperty.RegisterAttached("ColumnSpan", typeof(int), typeof(Grid), new PropertyMetadata(1));
-
         private readonly List<RowDefinition> rows = new List<RowDefinition>();
         private readonly List<ColumnDefinition> columns = new List<ColumnDefinition>();
 
@@ -552,39 +467,9 @@ namespace System.Windows.Controls
             return (int)element.GetValue(RowProperty);
         }
 
-        public static void SetRow(FrameworkElement element, int value)
-        {
-            element.SetValue(RowProperty, value);
-        }
-
         public static int GetColumn(FrameworkElement element)
         {
             return (int)element.GetValue(ColumnProperty);
-        }
-
-        public static void SetColumn(FrameworkElement element, int value)
-        {
-            element.SetValue(ColumnProperty, value);
-        }
-
-        public static int GetRowSpan(FrameworkElement element)
-        {
-            return (int)element.GetValue(RowSpanProperty);
-        }
-
-        public static void SetRowSpan(FrameworkElement element, int value)
-        {
-            element.SetValue(RowSpanProperty, value);
-        }
-
-        public static int GetColumnSpan(FrameworkElement element)
-        {
-            return (int)element.GetValue(ColumnSpanProperty);
-        }
-
-        public static void SetColumnSpan(FrameworkElement element, int value)
-        {
-            element.SetValue(ColumnSpanProperty, value);
         }
     }
 
@@ -597,18 +482,6 @@ namespace System.Windows.Controls
         public static readonly DependencyProperty BackgroundProperty =
             DependencyProperty.Register("Background", typeof(Brush), typeof(Border), new PropertyMetadata(null));
 
-        public static readonly DependencyProperty BorderBrushProperty =
-            DependencyProperty.Register("BorderBrush", typeof(Brush), typeof(Border), new PropertyMetadata(null));
-
-        public static readonly DependencyProperty BorderThicknessProperty =
-            DependencyProperty.Register("BorderThickness", typeof(Thickness), typeof(Border), new PropertyMetadata(default(Thickness)));
-
-        public static readonly DependencyProperty CornerRadiusProperty =
-            DependencyProperty.Register("CornerRadius", typeof(CornerRadius), typeof(Border), new PropertyMetadata(default(CornerRadius)));
-
-        public static readonly DependencyProperty PaddingProperty =
-            DependencyProperty.Register("Padding", typeof(Thickness), typeof(Border), new PropertyMetadata(default(Thickness)));
-
         public UIElement Child
         {
             get { return (UIElement)this.GetValue(ChildProperty); }
@@ -619,30 +492,6 @@ namespace System.Windows.Controls
         {
             get { return (Brush)this.GetValue(BackgroundProperty); }
             set { this.SetValue(BackgroundProperty, value); }
-        }
-
-        public Brush BorderBrush
-        {
-            get { return (Brush)this.GetValue(BorderBrushProperty); }
-            set { this.SetValue(BorderBrushProperty, value); }
-        }
-
-        public Thickness BorderThickness
-        {
-            get { return (Thickness)this.GetValue(BorderThicknessProperty); }
-            set { this.SetValue(BorderThicknessProperty, value); }
-        }
-
-        public CornerRadius CornerRadius
-        {
-            get { return (CornerRadius)this.GetValue(CornerRadiusProperty); }
-            set { this.SetValue(CornerRadiusProperty, value); }
-        }
-
-        public Thickness Padding
-        {
-            get { return (Thickness)this.GetValue(PaddingProperty); }
-            set { this.SetValue(PaddingProperty, value); }
         }
 
         private static void OnChildChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)

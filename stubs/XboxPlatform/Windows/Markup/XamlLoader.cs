@@ -1,7 +1,7 @@
 // Stands in for the console's XAML runtime: builds objects from the XAML packed in the
 // application at run time (LoadComponent, templates, resource dictionaries, Themes/Generic.xaml),
-// with plain value conversions and the Binding, StaticResource, TemplateBinding, RelativeSource
-// and x:Null markup extensions.
+// with plain value conversions and the Binding, StaticResource, TemplateBinding and x:Null
+// markup extensions.
 using System.Collections;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -318,11 +318,6 @@ namespace System.Windows.Markup
                     return new BitmapImage((Uri)value);
                 }
 
-                if (value is Color && type == typeof(Brush))
-                {
-                    return new SolidColorBrush((Color)value);
-                }
-
                 if (value is IConvertible && typeof(IConvertible).IsAssignableFrom(type) && !type.IsEnum)
                 {
                     return Convert.ChangeType(value, type, CultureInfo.InvariantCulture);
@@ -362,43 +357,9 @@ namespace System.Windows.Markup
                 return TimeSpan.Parse(text, invariant);
             }
 
-            if (type == typeof(Duration))
-            {
-                return text == "Automatic" ? Duration.Automatic : new Duration(TimeSpan.Parse(text, invariant));
-            }
-
             if (type == typeof(KeyTime))
             {
                 return KeyTime.FromTimeSpan(TimeSpan.Parse(text, invariant));
-            }
-
-            if (type == typeof(Thickness))
-            {
-                var n = Numbers(text);
-                return n.Length == 1 ? new Thickness(n[0]) : n.Length == 2 ? new Thickness(n[0], n[1], n[0], n[1]) : new Thickness(n[0], n[1], n[2], n[3]);
-            }
-
-            if (type == typeof(CornerRadius))
-            {
-                return new CornerRadius(Numbers(text)[0]);
-            }
-
-            if (type == typeof(Size))
-            {
-                var n = Numbers(text);
-                return new Size(n[0], n[1]);
-            }
-
-            if (type == typeof(Point))
-            {
-                var n = Numbers(text);
-                return new Point(n[0], n[1]);
-            }
-
-            if (type == typeof(Rect))
-            {
-                var n = Numbers(text);
-                return new Rect(n[0], n[1], n[2], n[3]);
             }
 
             if (type == typeof(GridLength))
@@ -417,34 +378,9 @@ namespace System.Windows.Markup
                 return new GridLength(double.Parse(text, invariant));
             }
 
-            if (type == typeof(Color))
-            {
-                return ParseColor(text);
-            }
-
-            if (typeof(Brush).IsAssignableFrom(type))
-            {
-                return new SolidColorBrush(ParseColor(text));
-            }
-
             if (typeof(ImageSource).IsAssignableFrom(type))
             {
                 return new BitmapImage(new Uri(text, UriKind.RelativeOrAbsolute));
-            }
-
-            if (type == typeof(FontFamily))
-            {
-                return new FontFamily(text);
-            }
-
-            if (type == typeof(FontWeight))
-            {
-                return text == "Bold" || text == "SemiBold" ? FontWeights.Bold : FontWeights.Normal;
-            }
-
-            if (type == typeof(XmlLanguage))
-            {
-                return XmlLanguage.GetLanguage(text);
             }
 
             if (type == typeof(PropertyPath))
@@ -469,36 +405,6 @@ namespace System.Windows.Markup
             }
 
             return Convert.ChangeType(text, type, invariant);
-        }
-
-        private static double[] Numbers(string text)
-        {
-            return text.Split(new[] { ',', ' ' }, StringSplitOptions.RemoveEmptyEntries).Select(s => double.Parse(s, CultureInfo.InvariantCulture)).ToArray();
-        }
-
-        private static Color ParseColor(string text)
-        {
-            if (text.StartsWith("#", StringComparison.Ordinal))
-            {
-                var hex = text.Substring(1);
-                if (hex.Length == 6)
-                {
-                    hex = "FF" + hex;
-                }
-
-                var argb = uint.Parse(hex, NumberStyles.HexNumber, CultureInfo.InvariantCulture);
-                return Color.FromArgb((byte)(argb >> 24), (byte)(argb >> 16), (byte)(argb >> 8), (byte)argb);
-            }
-
-            switch (text)
-            {
-                case "White":
-                    return Colors.White;
-                case "Black":
-                    return Colors.Black;
-                default:
-                    return Colors.Transparent;
-            }
         }
 
         /// <summary>
@@ -838,8 +744,6 @@ namespace System.Windows.Markup
                         return this.FindResource(arguments[0].Value);
                     case "TemplateBinding":
                         return this.TemplateBinding(arguments[0].Value);
-                    case "RelativeSource":
-                        return new RelativeSource((RelativeSourceMode)Enum.Parse(typeof(RelativeSourceMode), arguments[0].Value));
                     case "x:Type":
                         return this.ResolveTypeName(element, arguments[0].Value);
                     case "Binding":
@@ -887,21 +791,6 @@ namespace System.Windows.Markup
                             break;
                         case "ElementName":
                             binding.ElementName = value;
-                            break;
-                        case "RelativeSource":
-                            binding.RelativeSource = (RelativeSource)this.Evaluate(value, null, element, binding);
-                            break;
-                        case "StringFormat":
-                            binding.StringFormat = value;
-                            break;
-                        case "FallbackValue":
-                            binding.FallbackValue = this.Evaluate(value, null, element, binding);
-                            break;
-                        case "TargetNullValue":
-                            binding.TargetNullValue = this.Evaluate(value, null, element, binding);
-                            break;
-                        case "UpdateSourceTrigger":
-                            binding.UpdateSourceTrigger = (UpdateSourceTrigger)Enum.Parse(typeof(UpdateSourceTrigger), value);
                             break;
                     }
                 }
