@@ -41,6 +41,11 @@ namespace TalvaNor
     {
         private readonly List<IAppService> services = new List<IAppService>();
 
+        /// <summary>
+        /// The services started with the application and stopped when it exits.
+        /// </summary>
+        private readonly List<System.Type> appServiceTypes = new List<System.Type>();
+
         public App()
         {
             this.Startup += this.OnStartup;
@@ -52,45 +57,48 @@ namespace TalvaNor
         {
             IoC.DeclareInit();
             IoC.Register<IMessenger>(Messenger.Default);
-            IoC.RegisterAsSingleton<INavigationService, NavigationService>();
-            IoC.RegisterAsSingleton<ILegendService, LegendService>();
-            IoC.RegisterAsSingleton<IGlobalVuiAppService, GlobalVuiAppService>();
-            IoC.RegisterAsSingleton<IVuiViewService, VuiViewService>();
-            IoC.RegisterAsSingleton<ISoundService, SoundService>();
-            IoC.RegisterAsSingleton<IKinectService, KinectService>();
-            IoC.RegisterAsSingleton<ISignedInGamersProvider, SignedInGamersProvider>();
-            IoC.RegisterAsSingleton<IAuthenticationService, AuthenticationService>();
-            IoC.RegisterAsSingleton<IXboxAuthTokenRequestMaker, XboxAuthTokenRequestMaker>();
-            IoC.RegisterAsSingleton<IDeepLinkLaunchService, DeepLinkLaunchService>();
-            IoC.RegisterAsSingleton<IParentalControlService, ParentalControlService>();
-            IoC.RegisterAsSingleton<IParentalControlsAccessChecker, ParentalControlsAccessChecker>();
-            IoC.RegisterAsSingleton<IUserSettingsDataRepository, LocalStorageUserSettingsDataRepository>();
-            IoC.RegisterAsSingleton<IUserStorageService, UserStorageService>();
-            IoC.RegisterAsSingleton<ISearchHistoryDataRepository, LocalStorageSearchDataProvider>();
-            IoC.RegisterAsSingleton<ISearchDataProvider, TwitchSearchDataProvider>();
-            IoC.RegisterAsSingleton<ITwitchService, TwitchService>();
-            IoC.RegisterAsSingleton<ITwitchVideoService, TwitchVideoService>();
-            IoC.RegisterAsSingleton<IPlaybackProgressDataRepository, TwitchPlaybackProgressDataRepository>();
-            IoC.RegisterAsSingleton<IMixpanelEventFactory, MixpanelEventFactory>();
-            IoC.RegisterAsSingleton<IMixpanelLoggingService, MixpanelLoggingService>();
-            IoC.RegisterAsSingleton<ILocalStorageMixpanelDataProvider, LocalStorageMixpanelDataProvider>();
-            IoC.RegisterAsSingleton<IPlayerMinuteTickEventPublisher, PlayerMinuteTickEventPublisher>();
-            IoC.RegisterAsSingleton<INetworkWebRequestMaker, NetworkWebRequestMaker>();
-            IoC.RegisterAsSingleton<ISerialization, XmlSerialization>();
-            IoC.RegisterAsSingleton<IMessageBoxService, MessageBoxService>();
-            IoC.RegisterAsSingleton<IBroadcastPresenceDialogProvider, BroadcastPresenceDialogProvider>();
-            IoC.RegisterAsSingleton<IBroadcastPresenceAction, BroadcastPlaybackPresenceAction>();
-            IoC.RegisterAsSingleton<IPresenceService, PresenceService>();
-            IoC.RegisterAsSingleton<ISocialLinkProvider, BingSocialLinkPostProvider>();
-            IoC.RegisterAsSingleton<ISocialNetworkPostInvoker, SocialNetworkPostInvoker>();
-            IoC.RegisterAsSingleton<IAdvertisementPlaybackInvoker, AdvertisementPlaybackInvoker>();
-            IoC.RegisterAsSingleton<IAuthenticatedUserRepository, AuthenticatedUserRepository>();
-            IoC.RegisterAsSingleton<IExceptionLoggingService, AirbrakeExceptionLoggingService>();
-            IoC.RegisterAsSingleton<IAuthenticationProvider, AuthenticationProvider>();
-            IoC.RegisterAsSingleton<IAdvertisementProvider, AdvertisementProvider>();
+            this.Register<INavigationService, NavigationService>();
+            this.Register<ILegendService, LegendService>();
+            this.Register<IGlobalVuiAppService, GlobalVuiAppService>();
+            this.Register<IVuiViewService, VuiViewService>();
+            this.Register<ISoundService, SoundService>();
+            this.Register<IKinectService, KinectService>();
+            this.Register<ISignedInGamersProvider, SignedInGamersProvider>();
+            this.Register<IAuthenticationService, AuthenticationService>();
+            this.Register<IXboxAuthTokenRequestMaker, XboxAuthTokenRequestMaker>();
+            this.Register<IDeepLinkLaunchService, DeepLinkLaunchService>();
+            this.Register<IParentalControlService, ParentalControlService>();
+            this.Register<IParentalControlsAccessChecker, ParentalControlsAccessChecker>();
+            this.Register<IUserSettingsDataRepository, LocalStorageUserSettingsDataRepository>();
+            this.Register<IUserStorageService, UserStorageService>();
+            this.Register<ISearchHistoryDataRepository, LocalStorageSearchDataProvider>();
+            this.Register<ISearchDataProvider, TwitchSearchDataProvider>();
+            this.Register<ITwitchService, TwitchService>();
+            this.Register<ITwitchVideoService, TwitchVideoService>();
+            this.Register<IPlaybackProgressDataRepository, TwitchPlaybackProgressDataRepository>();
+            this.Register<IMixpanelEventFactory, MixpanelEventFactory>();
+            this.Register<IMixpanelLoggingService, MixpanelLoggingService>();
+            this.Register<ILocalStorageMixpanelDataProvider, LocalStorageMixpanelDataProvider>();
+            this.Register<IPlayerMinuteTickEventPublisher, PlayerMinuteTickEventPublisher>();
+            this.Register<INetworkWebRequestMaker, NetworkWebRequestMaker>();
+            this.Register<ISerialization, XmlSerialization>();
+            this.Register<IMessageBoxService, MessageBoxService>();
+            this.Register<IBroadcastPresenceDialogProvider, BroadcastPresenceDialogProvider>();
+            this.Register<IBroadcastPresenceAction, BroadcastPlaybackPresenceAction>();
+            this.Register<IPresenceService, PresenceService>();
+            this.Register<ISocialLinkProvider, BingSocialLinkPostProvider>();
+            this.Register<ISocialNetworkPostInvoker, SocialNetworkPostInvoker>();
+            this.Register<IAdvertisementPlaybackInvoker, AdvertisementPlaybackInvoker>();
+            this.Register<IAuthenticatedUserRepository, AuthenticatedUserRepository>();
+            this.Register<IExceptionLoggingService, AirbrakeExceptionLoggingService>();
+            this.Register<IAuthenticationProvider, AuthenticationProvider>();
+            this.Register<IAdvertisementProvider, AdvertisementProvider>();
+
+            this.appServiceTypes.Add(typeof(AdultOnlyParentalControlMonitorService));
+            this.appServiceTypes.Add(typeof(AppBornEventPublisher));
 
             this.RootVisual = new XboxApplicationFrame();
-            foreach (var serviceType in AppServiceTypes)
+            foreach (var serviceType in this.appServiceTypes)
             {
                 var service = (IAppService)IoC.Get(serviceType);
                 this.services.Add(service);
@@ -117,15 +125,18 @@ namespace TalvaNor
         }
 
         /// <summary>
-        /// The services started with the application and stopped when it exits.
+        /// Registers the service as a singleton, to be started with the application when it is an
+        /// application service.
         /// </summary>
-        private static readonly System.Type[] AppServiceTypes =
+        private void Register<TFrom, TTo>()
+            where TFrom : class
+            where TTo : class, TFrom
         {
-            typeof(INavigationService), typeof(ILegendService), typeof(IGlobalVuiAppService), typeof(IVuiViewService),
-            typeof(ISoundService), typeof(IKinectService), typeof(ISignedInGamersProvider), typeof(IAuthenticationService),
-            typeof(IXboxAuthTokenRequestMaker), typeof(IDeepLinkLaunchService), typeof(IParentalControlService),
-            typeof(IUserSettingsDataRepository), typeof(IUserStorageService), typeof(ISocialNetworkPostInvoker),
-            typeof(AdultOnlyParentalControlMonitorService), typeof(AppBornEventPublisher)
-        };
+            IoC.RegisterAsSingleton<TFrom, TTo>();
+            if (typeof(IAppService).IsAssignableFrom(typeof(TTo)))
+            {
+                this.appServiceTypes.Add(typeof(TFrom));
+            }
+        }
     }
 }
