@@ -41,15 +41,5 @@ namespace XboxApplication.Tests.UI
 
             IoC.DeclareReady();
         }
-
-        /// <summary>
-        /// Runs what the dispatcher has queued.
-        /// </summary>
-        public static void Pump()
-        {
-            while (Deployment.Current.Dispatcher.RunOne())
-            {
-            }
-        }
     }
 }

@@ -18,6 +18,7 @@ using TalvaNor.Services.Models.Primitives;
 using TalvaNor.UI.HelpAndTerms;
 using TalvaNor.UI.Player;
 using Xunit;
+using XboxApplication.Tests.Controls;
 
 namespace XboxApplication.Tests.UI
 {
@@ -37,7 +38,7 @@ namespace XboxApplication.Tests.UI
             var prompt = IoC.Get<ErrorPromptViewModel>();
 
             prompt.Data = new ErrorData { Title = "Server error", Message = "Try again later.", ErrorOptionsProvided = options };
-            UiSetup.Pump();
+            Ui.Pump();
 
             Assert.Equal(options + "State", prompt.CurrentVisualStateName);
             Assert.Equal(focus, prompt.DefaultFocusButton);
@@ -64,14 +65,14 @@ namespace XboxApplication.Tests.UI
             var items = new List<CoreViewModel> { new HelpAndTermsViewModel(), new HelpAndTermsViewModel() };
 
             overflow.Data = new MorePageData { MoreOverflowTitle = "Games", List = items };
-            UiSetup.Pump();
+            Ui.Pump();
 
             Assert.Equal(items, overflow.ListData);
             Assert.Equal("2 items", overflow.PageSubtitle);
             Assert.Equal("FilterAndSortNotVisible", overflow.CurrentVisualStateName);
 
             overflow.Data = new MorePageData { MoreOverflowTitle = "Games", List = new List<CoreViewModel>() };
-            UiSetup.Pump();
+            Ui.Pump();
 
             Assert.Equal("MissingItemsState", overflow.CurrentVisualStateName);
         }
@@ -84,7 +85,7 @@ namespace XboxApplication.Tests.UI
             search.IsThrottleActive = false;
 
             search.OnGetSearchResultCompleted(new List<CoreModel> { Stream("Chess at noon"), new TopGame() });
-            UiSetup.Pump();
+            Ui.Pump();
 
             Assert.Equal("chess", search.SearchQuery);
             Assert.Equal("Chess at noon", Assert.IsAssignableFrom<TalvaNor.UI.SharedItemViews.StreamItemViewModelBase>(search.SearchItems.Single()).Title);
@@ -93,7 +94,7 @@ namespace XboxApplication.Tests.UI
             Assert.Equal("1 item", search.Subtitle);
 
             search.OnGetSearchResultCompleted(new List<CoreModel> { new TopGame() });
-            UiSetup.Pump();
+            Ui.Pump();
 
             Assert.Equal(SearchViewModel.MissingItemsStateName, search.CurrentVisualStateName);
             Assert.Equal(string.Empty, search.Title);
@@ -108,7 +109,7 @@ namespace XboxApplication.Tests.UI
             Messenger.Default.Register<NavigateBackMessage>(this, m => backs++);
 
             selector.Data = new OptionSelectorData { Title = "Captions", Options = Enumerable.Range(1, 12).Select(i => "Option " + i).ToList(), NotificationCallback = o => chosen = o };
-            UiSetup.Pump();
+            Ui.Pump();
             selector.OptionButtonClicked.Execute("Option 2");
 
             Assert.Equal("NineOptionsState", selector.CurrentVisualStateName);

@@ -11,6 +11,7 @@ using TalvaNor.UI.SharedItemViews.Game;
 using Xunit;
 using MS = Microsoft.Xbox.Samples.Video.UI;
 using TN = TalvaNor.UI;
+using XboxApplication.Tests.Controls;
 
 namespace XboxApplication.Tests.UI
 {
@@ -72,7 +73,7 @@ namespace XboxApplication.Tests.UI
 
             selector.Content = game;
             Application.Current.RootVisual = selector;
-            UiSetup.Pump();
+            Ui.Pump();
 
             Assert.True(selector.IsEnabled);
             Assert.Equal("Chess", selector.FindChildrenOfType<TextBlock>().First().Text);
