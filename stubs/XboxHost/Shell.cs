@@ -163,8 +163,8 @@ namespace XboxHost
         }
 
         /// <summary>
-        /// Runs the dispatcher until nothing is queued, no request or background thread of the app
-        /// is pending and no new timer is about to fire; at most ten seconds.
+        /// Runs the dispatcher until nothing is queued, no request, thread-pool work or background
+        /// thread of the app is pending and no new timer is about to fire; at most ten seconds.
         /// </summary>
         public void WaitIdle()
         {
@@ -180,6 +180,7 @@ namespace XboxHost
                 }
 
                 var busy = Interlocked.Read(ref this.activeRequests) > 0
+                    || ThreadPool.PendingWorkItemCount > 0
                     || ConsoleActivity.RunningBackgroundThreads > 0
                     || dispatcher.HasTimerDueWithin(TimeSpan.FromSeconds(2));
                 if (busy)
