@@ -101,6 +101,7 @@ namespace XboxHost
             {
                 this.application = (Application)Activator.CreateInstance(type);
                 this.application.Start(this.InitParams);
+                ConsoleShell.GameStarted();
             }));
             this.WaitIdle();
         }

@@ -20,15 +20,7 @@ namespace XboxApplication.Tests
             this.Api = VideoApiServer.StartOnFreePort();
             this.Api.Output = null;
             Environment.SetEnvironmentVariable("XBOXAPP_SERVICE_BASE", this.Api.BaseAddress.GetLeftPart(UriPartial.Authority));
-            IoC.Clear();
-            Messenger.Reset();
-            this.Shell = new Shell { DataFolder = this.dataFolder };
-            foreach (var gamer in gamers)
-            {
-                this.Shell.Gamers.Add(gamer);
-            }
-
-            this.Shell.Start();
+            this.Start(gamers);
         }
 
         public VideoApiServer Api { get; private set; }
@@ -38,6 +30,21 @@ namespace XboxApplication.Tests
         public string Screen
         {
             get { return this.Shell.Screen(); }
+        }
+
+        /// <summary>
+        /// Quits the app if it runs and starts it again on the same storage; returns the screen.
+        /// </summary>
+        public string Restart(params string[] gamers)
+        {
+            if (!this.Shell.Exited)
+            {
+                this.Shell.Execute("quit");
+            }
+
+            this.Shell.Dispose();
+            this.Start(gamers);
+            return this.Screen;
         }
 
         /// <summary>
@@ -52,6 +59,19 @@ namespace XboxApplication.Tests
             }
 
             return screen;
+        }
+
+        private void Start(string[] gamers)
+        {
+            IoC.Clear();
+            Messenger.Reset();
+            this.Shell = new Shell { DataFolder = this.dataFolder };
+            foreach (var gamer in gamers)
+            {
+                this.Shell.Gamers.Add(gamer);
+            }
+
+            this.Shell.Start();
         }
 
         public void Dispose()

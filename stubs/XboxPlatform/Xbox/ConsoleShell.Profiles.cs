@@ -182,6 +182,18 @@ namespace XboxPlatform
             return profile;
         }
 
+        /// <summary>
+        /// The game's first update after its start: as on the console, each profile signed in
+        /// before the start counts as newly signed in.
+        /// </summary>
+        public static void GameStarted()
+        {
+            foreach (var profile in Profiles)
+            {
+                SignedInGamer.RaiseSignedIn(profile.Gamer);
+            }
+        }
+
         public static void SignOut(string gamertag)
         {
             ShellProfile profile;

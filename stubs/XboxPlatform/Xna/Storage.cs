@@ -1,7 +1,9 @@
 // Stands in for XNA storage: each signed-in profile's containers are folders under its folder in
-// the shell's data folder (XboxPlatform.ConsoleShell.DataFolder). Opening completes at once.
+// the shell's data folder (XboxPlatform.ConsoleShell.DataFolder). As on the console, opening a
+// container completes later: its callback runs on the dispatcher after the caller's own work.
 using System;
 using System.IO;
+using System.Windows;
 using Microsoft.Xna.Framework.GamerServices;
 using XboxPlatform;
 
@@ -22,7 +24,9 @@ namespace Microsoft.Xna.Framework.Storage
             object container = profile == null
                 ? (object)new InvalidOperationException("No profile is signed in for " + this.playerIndex)
                 : new StorageContainer(displayName, Path.Combine(profile.StorageFolder, containerName));
-            return CompletedResult.Complete(container, callback, state);
+            var result = CompletedResult.Complete(container, null, state);
+            Deployment.Current.Dispatcher.BeginInvoke(new Action(() => callback(result)));
+            return result;
         }
 
         /// <summary>

@@ -52,17 +52,21 @@ namespace XboxApplication.Tests.Services
             foreach (var query in new[] { " chess ", "   ", "go", "a", "b", "c", "d", "e", "f", "go" })
             {
                 history.AddSearchHistory(query);
+                ServiceTestSetup.Pump();
             }
 
             history.GetSearchHistory(items => read = items);
+            ServiceTestSetup.Pump();
             Assert.Equal(new[] { "go", "f", "e", "d", "c", "b", "a" }, read);
             Assert.True(File.Exists(Path.Combine(ConsoleShell.DataFolder, "Alpha", "ContainerKeyFile", "SearchHistoryFile")));
 
             this.authenticated.AddAuthenticatedUser("Beta", new AuthenticatedUser { GamerTag = "Beta" });
             history.GetSearchHistory(items => read = items);
+            ServiceTestSetup.Pump();
             Assert.Empty(read);
             history.AddSearchHistory("  chess ");
             history.GetSearchHistory(items => read = items);
+            ServiceTestSetup.Pump();
             Assert.Equal(new[] { "chess" }, read);
         }
     }

@@ -9,7 +9,9 @@ namespace XboxApplication.Tests.Start
         {
             using (var app = new AppSession("Alice"))
             {
-                var screen = app.Screen;
+                var discoveries = 0;
+                app.Api.LineWritten += line => discoveries += line.Contains("\"front_page\"") ? 1 : 0;
+                var screen = app.Run("a");
 
                 Assert.Contains("page: /TalvaNor/UI/LandingPage/LandingPageView.xaml", screen);
                 Assert.Contains("focus: PivotItem  \"Featured\"", screen);
@@ -18,6 +20,7 @@ namespace XboxApplication.Tests.Start
                 Assert.Contains("text: on EmberWyrm", screen);
                 Assert.Contains("text: Dragon Realms", screen);
                 Assert.Contains("profile: Alice live owner", screen);
+                Assert.Equal(1, discoveries);
             }
         }
 

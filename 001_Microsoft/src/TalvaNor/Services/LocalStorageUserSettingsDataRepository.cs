@@ -110,6 +110,8 @@ namespace TalvaNor.Services
                             // gamertag that was asked for.
                             users.Add(newUser.GamerTag, newUser);
                         }
+
+                        InvokeUserSettingsAvailable(new UserSettingsAvailableEventArgs { Gamer = gamer });
                     });
                 }
             }

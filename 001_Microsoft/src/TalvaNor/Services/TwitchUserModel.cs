@@ -43,7 +43,7 @@ namespace TalvaNor.Services
                 GamerTag = gamerTag,
                 ClosedCaptionLanguage = null,
                 SendUsageData = false,
-                PromptedUserForUsageData = true,
+                PromptedUserForUsageData = false,
                 NotifiedPresenceSharing = false
             };
         }

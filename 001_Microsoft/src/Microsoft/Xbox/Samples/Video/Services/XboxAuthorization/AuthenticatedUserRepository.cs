@@ -21,8 +21,17 @@ namespace Microsoft.Xbox.Samples.Video.Services.XboxAuthorization
         {
             lock (this.users)
             {
-                this.users.RemoveAll(u => u.Key == gamerTag);
-                this.users.Add(new KeyValuePair<string, IAuthenticatedUser>(gamerTag, authenticatedUser));
+                // A gamer authenticated again keeps its place, so the current user does not change.
+                var index = this.users.FindIndex(u => u.Key == gamerTag);
+                var entry = new KeyValuePair<string, IAuthenticatedUser>(gamerTag, authenticatedUser);
+                if (index < 0)
+                {
+                    this.users.Add(entry);
+                }
+                else
+                {
+                    this.users[index] = entry;
+                }
             }
         }
 

@@ -264,6 +264,8 @@ namespace Microsoft.Xbox.Samples.Video.Services.XboxAuthorization
        /// <param name="msg"></param>
         public void OnUserInitialized(UserInitializedMessage msg)
         {
+            // The user is set up now, so the redirect goes ahead even for the user last redirected.
+            LastRedirectedUser = null;
             RedirectToView(true);
         }
 
@@ -381,6 +383,9 @@ namespace Microsoft.Xbox.Samples.Video.Services.XboxAuthorization
                 }
                 else
                 {
+                    // The owner counts as redirected, so the sign-in redirect does not leave the
+                    // question before it is answered.
+                    LastRedirectedUser = new AuthenticatedUser { GamerTag = e.Gamer.Gamertag };
                     Messenger.Default.Send(new NavigateToMessage(Pages.UsageSettingPage));
                 }
             }
@@ -392,9 +397,8 @@ namespace Microsoft.Xbox.Samples.Video.Services.XboxAuthorization
         /// </summary>
         public void RedirectToView(bool success)
         {
-            // This compares references, so a new AuthenticatedUser object for the same gamer still
-            // counts as a change.
-            if (LastRedirectedUser == null || LastRedirectedUser != AuthenticatedUserRepository.AuthenticatedUser)
+            var authenticatedUser = AuthenticatedUserRepository.AuthenticatedUser;
+            if (LastRedirectedUser == null || authenticatedUser == null || LastRedirectedUser.GamerTag != authenticatedUser.GamerTag)
             {
                 // The user is recorded before navigating, so a message raised during navigation
                 // does not cause a second redirect.
