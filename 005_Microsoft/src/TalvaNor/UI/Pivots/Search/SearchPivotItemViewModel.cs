@@ -2,6 +2,7 @@ namespace TalvaNor.UI.Pivots.Search
 {
     using System.Windows.Input;
     using GalaSoft.MvvmLight.Command;
+    using Microsoft.Xbox.Samples.Video.Services.Messages;
     using Microsoft.Xbox.Samples.Video.UI;
 
     public class SearchPivotItemViewModel : CoreViewModel, IShouldBeAVisibleElement
@@ -22,8 +23,8 @@ namespace TalvaNor.UI.Pivots.Search
         {
             get
             {
-                // A new command that does nothing is returned on each get.
-                return new RelayCommand(() => { });
+                // A new command is returned on each get.
+                return new RelayCommand(() => this.MessengerInstance.Send(new NavigateToMessage(Pages.SearchPage, this.SearchQuery)));
             }
         }
 

@@ -56,6 +56,7 @@ namespace TalvaNor.UI.Pivots.Search
                 return new RelayCommand(
                     () =>
                     {
+                        this.Messenger.Send(new NavigateToMessage(Pages.SearchPage));
                     });
             }
         }

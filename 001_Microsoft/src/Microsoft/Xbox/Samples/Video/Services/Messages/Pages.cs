@@ -21,6 +21,7 @@ namespace Microsoft.Xbox.Samples.Video.Services.Messages
         public static readonly Uri FamilySettingsPage = new Uri("/Microsoft/Xbox/Samples/Video/UI/FamilySettings/FamilySettingsView.xaml", UriKind.Relative);
         public static readonly Uri OptionSelectorPage = new Uri("/Microsoft/Xbox/Samples/Video/UI/OptionSelector/OptionSelectorView.xaml", UriKind.Relative);
         public static readonly Uri MoreOverflowPage = new Uri("/Microsoft/Xbox/Samples/Video/UI/MoreOverflow/MoreOverflowView.xaml", UriKind.Relative);
+        public static readonly Uri SearchPage = new Uri("/Microsoft/Xbox/Samples/Video/UI/Search/SearchView.xaml", UriKind.Relative);
         public static readonly Uri AdvertisementPlayerPage = new Uri("/Microsoft/Xbox/Samples/Video/UI/AdvertisementPlayer/AdvertisementPlayerView.xaml", UriKind.Relative);
     }
 }

@@ -86,13 +86,13 @@ namespace Microsoft.Xbox.Samples.Video.Services.VuiApp
             string phrase = Localize.GoToSearchCommand;
             grammar.AddPhrase( phrase, phrase );
 
-            // This command has no target, so saying the phrase does nothing by itself.
             SearchCommand = new VuiCommand()
             {
                 SemanticValue = phrase,
                 DisplayText = phrase,
                 Persistence = VuiPersistence.Local,
-                TargetCommand = null
+                TargetCommand =
+                    new RelayCommand(()=> Messenger.Default.Send<NavigateToMessage>( new NavigateToMessage(Messages.Pages.SearchPage) ) )
             };
         }
 
@@ -190,6 +190,7 @@ namespace Microsoft.Xbox.Samples.Video.Services.VuiApp
                         break;
                 }
 
+                this.activeSecondaryCommands.Add(SearchCommand);
                 this.activePrimaryCommands.ForEach( command => VuiBar.Current.PrimaryCommands.Add( command ) );
                 this.activeSecondaryCommands.ForEach( command => VuiBar.Current.SecondaryCommands.Add( command ) );
             } );

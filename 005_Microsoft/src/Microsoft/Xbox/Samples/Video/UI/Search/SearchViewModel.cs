@@ -216,6 +216,11 @@ namespace Microsoft.Xbox.Samples.Video.UI.Search
                 this.IsThrottleActive = false;
                 this.UpdateSearchResult();
             }
+            else if (this.CurrentVisualStateName == SearchInProgressStateName)
+            {
+                // A search that failed (its error page shown instead) runs again on return.
+                this.UpdateSearchResult();
+            }
 
             // Unregistering first keeps OnDataSet, which runs on each Data set, from adding a
             // second registration.
