@@ -13,7 +13,7 @@ namespace XboxApplication.Tests.Start
                 var apiLines = new ConcurrentQueue<string>();
                 app.Api.LineWritten += apiLines.Enqueue;
 
-                var screen = app.Run("lb", "down", "a", "text dragon");
+                var screen = app.Run("a", "lb", "down", "a", "text dragon");
                 Assert.Contains("page: /Microsoft/Xbox/Samples/Video/UI/Search/SearchView.xaml", screen);
                 Assert.Contains("text: Results for \"dragon\"", screen);
                 Assert.Contains("text: 3 items", screen);
