@@ -206,12 +206,12 @@ namespace XboxHost
         public void Pump(TimeSpan span)
         {
             var dispatcher = Deployment.Current.Dispatcher;
-            var end = DateTime.UtcNow + span;
-            while (DateTime.UtcNow < end && !this.Exited)
+            var end = dispatcher.Now + span;
+            while (dispatcher.Now < end && !this.Exited)
             {
                 if (!dispatcher.RunOne())
                 {
-                    dispatcher.WaitForWork(end - DateTime.UtcNow);
+                    dispatcher.WaitForWork(end - dispatcher.Now);
                 }
             }
         }

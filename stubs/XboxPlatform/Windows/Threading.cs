@@ -1,5 +1,6 @@
-// Stands in for the console's XAML runtime: the UI thread's dispatcher queue and its timers. The
-// shell (stubs/XboxHost) runs the queue on its UI thread.
+// Stands in for the console's XAML runtime: the UI thread's dispatcher queue and its timers, and
+// the clock they go by, which a test may move on. The shell (stubs/XboxHost) runs the queue on its
+// UI thread.
 using System.Collections.Generic;
 using System.Threading;
 
@@ -24,6 +25,7 @@ namespace System.Windows.Threading
         private readonly List<DispatcherTimer> timers = new List<DispatcherTimer>();
         private readonly AutoResetEvent signal = new AutoResetEvent(false);
         private Thread thread;
+        private TimeSpan advanced;
 
         internal Dispatcher()
         {
@@ -45,6 +47,24 @@ namespace System.Windows.Threading
                 this.queue.Clear();
                 this.timers.Clear();
             }
+        }
+
+        /// <summary>
+        /// The clock that the timers and the shell's wait go by: the system's time, moved on by
+        /// Advance.
+        /// </summary>
+        public DateTime Now
+        {
+            get { return DateTime.UtcNow + this.advanced; }
+        }
+
+        /// <summary>
+        /// Moves the clock on by the span, as if that much time had passed.
+        /// </summary>
+        public void Advance(TimeSpan span)
+        {
+            this.advanced += span;
+            this.signal.Set();
         }
 
         public bool CheckAccess()
@@ -76,7 +96,7 @@ namespace System.Windows.Threading
         {
             lock (this.queue)
             {
-                var limit = DateTime.UtcNow + span;
+                var limit = this.Now + span;
                 foreach (var timer in this.timers)
                 {
                     if (timer.TickCount == 0 && timer.Due <= limit)
@@ -104,7 +124,7 @@ namespace System.Windows.Threading
                 }
                 else
                 {
-                    var now = DateTime.UtcNow;
+                    var now = this.Now;
                     foreach (var timer in this.timers)
                     {
                         if (timer.Due <= now && (dueTimer == null || timer.Due < dueTimer.Due))
@@ -167,7 +187,7 @@ namespace System.Windows.Threading
 
             if (next != null)
             {
-                var untilTimer = next.Value - DateTime.UtcNow;
+                var untilTimer = next.Value - this.Now;
                 if (untilTimer < timeout)
                 {
                     timeout = untilTimer < TimeSpan.Zero ? TimeSpan.Zero : untilTimer;
@@ -233,7 +253,7 @@ namespace System.Windows.Threading
         {
             this.IsEnabled = true;
             this.TickCount = 0;
-            this.Due = DateTime.UtcNow + this.Interval;
+            this.Due = Deployment.Current.Dispatcher.Now + this.Interval;
             Deployment.Current.Dispatcher.AddTimer(this);
         }
 
@@ -246,7 +266,7 @@ namespace System.Windows.Threading
         internal void Fire()
         {
             this.TickCount++;
-            this.Due = DateTime.UtcNow + (this.Interval > TimeSpan.Zero ? this.Interval : TimeSpan.FromMilliseconds(1));
+            this.Due = Deployment.Current.Dispatcher.Now + (this.Interval > TimeSpan.Zero ? this.Interval : TimeSpan.FromMilliseconds(1));
             if (this.Tick != null)
             {
                 this.Tick(this, EventArgs.Empty);

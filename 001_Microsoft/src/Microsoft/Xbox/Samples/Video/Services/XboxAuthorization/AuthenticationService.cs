@@ -8,6 +8,7 @@ using Microsoft.Xbox.Samples.Video.Common.DependencyInjection;
 using Microsoft.Xbox.Samples.Video.Common.InversionOfControl;
 using Microsoft.Xbox.Samples.Video.Services.SignedInGamers;
 using Microsoft.Xbox.Samples.Video.Services.DeepLinking;
+using TalvaNor.Services.Messages;
 
 namespace Microsoft.Xbox.Samples.Video.Services.XboxAuthorization
 {
@@ -68,6 +69,10 @@ namespace Microsoft.Xbox.Samples.Video.Services.XboxAuthorization
                 if (value != null)
                 {
                     var tag = value.GamerTag;
+                    if (this.lastRedirectedUser == null || this.lastRedirectedUser.GamerTag != tag)
+                    {
+                        Messenger.Default.Send(new AppOwnerChangedMessage());
+                    }
                 }
                 this.lastRedirectedUser = value;
             }
