@@ -13,7 +13,7 @@ namespace XboxApplication.Tests.Start
             using (var app = new AppSession())
             {
                 var born = Received(app, "\"$born\"");
-                app.Run("signin Alice", "signin Bob");
+                app.Run("signin Alice", "a", "signin Bob");
 
                 var bornEvent = Assert.Single(born);
                 Assert.Matches("\"distinct_id\":\"[0-9a-f]{64}\"", bornEvent);
@@ -27,7 +27,7 @@ namespace XboxApplication.Tests.Start
             using (var app = new AppSession("Alice"))
             {
                 var minutes = Received(app, "\"minute-watched\"");
-                app.Run("down", "a", "a");
+                app.Run("a", "down", "a", "a");
                 Deployment.Current.Dispatcher.Advance(TimeSpan.FromMinutes(1));
                 app.Run("wait 1");
 
