@@ -1,7 +1,12 @@
 using System;
+using System.Collections;
 using System.IO;
+using System.Reflection;
+using System.Windows;
 using GalaSoft.MvvmLight.Messaging;
 using Microsoft.Xbox.Samples.Video.Common.InversionOfControl;
+using Microsoft.Xbox.Samples.Video.Controls.Vui;
+using Microsoft.Xbox.Samples.Video.Services.Messages;
 using VideoApi;
 using XboxHost;
 
@@ -17,11 +22,19 @@ namespace XboxApplication.Tests
 
         public AppSession(params string[] gamers)
         {
+            // What was on the screen before leaves it, so what the control library keeps in statics
+            // for the elements shown (their voice phrases) is released, as in a new process.
+            if (Application.Current != null)
+            {
+                Application.Current.RootVisual = null;
+            }
+
             this.Api = VideoApiServer.StartOnFreePort();
             this.Api.Output = null;
             Environment.SetEnvironmentVariable("XBOXAPP_SERVICE_BASE", this.Api.BaseAddress.GetLeftPart(UriPartial.Authority));
             IoC.Clear();
             Messenger.Reset();
+            ForgetVoiceManagerRun();
             this.Shell = new Shell { DataFolder = this.dataFolder };
             foreach (var gamer in gamers)
             {
@@ -52,6 +65,24 @@ namespace XboxApplication.Tests
             }
 
             return screen;
+        }
+
+        /// <summary>
+        /// The control library's voice manager keeps its run in statics: a navigation that an
+        /// earlier run (or test) left open, updates queued on a dispatcher since cleared, and its
+        /// hold on the messenger that was reset. A new process starts without them.
+        /// </summary>
+        private static void ForgetVoiceManagerRun()
+        {
+            const BindingFlags Statics = BindingFlags.NonPublic | BindingFlags.Static;
+            var type = typeof(VuiManager);
+            type.GetField("isNavigating", Statics).SetValue(null, false);
+            type.GetField("isUpdatePending", Statics).SetValue(null, false);
+            ((IDictionary)type.GetField("pendingUpdateElements", Statics).GetValue(null)).Clear();
+            var token = type.GetField("activeUiElements", Statics).GetValue(null);
+            Messenger.Default.Unregister(token);
+            Messenger.Default.Register(token, true, (Action<NavigatingMessage>)type.GetMethod("OnNavigating", Statics).CreateDelegate(typeof(Action<NavigatingMessage>)));
+            Messenger.Default.Register(token, true, (Action<NavigatedMessage>)type.GetMethod("OnNavigated", Statics).CreateDelegate(typeof(Action<NavigatedMessage>)));
         }
 
         public void Dispose()

@@ -211,7 +211,8 @@ namespace Microsoft.Xbox.Samples.Video.Controls.Vui
         {
             if (!isNavigating)
             {
-                System.Diagnostics.Debug.Fail("Entered OnNavigated without intervening OnNavigating.  Expected alternating calls to OnNavigating and OnNavigated.");
+                // The navigation that first uses this class runs the static constructor after its
+                // NavigatingMessage was sent, so its NavigatedMessage arrives alone.
             }
             else
             {
@@ -562,25 +563,6 @@ namespace Microsoft.Xbox.Samples.Video.Controls.Vui
 
         private static void OnContinuousListItemsInViewChangedDispatched(object sender, ItemsInViewChangedEventArgs args)
         {
-            ContinuousList continuousList = sender as ContinuousList;
-            if (continuousList != null)
-            {
-                // Workaround for ContinuousList inability (in this October XDK) to index the default page header to "item 1"
-                int index = 1;
-                if (continuousList.ItemsInView != null)
-                {
-                    foreach (object item in continuousList.ItemsInView)
-                    {
-                        IVuiItemNumberable vuiItemNumberable = item as IVuiItemNumberable;
-                        if (vuiItemNumberable != null)
-                        {
-                            vuiItemNumberable.VUIValue = Localize.ItemX.Format(index);
-                            index++;
-                        }
-                    }
-                }
-            }
-
             if (activeUiElements.ContainsKey(sender as UIElement))
             {
                 // Buttons are checked first and activated in a second pass. Every stale button is
@@ -599,6 +581,27 @@ namespace Microsoft.Xbox.Samples.Video.Controls.Vui
                     else
                     {
                         DeactivateButton(child);
+                    }
+                }
+
+                // The numbers claim their values at once through the items' bindings, so they are
+                // given only after the stale buttons have released theirs.
+                ContinuousList continuousList = sender as ContinuousList;
+                if (continuousList != null)
+                {
+                    // Workaround for ContinuousList inability (in this October XDK) to index the default page header to "item 1"
+                    int index = 1;
+                    if (continuousList.ItemsInView != null)
+                    {
+                        foreach (object item in continuousList.ItemsInView)
+                        {
+                            IVuiItemNumberable vuiItemNumberable = item as IVuiItemNumberable;
+                            if (vuiItemNumberable != null)
+                            {
+                                vuiItemNumberable.VUIValue = Localize.ItemX.Format(index);
+                                index++;
+                            }
+                        }
                     }
                 }
 

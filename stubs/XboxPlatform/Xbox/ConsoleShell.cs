@@ -98,6 +98,7 @@ namespace XboxPlatform
 
             ResetProfiles();
             Microsoft.Xna.Framework.GamerServices.SignedInGamer.ForgetListeners();
+            Microsoft.Xbox.Controls.VuiBar.Current.IsEnabled = true;
         }
     }
 }

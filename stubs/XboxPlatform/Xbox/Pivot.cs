@@ -1,12 +1,13 @@
 // Stands in for the console SDK's pivot: a row of page headers and the pages, of which the
 // selected one is shown; the shoulder buttons move to the next or previous page, and an item's
-// voice command selects it. Nothing is drawn.
+// voice command selects it; the focus moves with the page. Nothing is drawn.
 using System.Collections;
 using System.Collections.Specialized;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
+using System.Windows.Input;
 
 namespace Microsoft.Xbox.Controls
 {
@@ -107,8 +108,7 @@ namespace Microsoft.Xbox.Controls
         }
 
         /// <summary>
-        /// The right shoulder selects the next page and the left one the previous, wrapping round;
-        /// the focus, which was on the page left, goes to the page shown.
+        /// The right shoulder selects the next page and the left one the previous, wrapping round.
         /// </summary>
         protected override void OnGamePadButtonDown(GamePadButtonEventArgs e)
         {
@@ -121,18 +121,23 @@ namespace Microsoft.Xbox.Controls
 
             e.Handled = true;
             this.SelectedIndex = (this.SelectedIndex + (e.Button == GamePadButton.RightShoulder ? 1 : count - 1)) % count;
-            var container = this.ItemContainerGenerator.ContainerFromIndex(this.SelectedIndex) as Control;
-            if (container != null)
-            {
-                container.Focus();
-            }
         }
 
+        /// <summary>
+        /// The focus, which was on the page left, goes to the page shown.
+        /// </summary>
         private static void OnSelectedIndexChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             var pivot = (Pivot)d;
             var items = pivot.ItemList;
             var oldIndex = (int)e.OldValue;
+            var left = pivot.ItemContainerGenerator.ContainerFromIndex(oldIndex) as UIElement;
+            var focused = FocusManager.GetFocusedElement() as UIElement;
+            while (focused != null && focused != left)
+            {
+                focused = focused.VisualParent;
+            }
+
             var removed = oldIndex >= 0 && oldIndex < items.Count ? new[] { items[oldIndex] } : new object[0];
             var added = pivot.SelectedItem == null ? new object[0] : new[] { pivot.SelectedItem };
             for (var i = 0; i < items.Count; i++)
@@ -142,6 +147,12 @@ namespace Microsoft.Xbox.Controls
                 {
                     container.Visibility = i == pivot.SelectedIndex ? Visibility.Visible : Visibility.Collapsed;
                 }
+            }
+
+            var shown = pivot.ItemContainerGenerator.ContainerFromIndex(pivot.SelectedIndex) as Control;
+            if (focused != null && shown != null)
+            {
+                shown.Focus();
             }
 
             if (pivot.SelectionChanged != null)

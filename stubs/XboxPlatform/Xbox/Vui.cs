@@ -6,6 +6,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
+using System.Text.RegularExpressions;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
@@ -127,16 +128,25 @@ namespace Microsoft.Xbox.Controls
     /// </summary>
     public class VuiGrammar
     {
+        private static readonly string[] DigitWords = { "zero", "one", "two", "three", "four", "five", "six", "seven", "eight", "nine" };
         private readonly Dictionary<string, string> phrases = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
 
         public void AddPhrase(string phrase, string semanticValue)
         {
-            this.phrases[phrase] = semanticValue;
+            this.phrases[Spoken(phrase)] = semanticValue;
         }
 
         internal bool TryRecognize(string phrase, out string semanticValue)
         {
-            return this.phrases.TryGetValue(phrase, out semanticValue);
+            return this.phrases.TryGetValue(Spoken(phrase), out semanticValue);
+        }
+
+        /// <summary>
+        /// A phrase as it sounds: each digit is said as its word, so "Item 2" is "Item two".
+        /// </summary>
+        private static string Spoken(string phrase)
+        {
+            return Regex.Replace(phrase, "[0-9]", digit => DigitWords[digit.Value[0] - '0']);
         }
     }
 
@@ -192,7 +202,7 @@ namespace Microsoft.Xbox.Controls
 
         /// <summary>
         /// While recognition runs on an enabled bar, a phrase of a loaded grammar (or of a system
-        /// command) runs the command on the bar with its semantic value.
+        /// command) runs the command on the bar with its semantic value, unless it is disabled.
         /// </summary>
         internal void Hear(string phrase)
         {
@@ -211,7 +221,10 @@ namespace Microsoft.Xbox.Controls
             var command = this.PrimaryCommands.Concat(this.SecondaryCommands).FirstOrDefault(c => string.Equals(c.SemanticValue, semanticValue, StringComparison.OrdinalIgnoreCase));
             if (command != null)
             {
-                command.Execute();
+                if (command.IsEnabled)
+                {
+                    command.Execute();
+                }
             }
             else if (semanticValue != null && Application.Current != null)
             {
@@ -221,17 +234,18 @@ namespace Microsoft.Xbox.Controls
 
         /// <summary>
         /// Clicks the first shown, enabled button whose command has the value, or selects the
-        /// first shown pivot item that has it; true when one did.
+        /// first pivot item of a shown pivot that has it (its header shows while its page is
+        /// hidden); true when one did.
         /// </summary>
         private static bool RunShown(UIElement element, string semanticValue)
         {
-            if (element == null || element.Visibility != Visibility.Visible)
+            var pivotItem = element as PivotItem;
+            if (element == null || (element.Visibility != Visibility.Visible && pivotItem == null))
             {
                 return false;
             }
 
             var button = element as Button;
-            var pivotItem = element as PivotItem;
             var command = button != null ? button.Command as VuiCommand : pivotItem != null ? pivotItem.VuiCommand : null;
             if (command != null && string.Equals(command.SemanticValue, semanticValue, StringComparison.Ordinal))
             {
@@ -249,7 +263,7 @@ namespace Microsoft.Xbox.Controls
                 }
             }
 
-            return element.VisualChildren.ToArray().Any(child => RunShown(child, semanticValue));
+            return element.Visibility == Visibility.Visible && element.VisualChildren.ToArray().Any(child => RunShown(child, semanticValue));
         }
     }
 }

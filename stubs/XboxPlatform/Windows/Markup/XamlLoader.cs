@@ -1,7 +1,7 @@
 // Stands in for the console's XAML runtime: builds objects from the XAML packed in the
 // application at run time (LoadComponent, templates, resource dictionaries, Themes/Generic.xaml),
 // with plain value conversions and the Binding, StaticResource, TemplateBinding and x:Null
-// markup extensions.
+// markup extensions (a Binding given to a property of type Binding is its value).
 using System.Collections;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -685,7 +685,7 @@ namespace System.Windows.Markup
             {
                 var evaluated = this.Evaluate(value, dp.PropertyType, element, target);
                 var binding = evaluated as Binding;
-                if (binding != null)
+                if (binding != null && dp.PropertyType != typeof(Binding))
                 {
                     BindingOperations.SetBinding(target, dp, binding);
                     return;
