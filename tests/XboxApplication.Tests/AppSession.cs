@@ -4,6 +4,7 @@ using System.IO;
 using System.Reflection;
 using System.Windows;
 using GalaSoft.MvvmLight.Messaging;
+using Microsoft.Xbox.Controls;
 using Microsoft.Xbox.Samples.Video.Common.InversionOfControl;
 using Microsoft.Xbox.Samples.Video.Controls.Vui;
 using Microsoft.Xbox.Samples.Video.Services.Messages;
@@ -88,10 +89,10 @@ namespace XboxApplication.Tests
         }
 
         /// <summary>
-        /// The control library's voice manager keeps its run in statics: a navigation that an
-        /// earlier run (or test) left open, updates queued on a dispatcher since cleared, the
-        /// elements and phrases of a voice bar since replaced, and its hold on the messenger that
-        /// was reset. A new process starts without them.
+        /// The control library's voice manager keeps its run in statics, and the voice bar is one
+        /// for the process: a navigation that an earlier run (or test) left open, updates queued on
+        /// a dispatcher since cleared, its elements, phrases and semantic values, the bar's
+        /// commands, and its hold on the messenger that was reset. A new process starts without them.
         /// </summary>
         private static void ForgetVoiceManagerRun()
         {
@@ -101,7 +102,10 @@ namespace XboxApplication.Tests
             type.GetField("isUpdatePending", Statics).SetValue(null, false);
             ((IDictionary)type.GetField("pendingUpdateElements", Statics).GetValue(null)).Clear();
             ((IDictionary)type.GetField("loadedGrammarsBySemantic", Statics).GetValue(null)).Clear();
+            ((IDictionary)type.GetField("activeSemanticValues", Statics).GetValue(null)).Clear();
             type.GetField("currentPreviousNextOwner", Statics).SetValue(null, null);
+            VuiBar.Current.PrimaryCommands.Clear();
+            VuiBar.Current.SecondaryCommands.Clear();
             var token = type.GetField("activeUiElements", Statics).GetValue(null);
             ((IDictionary)token).Clear();
             Messenger.Default.Unregister(token);
