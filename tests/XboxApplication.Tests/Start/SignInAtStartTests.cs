@@ -14,12 +14,18 @@ namespace XboxApplication.Tests.Start
         {
             using (var app = new AppSession("Alice"))
             {
-                Assert.Contains(UsagePage, app.Screen);
+                Assert.Contains(UsagePage, app.Run("say Search"));
                 Assert.Contains(LandingPage, app.Run("down", "a"));
                 Assert.Contains("<SendUsageData>false</SendUsageData>", File.ReadAllText(Directory.GetFiles(app.Shell.DataFolder, "UserStorageFileName", SearchOption.AllDirectories)[0], System.Text.Encoding.Unicode));
 
-                // Carol is new, but she is not the owner.
+                // Carol is new, but she is not the owner. As the owner she is asked; Alice's settings,
+                // loaded at the start and again as she signs in once the app has started, send no
+                // error report.
+                var reports = 0;
+                app.Api.LineWritten += line => reports += line.StartsWith("error-report") ? 1 : 0;
                 Assert.Contains(LandingPage, app.Restart("Alice", "Carol"));
+                Assert.Contains(UsagePage, app.Restart("Carol", "Alice"));
+                Assert.Equal(0, reports);
             }
         }
 

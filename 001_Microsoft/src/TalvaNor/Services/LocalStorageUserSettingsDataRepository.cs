@@ -76,7 +76,7 @@ namespace TalvaNor.Services
 
         /// <summary>
         /// Loading is asynchronous, so a second call for the same gamertag before the first load
-        /// finishes passes this check too, and the later Add would then throw on the duplicate key.
+        /// finishes passes this check too; that later load then leaves what the first one added.
         /// </summary>
         private void AddUserToUsersCollection(string gamerTag)
         {
@@ -108,6 +108,10 @@ namespace TalvaNor.Services
                         {
                             // The key comes from the stored model, which may differ from the
                             // gamertag that was asked for.
+                            if(users.ContainsKey(newUser.GamerTag))
+                            {
+                                return;
+                            }
                             users.Add(newUser.GamerTag, newUser);
                         }
 

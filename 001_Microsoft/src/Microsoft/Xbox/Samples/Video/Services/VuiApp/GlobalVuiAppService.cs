@@ -190,7 +190,10 @@ namespace Microsoft.Xbox.Samples.Video.Services.VuiApp
                         break;
                 }
 
-                this.activeSecondaryCommands.Add(SearchCommand);
+                if ( appFrameItem.LegendType != NavigationItemType.ModalDialog )
+                {
+                    this.activeSecondaryCommands.Add(SearchCommand);
+                }
                 this.activePrimaryCommands.ForEach( command => VuiBar.Current.PrimaryCommands.Add( command ) );
                 this.activeSecondaryCommands.ForEach( command => VuiBar.Current.SecondaryCommands.Add( command ) );
             } );
