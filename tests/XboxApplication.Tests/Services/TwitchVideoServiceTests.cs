@@ -1,9 +1,15 @@
 using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
 using System.Web;
+using Microsoft.Xbox.Samples.Video.Common.Network;
+using Microsoft.Xbox.Samples.Video.Services.XboxAuthorization;
 using TalvaNor.Services.API;
+using VideoApi;
 using Xunit;
 
 namespace XboxApplication.Tests.Services
@@ -38,6 +44,29 @@ namespace XboxApplication.Tests.Services
             requests.Fetched.Single().Value("{\"token\":\"x\",\"sig\":\"y\"}");
 
             Assert.Equal(string.Empty, token);
+        }
+
+        [Fact]
+        public void StreamsOfAGameWhoseNameHasAnAmpersand()
+        {
+            ServiceTestSetup.Reset();
+            var data = Path.GetTempFileName();
+            File.WriteAllText(data, "{\"streams\":[{\"_id\":\"1\",\"game\":\"Tom & Jerry\",\"viewers\":9,\"channel\":{\"name\":\"alpha\",\"status\":\"\"}}],\"games\":[],\"featured\":[]}");
+            using (var api = VideoApiServer.StartOnFreePort(data))
+            {
+                Environment.SetEnvironmentVariable("XBOXAPP_SERVICE_BASE", api.BaseAddress.GetLeftPart(UriPartial.Authority));
+                var service = new TwitchService { NetworkWebRequestMaker = new NetworkWebRequestMaker { AuthenticatedUserRepository = new AuthenticatedUserRepository() } };
+                var found = new BlockingCollection<List<string>>();
+
+                service.GetStreamsByGame(10, 0, "Tom & Jerry", streams => found.Add(streams.Select(s => s.Channel.Name).ToList()), error => found.Add(null));
+
+                var answered = found.TryTake(out var channels, TimeSpan.FromSeconds(10));
+                Environment.SetEnvironmentVariable("XBOXAPP_SERVICE_BASE", null);
+                Assert.True(answered);
+                Assert.Equal(new[] { "alpha" }, channels);
+            }
+
+            File.Delete(data);
         }
     }
 }

@@ -26,14 +26,14 @@ namespace TalvaNor.Services.API
             var url =
                 string.Format(
                     "https://api.twitch.tv/kraken/streams?limit={0}&offset={1}&game={2}&hls=true",
-                    limit, offset, gameName);
+                    limit, offset, Uri.EscapeDataString(gameName));
 
             GetStreams(onSuccess, onError, url);
         }
 
         public void GetStreamByChannelName(string channelName, Action<Stream> onSuccess, Action<Exception> onError)
         {
-            var url = string.Format("https://api.twitch.tv/kraken/streams?channel={0}", channelName);
+            var url = string.Format("https://api.twitch.tv/kraken/streams?channel={0}", Uri.EscapeDataString(channelName));
 
             GetStreams(value => 
                 {
@@ -45,9 +45,9 @@ namespace TalvaNor.Services.API
 
         private void GetStreams(Action<IList<Stream>> onSuccess, Action<Exception> onError, string url)
         {
-
+            // The values in the url are escaped already, so the request maker sends it as it is.
             NetworkWebRequestMaker.FetchUrl(
-                new System.Uri(url),
+                new System.Uri(url, true),
                 result =>
                     {
                         var outerObject = JObject.ParseJson(result);
@@ -112,9 +112,9 @@ namespace TalvaNor.Services.API
 
         public void GetSearchResults(string query, Action<IList<Stream>> onSuccess)
         {
-            var url = string.Format("https://api.twitch.tv/kraken/search/streams?query={0}&hls=true", query);
+            var url = string.Format("https://api.twitch.tv/kraken/search/streams?query={0}&hls=true", Uri.EscapeDataString(query));
             NetworkWebRequestMaker.FetchUrl(
-                new System.Uri(url),
+                new System.Uri(url, true),
                 result =>
                 {
                     var outerObject = JObject.ParseJson(result);
