@@ -1,4 +1,6 @@
 using System.Collections.Concurrent;
+using GalaSoft.MvvmLight.Messaging;
+using Microsoft.Xbox.Samples.Video.Services.Messages;
 using Xunit;
 
 namespace XboxApplication.Tests.Start
@@ -24,6 +26,20 @@ namespace XboxApplication.Tests.Start
                 Assert.Contains("page: /Microsoft/Xbox/Samples/Video/UI/Player/PlayerView.xaml", app.Run("say Item 2"));
                 Assert.Contains(received, line => line.Contains("\"event\":\"video-play\"") && line.Contains("\"channel\":\"mirefox\""));
                 app.Run("a"); // answers the sharing notice, so no dialog stays open after the run
+            }
+        }
+
+        [Fact]
+        public void GoBackSaidOnceGoesBackOnceAfterTheFrameLoadedMessageCameAgain()
+        {
+            using (var app = new AppSession("Alice"))
+            {
+                Messenger.Default.Send(new XboxApplicationFrameLoadedMessage());
+                Assert.Contains("page: /TalvaNor/UI/AllChannels/AllChannelsView.xaml", app.Run("a", "say Channels", "down", "right", "right", "right", "right", "right", "a"));
+
+                var screen = app.Run("say Go back");
+                Assert.Contains("page: /TalvaNor/UI/LandingPage/LandingPageView.xaml", screen);
+                Assert.DoesNotContain("dialog:", screen);
             }
         }
     }

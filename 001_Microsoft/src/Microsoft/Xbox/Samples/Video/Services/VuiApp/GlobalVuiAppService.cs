@@ -52,7 +52,7 @@ namespace Microsoft.Xbox.Samples.Video.Services.VuiApp
             VuiBar.Current.StopRecognition();
             Messenger.Default.Unregister<XboxApplicationFrameLoadedMessage>( this, OnXboxApplicationFrameLoaded );
             Messenger.Default.Unregister<NavigatedMessage>( this, OnNavigatedMessage );
-
+            VuiCommands.GoBack.Executed -= OnGoBackOnExecuted;
         }
 
         private void OnXboxApplicationFrameLoaded(XboxApplicationFrameLoadedMessage msg)
@@ -115,8 +115,9 @@ namespace Microsoft.Xbox.Samples.Video.Services.VuiApp
         private void InitializeGoBackCommand()
         {
             VuiCommands.GoBack.Persistence = VuiPersistence.Local;
-            // GoBack is a shared command, so each frame-loaded message attaches this handler
-            // again.
+            // GoBack is a shared command, so the handler is detached first and a repeated
+            // frame-loaded message does not attach it twice.
+            VuiCommands.GoBack.Executed -= OnGoBackOnExecuted;
             VuiCommands.GoBack.Executed += OnGoBackOnExecuted;
 
         }
