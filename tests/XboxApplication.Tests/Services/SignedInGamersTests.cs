@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using Microsoft.Xbox.Samples.Video.Common.Authentication;
 using Microsoft.Xbox.Samples.Video.Common.Serialization;
+using Microsoft.Xbox.Samples.Video.Services.Presence;
 using Microsoft.Xbox.Samples.Video.Services.SignedInGamers;
 using Microsoft.Xbox.Samples.Video.Services.UserStorage;
 using Microsoft.Xbox.Samples.Video.Services.XboxAuthorization;
@@ -39,6 +40,20 @@ namespace XboxApplication.Tests.Services
 
             ConsoleShell.SignOut("Beta");
             Assert.Equal("Alpha", this.gamers.ApplicationOwnerUser.Gamertag);
+        }
+
+        [Fact]
+        public void TwoPendingVideoSharingConfirmationsAnswerOnceEach()
+        {
+            ConsoleShell.SignIn("Alpha");
+            var provider = new BroadcastPresenceDialogProvider();
+            var answered = new List<int>();
+
+            provider.ConfirmVideoSharing(this.gamers.ApplicationOwnerUser, new VideoSharingConfirmUserState { CurrentGamerIndex = 1 }, (enabled, state) => answered.Add(state.CurrentGamerIndex));
+            provider.ConfirmVideoSharing(this.gamers.ApplicationOwnerUser, new VideoSharingConfirmUserState { CurrentGamerIndex = 2 }, (enabled, state) => answered.Add(state.CurrentGamerIndex));
+            ServiceTestSetup.Pump();
+
+            Assert.Equal(new[] { 1, 2 }, answered);
         }
 
         [Fact]

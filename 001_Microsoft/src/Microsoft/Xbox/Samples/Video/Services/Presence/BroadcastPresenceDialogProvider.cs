@@ -63,8 +63,8 @@ namespace Microsoft.Xbox.Samples.Video.Services.Presence
         /// <param name="callback">Callback to notify UI of outcome of dialog shown.</param>
         public void ConfirmVideoSharing(ISignedInGamer gamer, VideoSharingConfirmUserState userState, Action<bool, VideoSharingConfirmUserState> callback)
         {
-            // The handler is attached on every call. It is detached only by a completion that
-            // carries a VideoSharingAsyncStruct.
+            // The handler is attached on every call. Each completion that carries a
+            // VideoSharingAsyncStruct detaches one copy and runs its callback once.
             VideoSharing.ConfirmationCompleted += VideoSharing_ConfirmationCompleted;
             if (Microsoft.Xbox.Input.Kinect.CurrentInputModality == Microsoft.Xbox.Input.InputModality.Gesture)
             {
@@ -83,10 +83,12 @@ namespace Microsoft.Xbox.Samples.Video.Services.Presence
         private void VideoSharing_ConfirmationCompleted(object sender, VideoSharingConfirmationCompletedEventArgs e)
         {
             // Completions whose user state is not a VideoSharingAsyncStruct are ignored, and the
-            // handler stays attached.
+            // handler stays attached. A copy attached for another pending confirmation sees this
+            // completion too; it finds it done and stays attached for its own.
             var userStateStruct = e.UserState as VideoSharingAsyncStruct;
-            if (userStateStruct != null)
+            if (userStateStruct != null && !userStateStruct.IsCompleted)
             {
+                userStateStruct.IsCompleted = true;
                 VideoSharing.ConfirmationCompleted -= VideoSharing_ConfirmationCompleted;
                 DispatcherHelper.BeginInvokeAtEndOfUiQueue(() =>
                 {
@@ -103,6 +105,7 @@ namespace Microsoft.Xbox.Samples.Video.Services.Presence
         {
             public VideoSharingConfirmUserState UserState { get; set; }
             public Action<bool, VideoSharingConfirmUserState> Callback { get; set; }
+            public bool IsCompleted { get; set; }
         }
     }
 }
