@@ -26,14 +26,14 @@ namespace SharpBrake.Serialization
         /// <summary>
         /// Initializes a new instance of the <see cref="AirbrakeNotice"/> class.
         /// </summary>
-        /// <param name="appVersion">The app version.</param>
-        public AirbrakeNotice(string appVersion)
+        /// <param name="apiVersion">The version of the notice API, 2.0 being current.</param>
+        public AirbrakeNotice(string apiVersion)
         {
             // Only Version is set here. ApiKey, Error, Notifier, Request and ServerEnvironment
             // stay null until assigned, and XmlSerializer omits null elements. Version becomes an
             // attribute on the notice root, whose empty namespace keeps the child elements
             // unqualified.
-            this.Version = appVersion;
+            this.Version = apiVersion;
         }
 
         /// <summary>

@@ -38,9 +38,8 @@ namespace SharpBrake.Serialization
             {
                 return false;
             }
-            // Equality compares only the summed hash codes, so distinct vars whose hashes sum to
-            // the same number count as equal.
-            return GetHashCode() == other.GetHashCode();
+            // Equal hash codes are not enough: the key and the value must match too.
+            return GetHashCode() == other.GetHashCode() && Key == other.Key && Value == other.Value;
         }
 
         public override int GetHashCode()

@@ -67,7 +67,9 @@ namespace TalvaNor.Services.Logging
 
         private TwitchMixpanelEvent GetBaseEvent(string eventName)
         {
-            IDictionary<string, string> globalProperties = GlobalProperties;
+            // A copy, so the per-event distinct_id is never added to an override that every
+            // event shares.
+            IDictionary<string, string> globalProperties = new Dictionary<string, string>(GlobalProperties);
             // distinct_id is null when no user is authenticated.
             globalProperties.Add("distinct_id", GetAuthedUserHash());
             return new TwitchMixpanelEvent(eventName, globalProperties);

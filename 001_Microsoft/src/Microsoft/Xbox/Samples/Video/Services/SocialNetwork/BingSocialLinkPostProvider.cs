@@ -18,10 +18,9 @@ namespace Microsoft.Xbox.Samples.Video.Services.SocialNetwork
 
         public Uri GetProgramUri(ProgramModel model)
         {
-            // The title is lowercased with the current culture and spaces become '+', e.g. "The
-            // Matrix" gives "the+matrix". Other characters are not escaped here, and a null Title
-            // throws.
-            string formatedTitle = model.Title.ToLower(System.Globalization.CultureInfo.CurrentCulture).Replace(' ', '+');
+            // The title is lowercased with the current culture and escaped, and spaces become
+            // '+', e.g. "The Matrix" gives "the+matrix". A null Title throws.
+            string formatedTitle = Uri.EscapeDataString(model.Title.ToLower(System.Globalization.CultureInfo.CurrentCulture)).Replace("%20", "+");
             string bingSearchUriAppend = String.Format(CultureInfo.CurrentCulture, MovieUriExtension, formatedTitle);
             return new Uri(BaseUri + bingSearchUriAppend);
         }

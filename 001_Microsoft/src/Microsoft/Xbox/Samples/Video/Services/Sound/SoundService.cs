@@ -21,10 +21,11 @@ namespace Microsoft.Xbox.Samples.Video.Services.Sound
 
         public void StopService()
         {
-            // The field is not cleared, so playing after stop would use a disposed effect.
+            // The field is cleared, so a play after stop loads the sound again.
             if ( buttonBackSound != null )
             {
                 this.buttonBackSound.Dispose();
+                this.buttonBackSound = null;
             }
         }
 
