@@ -123,8 +123,7 @@ namespace Microsoft.Xbox.Samples.Video.Services.Navigation
         {
             if (navigationContext.QueryString.ContainsKey(StateQueryStringParamName))
             {
-                // Remembered so OnNavigateBackMessage can drop this payload when the user leaves
-                // the page.
+                // Remembered so GoBack can drop this payload when the user leaves the page.
                 this.currentPageStateGuid = new Guid(navigationContext.QueryString[StateQueryStringParamName]);
                 return this.postNavigationState[this.currentPageStateGuid];
             }
@@ -136,11 +135,6 @@ namespace Microsoft.Xbox.Samples.Video.Services.Navigation
 
         private void OnNavigateBackMessage(NavigateBackMessage msg)
         {
-            if (this.currentPageStateGuid != Guid.Empty && this.postNavigationState.ContainsKey(this.currentPageStateGuid))
-            {
-                this.postNavigationState.Remove(this.currentPageStateGuid);
-            }
-
             // With no back history, Back means leaving the app, so the exit prompt is shown.
             if (RootVisual.CanGoBack)
             {
@@ -171,6 +165,13 @@ namespace Microsoft.Xbox.Samples.Video.Services.Navigation
                     this.MessengerInstance.Send<NavigateToMessage>(new NavigateToMessage(Pages.LandingPage));
                     return;
                 }
+            }
+
+            // The payload is dropped only now that the page is left; a page that stays, as when
+            // the exit prompt is cancelled, can read it again.
+            if (this.currentPageStateGuid != Guid.Empty && this.postNavigationState.ContainsKey(this.currentPageStateGuid))
+            {
+                this.postNavigationState.Remove(this.currentPageStateGuid);
             }
 
             this.MessengerInstance.Send<NavigatingMessage>(new NavigatingMessage());

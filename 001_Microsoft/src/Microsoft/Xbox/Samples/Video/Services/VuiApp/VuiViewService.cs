@@ -97,7 +97,7 @@ namespace Microsoft.Xbox.Samples.Video.Services.VuiApp
 
         public void RemoveAllCustomVuiCommands()
         {
-            if (customViewVuiCommands != null && customViewVuiCommands.Count > 0)
+            if (customViewVuiCommands != null && (customViewVuiCommands.Count > 0 || customViewVuiGrammers.Count > 0))
             {
                 // If recognition has started we need to stop it to recognize phrase
                 bool wasStarted = false;
@@ -149,12 +149,12 @@ namespace Microsoft.Xbox.Samples.Video.Services.VuiApp
             VuiCommand command = customViewVuiCommands[index];
 
             // We know these commands are new from the above call AddVuiBarCommand call,
-            // but it could exist in the Primary or Secondary collection.
+            // but it could exist in the Primary or Secondary collection, or in both.
             if (VuiBar.Current.PrimaryCommands.Contains(command))
             {
                 VuiBar.Current.PrimaryCommands.Remove(command);
             }
-            else if (VuiBar.Current.SecondaryCommands.Contains(command))
+            if (VuiBar.Current.SecondaryCommands.Contains(command))
             {
                 VuiBar.Current.SecondaryCommands.Remove(command);
             }
