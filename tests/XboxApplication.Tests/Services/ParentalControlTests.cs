@@ -41,9 +41,10 @@ namespace XboxApplication.Tests.Services
         }
 
         [Fact]
-        public void AdultsAndAnEmptyConsoleAreNotRestricted()
+        public void AdultsAreNotRestrictedButACheckThatFailsIsNoPass()
         {
-            Assert.Equal(ContentRatingFilterType.None, this.service.CheckContentAccessibility(Program(-1)));
+            // With no one signed in the console's check throws.
+            Assert.Equal(ContentRatingFilterType.Obfuscated, this.service.CheckContentAccessibility(Program(-1)));
 
             ConsoleShell.SignIn("Dad");
             Assert.Equal(ContentRatingFilterType.None, this.service.CheckContentAccessibility(Program(-1)));

@@ -31,7 +31,7 @@ namespace Microsoft.Xbox.Samples.Video.Services.ParentalControl
             catch (InvalidOperationException)
             {
                 ParentalControlsAccessChecker.LogCanAccessInvalidOperationException();
-                return true;
+                return false;
             }
             catch (ArgumentException)
             {
@@ -66,11 +66,13 @@ namespace Microsoft.Xbox.Samples.Video.Services.ParentalControl
             }
             catch (InvalidOperationException)
             {
+                ContentRating.AccessConfirmationCompleted -= ContentRatingAccessConfirmationCompleted;
                 ParentalControlsAccessChecker.LogCanAccessInvalidOperationException();
-                callback(true);
+                callback(false);
             }
             catch (ArgumentException)
             {
+                ContentRating.AccessConfirmationCompleted -= ContentRatingAccessConfirmationCompleted;
                 ParentalControlsAccessChecker.ErrorIfNotUsLocale();
                 callback(false);
             }
