@@ -131,8 +131,19 @@ namespace Microsoft.Xbox.Samples.Video.Services.UserStorage
                                     },
                                 ex =>
                                 {
-                                    UserStorageService.CheckForContainerDisposeExceptionAndThrowInDebugMode(ex);
-                                    completedCallback();
+                                    try
+                                    {
+                                        UserStorageService.CheckForContainerDisposeExceptionAndThrowInDebugMode(ex);
+                                    }
+                                    finally
+                                    {
+                                        if (callback != null)
+                                        {
+                                            callback(result);
+                                        }
+
+                                        completedCallback();
+                                    }
                                 });
                         }
                         catch (Exception)
@@ -191,8 +202,19 @@ namespace Microsoft.Xbox.Samples.Video.Services.UserStorage
                                     },
                                 (exception) =>
                                 {
-                                    UserStorageService.CheckForContainerDisposeExceptionAndThrowInDebugMode(exception);
-                                    completedCallback();
+                                    try
+                                    {
+                                        UserStorageService.CheckForContainerDisposeExceptionAndThrowInDebugMode(exception);
+                                    }
+                                    finally
+                                    {
+                                        if (callback != null)
+                                        {
+                                            callback(result);
+                                        }
+
+                                        completedCallback();
+                                    }
                                 });
                             }
                             catch (Exception)
@@ -274,9 +296,15 @@ namespace Microsoft.Xbox.Samples.Video.Services.UserStorage
 
         private void GetOrCreatedStorageContainerByPlayer(PlayerIndex playerIndex, Action<StorageContainer> onSuccess, Action<Exception> onFailure)
         {
-            if (this.containers.ContainsKey(playerIndex))
+            StorageContainer container;
+            lock (this.sync)
             {
-                onSuccess(this.containers[playerIndex]);
+                this.containers.TryGetValue(playerIndex, out container);
+            }
+
+            if (container != null)
+            {
+                onSuccess(container);
                 return;
             }
 
@@ -292,18 +320,22 @@ namespace Microsoft.Xbox.Samples.Video.Services.UserStorage
                     storageDevice.DeleteContainer(UserStorageService.ContainerFileKey);
                     this.OpenContainer((SmoothPlayerIndex)playerIndex, onSuccess, onFailure, storageDevice);
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
+                    onFailure(ex);
                 }
             }
         }
 
         private void OnUserSignedOut(XboxLiveUserSignedOutMessage message)
         {
-            if (this.containers.ContainsKey(message.PlayerIndex))
+            lock (this.sync)
             {
-                this.containers[message.PlayerIndex].Dispose();
-                this.containers.Remove(message.PlayerIndex);
+                if (this.containers.ContainsKey(message.PlayerIndex))
+                {
+                    this.containers[message.PlayerIndex].Dispose();
+                    this.containers.Remove(message.PlayerIndex);
+                }
             }
         }
 
@@ -339,24 +371,42 @@ namespace Microsoft.Xbox.Samples.Video.Services.UserStorage
         private void PlaybackActionOrQueue(Action<Action> action)
         {
             Action callback = null;
+            bool isIdle;
 
-            if (!this.isPlayingBackItem)
+            lock (this.sync)
             {
-                this.isPlayingBackItem = true;
+                isIdle = !this.isPlayingBackItem;
+                if (isIdle)
+                {
+                    this.isPlayingBackItem = true;
+                }
+                else
+                {
+                    this.requestQueue.Enqueue(action);
+                }
+            }
+
+            if (isIdle)
+            {
                 callback = () =>
                 {
-                    this.isPlayingBackItem = false;
-                    if (this.requestQueue.Count > 0)
+                    Action<Action> next = null;
+                    lock (this.sync)
                     {
-                        this.PlaybackActionOrQueue(this.requestQueue.Dequeue());
+                        this.isPlayingBackItem = false;
+                        if (this.requestQueue.Count > 0)
+                        {
+                            next = this.requestQueue.Dequeue();
+                        }
+                    }
+
+                    if (next != null)
+                    {
+                        this.PlaybackActionOrQueue(next);
                     }
                 };
 
                 action(callback);
-            }
-            else
-            {
-                this.requestQueue.Enqueue(action);
             }
         }
 
