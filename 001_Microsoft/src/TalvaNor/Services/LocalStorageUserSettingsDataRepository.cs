@@ -104,10 +104,12 @@ namespace TalvaNor.Services
                             newUser = TwitchUserModel.NewEmpty(gamerTag);
                         }
 
+                        // The stored model may name an earlier gamertag; the settings are kept
+                        // under the gamertag that was asked for.
+                        newUser.GamerTag = gamerTag;
+
                         lock (sync)
                         {
-                            // The key comes from the stored model, which may differ from the
-                            // gamertag that was asked for.
                             if(users.ContainsKey(newUser.GamerTag))
                             {
                                 return;
