@@ -1,11 +1,19 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using GalaSoft.MvvmLight.Messaging;
 using Microsoft.Xbox.Samples.Video.Common.Authentication;
+using Microsoft.Xbox.Samples.Video.Common.InversionOfControl;
 using Microsoft.Xbox.Samples.Video.Common.Serialization;
+using Microsoft.Xbox.Samples.Video.Services;
+using Microsoft.Xbox.Samples.Video.Services.DeepLinking;
+using Microsoft.Xbox.Samples.Video.Services.Messages;
 using Microsoft.Xbox.Samples.Video.Services.SignedInGamers;
 using Microsoft.Xbox.Samples.Video.Services.UserStorage;
 using Microsoft.Xbox.Samples.Video.Services.XboxAuthorization;
+using Microsoft.Xna.Framework;
+using TalvaNor.Services;
 using TalvaNor.Services.SearchHistory;
 using XboxPlatform;
 using Xunit;
@@ -42,6 +50,25 @@ namespace XboxApplication.Tests.Services
         }
 
         [Fact]
+        public void SignInWhoseTokenDoesNotComeStillLeadsToTheLandingPage()
+        {
+            IoC.Register<IUserStorageService>(new UserStorageService());
+            IoC.Register<ISerialization>(new XmlSerialization());
+            IoC.Register<ISignedInGamersProvider>(this.gamers);
+            IoC.Register<IUserSettingsDataRepository>(new LocalStorageUserSettingsDataRepository());
+            IoC.Register<IDeepLinkLaunchService>(new NoDeepLink());
+            var pages = new List<Uri>();
+            Messenger.Default.Register<NavigateToMessage>(this, m => pages.Add(m.PageSourceUri));
+            ConsoleShell.SignIn("Alpha");
+
+            new AuthenticationService { SignedInGamerProvider = this.gamers, AuthenticatedUserRepository = this.authenticated, XboxAuthorizationRequest = new NoTokens() }
+                .OnGamerSignedIn(new XboxLiveUserSignedInMessage("Alpha", PlayerIndex.One));
+
+            Assert.Equal("Alpha", this.authenticated.AuthenticatedUser.GamerTag);
+            Assert.Equal(new[] { Pages.LandingPage }, pages);
+        }
+
+        [Fact]
         public void SearchHistoryIsTrimmedNewestFirstSevenLongAndPerProfile()
         {
             ConsoleShell.SignIn("Alpha");
@@ -68,6 +95,31 @@ namespace XboxApplication.Tests.Services
             history.GetSearchHistory(items => read = items);
             ServiceTestSetup.Pump();
             Assert.Equal(new[] { "chess" }, read);
+        }
+
+        private sealed class NoDeepLink : IDeepLinkLaunchService
+        {
+            public bool IsApplicationLaunchedDeepLinked => false;
+
+            public void LaunchDeepLink()
+            {
+            }
+
+            public void SetDeepLinkTargetParameters(string inputParameters)
+            {
+            }
+
+            public void CancelDeepLink()
+            {
+            }
+        }
+
+        private sealed class NoTokens : IXboxAuthTokenRequestMaker
+        {
+            public void GetTokenAsync(int playerIndex, Uri urn, Action<XboxAuthorizationToken> callback)
+            {
+                callback(null);
+            }
         }
     }
 }

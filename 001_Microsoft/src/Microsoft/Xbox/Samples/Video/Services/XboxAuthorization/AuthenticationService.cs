@@ -318,9 +318,10 @@ namespace Microsoft.Xbox.Samples.Video.Services.XboxAuthorization
                     {
                         if (Settings.IsAuthTokenSetup)
                         {
-                            // The gamer's real Xuid is recorded, but the app token is a
-                            // placeholder because authentication is turned off.
-                            GetSamlToken(signedInGamer.PlayerIndex, xboxAuthorizationToken => AddAuthenticatedUserAndRedirect(gamerTag, xboxAuthorizationToken.Xuid, "NO TOKEN"));
+                            // The gamer's real Xuid is recorded (the fixed 1 below when no token
+                            // comes back), but the app token is a placeholder because
+                            // authentication is turned off.
+                            GetSamlToken(signedInGamer.PlayerIndex, xboxAuthorizationToken => AddAuthenticatedUserAndRedirect(gamerTag, xboxAuthorizationToken != null ? xboxAuthorizationToken.Xuid : 1, "NO TOKEN"));
                         }
                         else
                         {
