@@ -214,8 +214,8 @@ namespace Microsoft.Xbox.Samples.Video.Services.SignedInGamers
 
         public void StopService()
         {
-            // The XNA SignedIn and SignedOut events are not detached here, so they keep firing
-            // after the service stops.
+            SignedInGamer.SignedIn -= this.SignedInGamer_SignedIn;
+            SignedInGamer.SignedOut -= this.SignedInGamer_SignedOut;
             Messenger.Default.Unregister<XboxLiveUserSignedInMessage>(this, this.GamerSignInSignOutHandler);
             Messenger.Default.Unregister<XboxLiveUserSignedOutMessage>(this, this.GamerSignInSignOutHandler);
             Messenger.Default.Unregister<UserAuthenticatedMessage>(this, this.UserAuthenticatedHandler);
