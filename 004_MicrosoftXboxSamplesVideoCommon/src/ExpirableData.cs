@@ -25,9 +25,10 @@ namespace Microsoft.Xbox.Samples.Video.Common
         {
             this.expiresIn = expiresIn;
 
-            // This timer runs once from construction, not from the last set, so data set later may
-            // be cleared before its own lifetime ends.
-            DispatcherTimerHelper.On(this.expiresIn, () => this.data = null);
+            // This timer runs once from construction, not from the last set, so it drops only data
+            // that has expired by then. With no lifetime given there is nothing to drop.
+            if (this.expiresIn != TimeSpan.MaxValue)
+                DispatcherTimerHelper.On(this.expiresIn, () => { if (this.IsExpired) this.data = null; });
         }
 
         public T Data
@@ -60,7 +61,7 @@ namespace Microsoft.Xbox.Samples.Video.Common
             get
             {
                 if (this.setDate != null)
-                    return (this.setDate.Value.Add(this.expiresIn) < DateTime.Now);
+                    return (DateTime.Now - this.setDate.Value > this.expiresIn);
 
                 // Never set counts as expired, so Data reads as null.
                 return true;

@@ -68,6 +68,10 @@ namespace Microsoft.Xbox.Samples.Video.Common.DependencyInjection
             {
                 typeMap.Remove(t);
             }
+            if (nameMap.ContainsKey(t.AssemblyQualifiedName))
+            {
+                nameMap.Remove(t.AssemblyQualifiedName);
+            }
         }
 
         public bool IsMapped(Type t)

@@ -78,8 +78,12 @@ namespace Microsoft.Xbox.Samples.Video.Common.InversionOfControl
                 container.AddService(typeof(TTo), t);
             }
 
-            // Adding with Dictionary.Add throws if TFrom is already registered.
-            container.AddService(typeof(TFrom), t);
+            // Adding with Dictionary.Add throws if TFrom is already registered; a class registered
+            // as itself is stored once, under TTo.
+            if (typeof(TFrom) != typeof(TTo))
+            {
+                container.AddService(typeof(TFrom), t);
+            }
         }
 
         public static void Register(Type from, Type to)

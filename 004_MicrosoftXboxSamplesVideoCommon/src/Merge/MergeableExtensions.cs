@@ -126,10 +126,8 @@ namespace Microsoft.Xbox.Samples.Video.Common.Merge
             // For all other property types, copy that property value over
             foreach (var propertyInfo in oldCopy.GetType().GetProperties().Where(p => p.GetSetMethod() != null))
             {
-                // This test is true only for properties declared as IList or object, not for
-                // concrete list types, which take the plain copy branch and replace the whole
-                // list.
-                if (propertyInfo.PropertyType.IsAssignableFrom(typeof(IList)))
+                // Properties of any list type, IList or concrete, are merged in place.
+                if (typeof(IList).IsAssignableFrom(propertyInfo.PropertyType))
                 {
                     var oldCollection = (IList)propertyInfo.GetValue(oldCopy, null);
                     var newCollection = (IList)propertyInfo.GetValue(newCopy, null);

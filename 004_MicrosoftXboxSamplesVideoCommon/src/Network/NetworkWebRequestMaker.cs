@@ -195,7 +195,7 @@ namespace Microsoft.Xbox.Samples.Video.Common.Network
 
                                                     webResponseStream.Close();
                                                     outputBinaryReader.Close();
-                                                    outputStream.Close();
+                                                    outputStream.Position = 0;
 
                                                     actionToInvokeWhenResultIsAvailable(outputStream);
                                                 }

@@ -1,5 +1,6 @@
 using System;
 using Microsoft.Xbox.Samples.Video.Common.DependencyInjection;
+using Microsoft.Xbox.Samples.Video.Common.InversionOfControl;
 using Xunit;
 
 namespace XboxApplication.Tests.Common
@@ -73,6 +74,17 @@ namespace XboxApplication.Tests.Common
 
             Assert.Same(service, consumer.Part);
             Assert.Null(consumer.NotInjected);
+        }
+
+        [Fact]
+        public void SingletonOfItselfIsStoredOnce()
+        {
+            IoC.Clear();
+            IoC.RegisterAsSingleton<PartA, PartA>();
+            IoC.RegisterAsSingleton<IPart, PartA>();
+            IoC.DeclareReady();
+
+            Assert.Same(IoC.Get<PartA>(), IoC.Get<IPart>());
         }
 
         [Fact]
