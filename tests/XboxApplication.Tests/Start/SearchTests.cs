@@ -21,6 +21,9 @@ namespace XboxApplication.Tests.Start
                 Assert.Contains("text: 18423 viewers", screen);
                 Assert.Contains(apiLines, line => line.Contains("\"event\":\"discovery\"") && line.Contains("\"action\":\"search\""));
 
+                screen = app.Run("down", "y", "y");
+                Assert.Contains("focus: TextBox  \"dragon\"", screen);
+
                 screen = app.Run("b", "down");
                 Assert.Contains("focus: Button  \"dragon\"", screen);
 

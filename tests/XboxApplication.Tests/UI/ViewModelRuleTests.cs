@@ -6,6 +6,7 @@ using Microsoft.SilverlightMediaFramework.Plugins.HLS;
 using Microsoft.Xbox.Samples.Video.Common.Exceptions;
 using Microsoft.Xbox.Samples.Video.Common.InversionOfControl;
 using Microsoft.Xbox.Samples.Video.Models;
+using Microsoft.Xbox.Samples.Video.Services;
 using Microsoft.Xbox.Samples.Video.Services.Messages;
 using Microsoft.Xbox.Samples.Video.Services.Navigation;
 using Microsoft.Xbox.Samples.Video.UI;
@@ -75,6 +76,44 @@ namespace XboxApplication.Tests.UI
             Ui.Pump();
 
             Assert.Equal("MissingItemsState", overflow.CurrentVisualStateName);
+        }
+
+        [Fact]
+        public void FilterAndSortHandsBackAListItCannotSort()
+        {
+            var items = new List<CoreViewModel> { new HelpAndTermsViewModel() };
+            List<CoreViewModel> handedBack = null;
+
+            ViewModelListFilterAndSortHelper.FilterAndSortContent("All", "Name", items, result => handedBack = result);
+
+            Assert.Equal(items, handedBack);
+        }
+
+        [Fact]
+        public void SearchDropsTheAnswerToAnEarlierQuery()
+        {
+            var search = IoC.Get<SearchViewModel>();
+            var provider = new PendingSearches();
+            search.SearchProvider = provider;
+
+            search.Data = "dragon";
+            search.SearchQuery = "drag";
+            search.IsThrottleActive = false;
+            provider.Answers[0](new List<CoreModel> { Stream("Dragon Realms") });
+            Ui.Pump();
+
+            Assert.Null(search.SearchItems);
+            Assert.Equal(string.Empty, search.Title);
+        }
+
+        private sealed class PendingSearches : ISearchDataProvider
+        {
+            public readonly List<Action<List<CoreModel>>> Answers = new List<Action<List<CoreModel>>>();
+
+            public void GetSearchResult(string query, Action<List<CoreModel>> callback)
+            {
+                this.Answers.Add(callback);
+            }
         }
 
         [Fact]

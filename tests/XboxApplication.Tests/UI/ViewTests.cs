@@ -4,6 +4,8 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using Microsoft.Xbox.Samples.Video.Common.Helpers;
+using Microsoft.Xbox.Samples.Video.Common.InversionOfControl;
+using Microsoft.Xbox.Samples.Video.Services.Legend;
 using Microsoft.Xbox.Samples.Video.UI;
 using Microsoft.Xbox.Samples.Video.UI.SharedItemViews;
 using TalvaNor.Services;
@@ -62,6 +64,26 @@ namespace XboxApplication.Tests.UI
             Assert.NotNull(view.Content);
             var coreView = view as CoreView;
             Assert.Equal(viewModelType, coreView == null || coreView.ViewModel == null ? null : coreView.ViewModel.GetType());
+        }
+
+        [Fact]
+        public void PageWithoutViewModelIsNavigatedToAndFrom()
+        {
+            UiSetup.Reset();
+            var legend = new LegendService();
+            legend.StartService();
+            IoC.Unregister(typeof(ILegendService));
+            IoC.Register<ILegendService>(legend);
+            var frame = Ui.Show(new Frame());
+            var page = new Uri("/Microsoft/Xbox/Samples/Video/UI/SharedItemViews/Advertisement/AdvertisementGridLayoutItemView.xaml", UriKind.Relative);
+
+            frame.Navigate(page);
+            Ui.Pump();
+            frame.Navigate(new Uri(page.OriginalString + "?next=1", UriKind.Relative));
+            Ui.Pump();
+
+            Assert.Null(((CoreView)frame.Content).ViewModel);
+            Assert.True(frame.CanGoBack);
         }
 
         [Fact]

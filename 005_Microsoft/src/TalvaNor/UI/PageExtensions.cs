@@ -35,13 +35,17 @@ namespace TalvaNor.UI
             }
             else
             {
-                view.ViewModel.OnDataLoaded += (sender, e) =>
+                EventHandler handler = null;
+                handler = (sender, e) =>
                 {
+                    // Removed on first use, so the focus is applied once and the control is let go.
+                    view.ViewModel.OnDataLoaded -= handler;
                     DispatcherTimerHelper.On(TimeSpan.FromSeconds(1D), () =>
                     {
                         GamePadFocusManager.FocusOn(control);
                     });
                 };
+                view.ViewModel.OnDataLoaded += handler;
             }
         }
     }

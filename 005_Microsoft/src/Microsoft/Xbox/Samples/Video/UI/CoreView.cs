@@ -209,8 +209,11 @@ namespace Microsoft.Xbox.Samples.Video.UI
                 Data = data;
             }
 
-            // Throws if ViewModel is null, although LegendType and BackActionValue allow null.
-            this.ViewModel.OnNavigatedTo();
+            // A page without a view model is allowed, as in LegendType and BackActionValue.
+            if (this.ViewModel != null)
+            {
+                this.ViewModel.OnNavigatedTo();
+            }
 
             if (this.legendService != null)
             {
@@ -227,7 +230,11 @@ namespace Microsoft.Xbox.Samples.Video.UI
         {
             Microsoft.Xbox.Controls.Localization.CultureChanged -= Localization_CultureChanged;
 
-            this.ViewModel.OnNavigatedFrom();
+            if (this.ViewModel != null)
+            {
+                this.ViewModel.OnNavigatedFrom();
+            }
+
             base.OnNavigatedFrom(e);
         }
 

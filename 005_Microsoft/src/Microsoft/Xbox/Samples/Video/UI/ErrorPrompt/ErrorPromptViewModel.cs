@@ -81,6 +81,7 @@ namespace Microsoft.Xbox.Samples.Video.UI.ErrorPrompt
             {
                 case ErrorOptions.ExitButton:
                     DefaultFocusButton = "ExitButton";
+                    isExitAppOnBack = true;
                     break;
                 case ErrorOptions.HomeOrExitButton:
                     DefaultFocusButton = "HomeButton";

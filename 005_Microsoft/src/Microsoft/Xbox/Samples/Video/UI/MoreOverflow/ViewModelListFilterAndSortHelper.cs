@@ -26,6 +26,11 @@ namespace Microsoft.Xbox.Samples.Video.UI.MoreOverflow
                 // genre can't be filtered.
                 SortContent(sortActionName, models, callback);
             }
+            else
+            {
+                // Neither media nor genre: the callback receives the unchanged input list.
+                callback(models);
+            }
 
             if (filterActionObj != null)
             {

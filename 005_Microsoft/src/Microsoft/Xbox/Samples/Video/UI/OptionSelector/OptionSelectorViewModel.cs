@@ -215,6 +215,10 @@ namespace Microsoft.Xbox.Samples.Video.UI.OptionSelector
                 this.OptionTitle = option.Title;
                 this.itemsSource = option.Options;
             }
+            else
+            {
+                this.itemsSource = null;
+            }
 
             this.UpdateItemsSourceBindings();
             this.UpdateVisualState();

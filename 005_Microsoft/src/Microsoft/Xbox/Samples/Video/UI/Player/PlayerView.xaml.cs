@@ -289,6 +289,7 @@ namespace Microsoft.Xbox.Samples.Video.UI.Player
                 Command = StreamingQualityCommand
             };
 
+            this.Player.MediaTransport.TransportBarButtons.Remove(this.Player.MediaTransport.TransportBarButtons.Where(o => o.Name == "BitrateButton").FirstOrDefault());
             this.Player.MediaTransport.TransportBarButtons.Add(bitrateButton);
 
             _streamingQualityCustomAndSevenGrid.CustomItemSource = new PlayerStreamingQualityCancelViewModel(CloseStreamingQualityAndResetFocus);
@@ -409,8 +410,8 @@ namespace Microsoft.Xbox.Samples.Video.UI.Player
                 this.lastPosition = TimeSpan.Zero;
                 this.videoStarted = true;
             }
-            // MediaOpened also fires after a retry, and each call adds another BitrateButton to
-            // the transport bar; lookups by name then find only the first one.
+            // MediaOpened also fires after a retry; each call replaces the BitrateButton on the
+            // transport bar.
             this.SetupStreamingQualityOptions();
 
             var stream = this.PlayerViewModel.Program.Stream;

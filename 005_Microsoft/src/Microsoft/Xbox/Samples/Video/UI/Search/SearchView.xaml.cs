@@ -62,12 +62,12 @@ namespace Microsoft.Xbox.Samples.Video.UI.Search
                 return;
             }
             
-            // Y toggles the rune; focus then goes to the results if any exist, otherwise to the
-            // rune.
+            // Y toggles the rune; focus then goes to the results if the rune closed and any exist,
+            // otherwise to the rune.
             this.RuneControl.IsOpen = !this.RuneControl.IsOpen;
 
             // We toggle the open state, so we re-focus the search results if the rune control is closed.
-            if (this.SearchList.Items.Any())
+            if (!this.RuneControl.IsOpen && this.SearchList.Items.Any())
             {
                 this.SearchList.Focus();
             }

@@ -275,9 +275,17 @@ namespace Microsoft.Xbox.Samples.Video.UI.Search
             else
             {
                 this.CurrentVisualStateName = SearchInProgressStateName;
-                // The callback can arrive on another thread; OnGetSearchResultCompleted switches
-                // to the UI thread itself.
-                this.SearchProvider.GetSearchResult(this.SearchQuery, this.OnGetSearchResultCompleted);
+                // The callback can arrive on another thread; on the UI thread its results are
+                // shown only while their query is still the current one, so a slower earlier
+                // request cannot replace newer results or the cleared state.
+                var query = this.SearchQuery;
+                this.SearchProvider.GetSearchResult(query, result => BeginInvoke(() =>
+                {
+                    if (query == this.SearchQuery)
+                    {
+                        this.OnGetSearchResultCompleted(result);
+                    }
+                }));
             }
         }
 
@@ -287,8 +295,7 @@ namespace Microsoft.Xbox.Samples.Video.UI.Search
         /// <param name="result">Data aquired</param>
         public void OnGetSearchResultCompleted(List<CoreModel> result)
         {
-            // A slower earlier request can still complete after a newer one and replace its
-            // results.
+            // UpdateSearchResult passes on only the results of the current query.
             BeginInvoke(() =>
             {
                 // Only Stream results are shown; other model types are dropped and do not count

@@ -10,9 +10,9 @@ namespace Microsoft.Xbox.Samples.Video.UI.SignInAssociate
         public AssociateSucceededView()
         {
             InitializeComponent();
-            // Focus is set in the constructor so the home button is already selected when the page
-            // first shows.
-            this.HomeButton.Focus();
+            // Focus is set once the page is loaded, so the home button is already selected when the
+            // page first shows.
+            this.Loaded += (sender, e) => this.HomeButton.Focus();
         }
 
 

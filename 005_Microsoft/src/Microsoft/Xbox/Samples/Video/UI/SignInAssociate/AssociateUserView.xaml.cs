@@ -8,9 +8,9 @@ namespace Microsoft.Xbox.Samples.Video.UI.SignInAssociate
         public AssociateUserView()
         {
             this.InitializeComponent();
-            // Focus goes to the email box once the components exist, so the user can type without
+            // Focus goes to the email box once the view is loaded, so the user can type without
             // moving focus first.
-            this.EmailTextBox.Focus();
+            this.Loaded += (sender, e) => this.EmailTextBox.Focus();
         }
     }
 }
