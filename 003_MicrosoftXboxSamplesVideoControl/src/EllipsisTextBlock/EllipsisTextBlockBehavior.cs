@@ -398,9 +398,9 @@ namespace Microsoft.Xbox.Samples.Video.Controls.EllipsisTextBlock
 
             public override string Chop(int index, bool needsEllipsis)
             {
-                // Keeps the first index minus one words. Example: with index 3, two words are
-                // kept.
-                var value = string.Join(" ", this.words.Take(index - 1).ToArray());
+                // Keeps the first index minus one words, and every word at the full length, so a
+                // one-letter word is kept whole. Example: with index 3, two words are kept.
+                var value = string.Join(" ", this.words.Take(index < this.Length ? index - 1 : this.words.Length).ToArray());
                 this.CurrValue = needsEllipsis ? Localize.EllipsisFormat.Format(value) : value;
 
                 return this.CurrValue;

@@ -318,7 +318,7 @@ namespace Microsoft.Xbox.Samples.Video.Controls.GamePad
             "WasButtonPreviouslyRegisteredForGamePadEvents",
             typeof(bool),
             typeof(GamePadFocusManager),
-            new PropertyMetadata(null));
+            new PropertyMetadata(false));
 
         /// <summary>
         /// Gets the WasButtonPreviouslyRegisteredForGamePadEvents property.  This dependency property

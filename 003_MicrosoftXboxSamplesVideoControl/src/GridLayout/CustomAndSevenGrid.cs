@@ -140,10 +140,11 @@ namespace Microsoft.Xbox.Samples.Video.Controls.GridLayout
                 () =>
                 {
                     // Focus is moved only if it is still inside this grid when the action runs, so
-                    // focus that has left meanwhile is not pulled back.
-                    if ( FocusHelper.ContainsFocus( this ) )
+                    // focus that has left meanwhile is not pulled back. A stored index past the
+                    // controls there are now falls back to the first one.
+                    if ( FocusHelper.ContainsFocus( this ) && contentControls.Any() )
                     {
-                        GamePadFocusManager.FocusOn( contentControls[focusIndex] );
+                        GamePadFocusManager.FocusOn( contentControls[focusIndex < contentControls.Count ? focusIndex : 0] );
                     }
                 } );
         }

@@ -187,11 +187,11 @@ namespace Microsoft.Xbox.Samples.Video.Controls.GridLayout
             DispatcherHelper.BeginInvokeAtEndOfUiQueue(() =>
             {
                 // Moving focus is deferred to the end of the UI queue.
-                if (FocusHelper.ContainsFocus(this))
+                if (FocusHelper.ContainsFocus(this) && contentControls.Any())
                 {
-                    // The index must stay below the number of ContentControl children, or the list
-                    // indexer throws.
-                    GamePadFocusManager.FocusOn(contentControls[focusIndex]);
+                    // A stored index past the ContentControl children there are now falls back to
+                    // the first one.
+                    GamePadFocusManager.FocusOn(contentControls[focusIndex < contentControls.Count ? focusIndex : 0]);
                 }
             });
         }

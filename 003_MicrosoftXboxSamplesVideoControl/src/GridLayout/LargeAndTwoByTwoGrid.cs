@@ -135,7 +135,8 @@ namespace Microsoft.Xbox.Samples.Video.Controls.GridLayout
 
         private void SetFocusOnChildControl()
         {
-            // A negative stored index is clamped to 0, so focus falls on the first tile.
+            // A negative stored index is clamped to 0, and one past the controls there are when
+            // the action runs falls back to 0, so focus falls on the first tile.
             var focusIndex = Math.Max(0, GamePadFocusManager.GetFocusIndex(this));
             var contentControls = this.FindChildrenOfType<ContentControl>().ToList();
 
@@ -147,7 +148,7 @@ namespace Microsoft.Xbox.Samples.Video.Controls.GridLayout
                 if (this.ContainsFocus() 
                     && contentControls.Any())
                 {
-                    GamePadFocusManager.FocusOn(contentControls[focusIndex]);
+                    GamePadFocusManager.FocusOn(contentControls[focusIndex < contentControls.Count ? focusIndex : 0]);
                 }
             });
         }

@@ -190,19 +190,20 @@ namespace Microsoft.Xbox.Samples.Video.Controls.MasterPage
 
                 if (gamer != null)
                 {
-                    // The profile is disposed when this block ends, but the picture stream is read
-                    // later on the UI thread by the queued callback.
-                    using (GamerProfile gamerProfile = gamer.EndGetProfile(ar))
+                    // The picture stream is read later on the UI thread by the queued callback, so
+                    // the profile is disposed there, once the image has read it.
+                    GamerProfile gamerProfile = gamer.EndGetProfile(ar);
+                    Stream gamerPicStream = gamerProfile.GetGamerPicture();
+                    this.Dispatcher.BeginInvoke(() =>
                     {
-                        Stream gamerPicStream = gamerProfile.GetGamerPicture();
-                        this.Dispatcher.BeginInvoke(() =>
+                        using (gamerProfile)
                         {
                             BitmapImage image = new BitmapImage();
                             image.CreateOptions = BitmapCreateOptions.BackgroundCreation;
                             image.SetSource(gamerPicStream);
                             SetGamerImage(state.Index, image);
-                        });
-                    }
+                        }
+                    });
                 }
             }
         }

@@ -78,9 +78,10 @@ namespace Microsoft.Xbox.Samples.Video.Controls.NuiBack
                 // is about to collapse, so focus goes to the page's start element.
                 if (_prevFocus != FocusManager.GetFocusedElement())
                 {
-                    // This runs from Loaded, modality changes and OnApplyTemplate, and relies on
-                    // exitButton having been set by the template.
-                    var page = exitButton.FindParentOfType<Page>();
+                    // This runs from Loaded, modality changes and OnApplyTemplate, so the page is
+                    // looked up from this control, which is there with or without its template's
+                    // exit button.
+                    var page = this.FindParentOfType<Page>();
                     if (page != null)
                     {
                         GamePadFocusManager.SetFocusOnStartFocus(page);

@@ -40,7 +40,7 @@ namespace Microsoft.Xbox.Samples.Video.Controls.QuickJump
         /// <summary>
         /// One-shot guard that breaks the SelectedItem/SelectedIndex feedback loop. Whichever
         /// setter syncs the other property sets it first, and the next callback of either property
-        /// consumes it and returns early.
+        /// consumes it and returns early. The setter clears it afterwards in case no callback ran.
         /// </summary>
         private bool _isPropertyChangeDisabled;
 
@@ -218,9 +218,11 @@ namespace Microsoft.Xbox.Samples.Video.Controls.QuickJump
                     }
                 }
                 // Setting SelectedIndex below fires its callback, which sees this flag, clears it
-                // and skips syncing back to SelectedItem.
+                // and skips syncing back to SelectedItem. An unchanged index fires no callback, so
+                // the flag is cleared here as well.
                 _isPropertyChangeDisabled = true;
                 SelectedIndex = index;
+                _isPropertyChangeDisabled = false;
                 SelectedValue = SelectedItem;
                 OnSelectedItemChanged(new RoutedPropertyChangedEventArgs<object>(oldValue, newValue));
             }
@@ -266,9 +268,10 @@ namespace Microsoft.Xbox.Samples.Video.Controls.QuickJump
                     }
                 }
                 // Suppresses the SelectedItem callback so it does not recompute the index it was
-                // given.
+                // given. An unchanged item fires no callback, so the flag is cleared here as well.
                 _isPropertyChangeDisabled = true;
                 SelectedItem = ItemsSource[newValue];
+                _isPropertyChangeDisabled = false;
                 SelectedValue = SelectedItem;
                 OnSelectedIndexChanged(new RoutedPropertyChangedEventArgs<int>(oldValue, newValue));
             }
@@ -573,7 +576,7 @@ namespace Microsoft.Xbox.Samples.Video.Controls.QuickJump
 
         /// <summary>
         /// Shows date and time while scrubbing and time only at rest. Non-DateTime items use
-        /// ToString.
+        /// ToString, and no item (a null SelectedItem, or an empty ItemsSource) shows no label.
         /// </summary>
         private void SetThumbLabel()
         {
@@ -583,7 +586,7 @@ namespace Microsoft.Xbox.Samples.Video.Controls.QuickJump
             }
             else
             {
-                _quickJumpSlider.ThumbLabel = SelectedItem.ToString();
+                _quickJumpSlider.ThumbLabel = SelectedItem == null ? string.Empty : SelectedItem.ToString();
             }
         }
 

@@ -210,8 +210,8 @@ namespace Microsoft.Xbox.Samples.Video.Controls.QuickJump
         }
 
         /// <summary>
-        /// The default collection in the metadata is a single instance shared by every slider that
-        /// never sets this property, so items added to one appear in all of them.
+        /// The default collection in the metadata is a single instance for every slider, so each
+        /// slider sets its own in its constructor, and items added to one appear only in it.
         /// </summary>
         public static readonly DependencyProperty SegmentMarkersProperty =
             DependencyProperty.Register("SegmentMarkers", typeof(ObservableCollection<NuiTimelineMarker>), typeof(QuickJumpSlider),
@@ -371,6 +371,7 @@ namespace Microsoft.Xbox.Samples.Video.Controls.QuickJump
         public QuickJumpSlider()
         {
             this.DefaultStyleKey = typeof(QuickJumpSlider);
+            this.SegmentMarkers = new ObservableCollection<NuiTimelineMarker>();
             this.Loaded += new RoutedEventHandler(QuickJumpSlider_Loaded);
         }
 

@@ -15,7 +15,7 @@ namespace Microsoft.Xbox.Samples.Video.Controls.QuickJump
     public class QuickJumpSliderPanel : Panel
     {
         public static readonly DependencyProperty DurationProperty =
-            DependencyProperty.Register("Duration", typeof(TimeSpan), typeof(QuickJumpSliderPanel), new PropertyMetadata(TimeSpan.Zero));
+            DependencyProperty.Register("Duration", typeof(TimeSpan), typeof(QuickJumpSliderPanel), new PropertyMetadata(TimeSpan.Zero, OnDurationPropertyChanged));
 
         public static readonly DependencyProperty MarkerStyleProperty =
             DependencyProperty.Register("MarkerStyle", typeof(Style), typeof(QuickJumpSliderPanel), new PropertyMetadata(null));
@@ -37,6 +37,14 @@ namespace Microsoft.Xbox.Samples.Video.Controls.QuickJump
             {
                 SetValue(DurationProperty, value);
             }
+        }
+
+        /// <summary>
+        /// The markers are placed against Duration, so a new one places them again.
+        /// </summary>
+        private static void OnDurationPropertyChanged(DependencyObject o, DependencyPropertyChangedEventArgs e)
+        {
+            ((QuickJumpSliderPanel)o).InvalidateArrange();
         }
 
         public Style MarkerStyle

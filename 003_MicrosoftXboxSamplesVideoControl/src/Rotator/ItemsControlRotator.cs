@@ -28,6 +28,7 @@ namespace Microsoft.Xbox.Samples.Video.Controls.Rotator
         private const double RotationDelayInMilliseconds = 250;
         private const double RightStickNavigationThreshold = .8;
         private TextBlock emptyMessageTextBlock;
+        private bool isRebuildPending;
         private DispatcherTimer SelectedItemNavigationDelayTimer { get; set; }
         #endregion //Private Members
 
@@ -142,10 +143,14 @@ namespace Microsoft.Xbox.Samples.Video.Controls.Rotator
 
         private void InitializeAnimation()
         {
-            // The rebuild is skipped while the user has focus or voice listening is active, so a
+            // The rebuild is put off while the user has focus or voice listening is active, so a
             // new source or template never resets the item the user is looking at or speaking to.
+            // It stays pending until focus leaves, the stick moves or the next rotation step.
+            isRebuildPending = true;
             if (ItemsSource == null || ItemTemplate == null || HasFocus || VuiBar.Current.IsActiveListening)
                 return;
+
+            isRebuildPending = false;
 
             // One indicator is made per item, so AllStates holds the same count as ItemsSource at
             // the time of the rebuild.
@@ -289,7 +294,11 @@ namespace Microsoft.Xbox.Samples.Video.Controls.Rotator
             if (hasFocus)
                 rotatorControl.StopRotation();
             else
+            {
+                if (rotatorControl.isRebuildPending)
+                    rotatorControl.InitializeAnimation();
                 rotatorControl.StartRotation();
+            }
         }
         #endregion //Public Properties
 
@@ -353,6 +362,13 @@ namespace Microsoft.Xbox.Samples.Video.Controls.Rotator
                     if (SelectedItemNavigationDelayTimer != null)
                     {
                         SelectedItemNavigationDelayTimer.Start();
+                    }
+
+                    // A push leaves the item the user was on, so a rebuild put off while focused
+                    // runs first and the push moves within the new source.
+                    if (isRebuildPending)
+                    {
+                        HasFocus = false;
                     }
 
                     // A positive X (stick right) raises the index and a negative X lowers it, both
@@ -491,7 +507,12 @@ namespace Microsoft.Xbox.Samples.Video.Controls.Rotator
                     // item being spoken to stays on screen.
                     if (!VuiBar.Current.IsActiveListening)
                     {
-                        if (ItemsSource != null)
+                        // A rebuild put off while listening shows the new source from its start.
+                        if (isRebuildPending)
+                        {
+                            InitializeAnimation();
+                        }
+                        else if (ItemsSource != null)
                         {
                             // This forward wrap matches a rightward stick push: 0 → 1 → … → Count
                             // - 1 → 0, every 5 seconds.

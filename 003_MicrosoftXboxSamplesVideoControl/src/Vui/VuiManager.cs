@@ -540,7 +540,12 @@ namespace Microsoft.Xbox.Samples.Video.Controls.Vui
                     notifyCollectionChanged.CollectionChanged -= new System.Collections.Specialized.NotifyCollectionChangedEventHandler(OnContinuousListItemsCollectionChanged);
                 }
 
-                DeactivatePreviousNext();
+                // Previous/next are released only while this list still owns them; a pivot that
+                // took them over keeps them.
+                if (currentPreviousNextOwner == continuousList)
+                {
+                    DeactivatePreviousNext();
+                }
             }
             // Dropped from the queue even when it was not active, so a deferred update cannot
             // reactivate an element that was just turned off.
@@ -781,7 +786,12 @@ namespace Microsoft.Xbox.Samples.Video.Controls.Vui
                 activeUiElements.Remove(pivot);
                 pivot.SelectionChanged -= new System.Windows.Controls.SelectionChangedEventHandler(OnPivotSelectionChanged);
 
-                DeactivatePreviousNext();
+                // Previous/next are released only while this pivot still owns them; a list that
+                // took them over keeps them.
+                if (currentPreviousNextOwner == pivot)
+                {
+                    DeactivatePreviousNext();
+                }
 
                 foreach (PivotItem pivotItem in pivot.Items)
                 {
@@ -1055,8 +1065,8 @@ namespace Microsoft.Xbox.Samples.Video.Controls.Vui
                     XboxApplicationFrame frame = obj as XboxApplicationFrame;
                     DependencyObject content = frame.Content as DependencyObject;
                     // A frame's previous content can still be in the tree during navigation. Only
-                    // the current content counts.
-                    if (!ParentPathContainsObject(parentPath, content, 0, parentPath.Count))
+                    // the current content counts, and a frame with none has none to be under.
+                    if (content == null || !ParentPathContainsObject(parentPath, content, 0, parentPath.Count))
                     {
                         isActive = false;
                     }

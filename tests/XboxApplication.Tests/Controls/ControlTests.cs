@@ -4,13 +4,16 @@ using System.Reflection;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Interactivity;
+using System.Windows.Markup;
 using System.Windows.Threading;
 using GalaSoft.MvvmLight.Command;
 using GalaSoft.MvvmLight.Messaging;
 using Microsoft.Xbox.Controls;
+using Microsoft.Xbox.Input;
 using Microsoft.Xbox.Samples.Video.Common.InversionOfControl;
 using Microsoft.Xbox.Samples.Video.Controls;
 using Microsoft.Xbox.Samples.Video.Controls.EllipsisTextBlock;
+using Microsoft.Xbox.Samples.Video.Controls.GamePad;
 using Microsoft.Xbox.Samples.Video.Controls.MasterPage;
 using Microsoft.Xbox.Samples.Video.Controls.NuiBack;
 using Microsoft.Xbox.Samples.Video.Controls.ParentalRating;
@@ -60,6 +63,21 @@ namespace XboxApplication.Tests.Controls
             rotator.Focus();
             Assert.False(timer.IsEnabled);
             Assert.Equal("CustomFocused", Ui.State(rotator, "CustomFocusStates"));
+        }
+
+        [Fact]
+        public void RotatorShowsASourceGivenWhileFocusedOnceFocusLeaves()
+        {
+            var other = new Button { Content = "other" };
+            var rotator = new ItemsControlRotator { ItemTemplate = Ui.Template("<TextBlock Text='{Binding}' />"), ItemsSource = new[] { "a", "b", "c" } };
+            Ui.Show(new StackPanel { Children = { rotator, other } });
+            rotator.Focus();
+
+            rotator.ItemsSource = new[] { "x" };
+            Assert.Equal(new[] { "a" }, Ui.Texts(rotator));
+            other.Focus();
+            Assert.Equal(new[] { "x" }, Ui.Texts(rotator));
+            Assert.Single(rotator.AllStates);
         }
 
         [Fact]
@@ -114,6 +132,30 @@ namespace XboxApplication.Tests.Controls
         }
 
         [Fact]
+        public void NuiBackButtonWithoutAnExitButtonHandsFocusToTheStartUnderKinect()
+        {
+            var first = new Button { Content = "one" };
+            var panel = new StackPanel { Children = { first, new Button { Name = "Second", Content = "two" } } };
+            var page = new Page { Content = panel };
+            GamePadFocusManager.SetStartFocusControlName(page, "Second");
+            Ui.Show(page);
+            first.Focus();
+            Kinect.CurrentInputModality = InputModality.Kinect;
+            try
+            {
+                var back = new NuiBackButton { Template = (ControlTemplate)XamlReader.Load("<ControlTemplate xmlns='http://schemas.microsoft.com/winfx/2006/xaml/presentation'><Grid /></ControlTemplate>") };
+                panel.Children.Add(back);
+                Ui.Pump();
+                Assert.Equal(Visibility.Collapsed, back.ButtonVisibility);
+                Assert.Equal("two", Ui.Focused);
+            }
+            finally
+            {
+                Kinect.CurrentInputModality = InputModality.Controller;
+            }
+        }
+
+        [Fact]
         public void QuickJumpMapsThePositionToAnItemAndKeepsItsSelectionsInStep()
         {
             var jump = Ui.Show(new QuickJump { ItemsSource = new List<object> { "a", "b", "c", "d" }, SegmentMarkerItemsIndicies = new List<int> { 2 }, IsOpen = true });
@@ -121,6 +163,11 @@ namespace XboxApplication.Tests.Controls
 
             jump.SelectedIndex = 3;
             Assert.Equal(new object[] { "d", "d" }, new[] { jump.SelectedItem, jump.SelectedValue });
+            jump.SelectedItem = "b";
+            Assert.Equal(new object[] { 1, "b" }, new[] { jump.SelectedIndex, jump.SelectedValue });
+            jump.SelectedIndex = 0;
+            jump.SelectedItem = null;
+            Assert.Equal(new object[] { 0, null }, new[] { jump.SelectedIndex, jump.SelectedValue });
             jump.SelectedItem = "b";
             Assert.Equal(new object[] { 1, "b" }, new[] { jump.SelectedIndex, jump.SelectedValue });
 
@@ -137,6 +184,14 @@ namespace XboxApplication.Tests.Controls
         }
 
         [Fact]
+        public void EachQuickJumpSliderKeepsItsOwnSegmentMarkers()
+        {
+            var first = new QuickJumpSlider();
+            first.SegmentMarkers.Add(new QuickJumpSliderSegmentMarker());
+            Assert.Empty(new QuickJumpSlider().SegmentMarkers);
+        }
+
+        [Fact]
         public void EllipsisTrimsTheTextToTheWidthGiven()
         {
             var text = Ui.Show(new TextBlock { Text = "abcdefghij" });
@@ -146,6 +201,10 @@ namespace XboxApplication.Tests.Controls
 
             ellipsis.AvailableWidth = 100;
             Assert.Equal("abcdefghij", text.Text);
+
+            var word = Ui.Show(new TextBlock { Text = "a" });
+            Interaction.GetBehaviors(word).Add(new EllipsisTextBlockBehavior { EllipsisType = EllipsisType.Word, AvailableWidth = 100 });
+            Assert.Equal("a", word.Text);
         }
 
         [Fact]

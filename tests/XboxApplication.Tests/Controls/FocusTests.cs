@@ -2,6 +2,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Interactivity;
+using System.Windows.Markup;
 using GalaSoft.MvvmLight.Messaging;
 using Microsoft.Xbox.Controls;
 using Microsoft.Xbox.Input;
@@ -56,9 +57,36 @@ namespace XboxApplication.Tests.Controls
             Assert.Equal("one", Ui.Focused);
             second.Focus();
             Messenger.Default.Send(new NavigatingMessage());
+            Messenger.Default.Send(new NavigatedMessage(null));
             first.Focus();
             Assert.True(GamePadFocusManager.FocusOn(view));
             Assert.Equal("two", Ui.Focused);
+        }
+
+        [Fact]
+        public void APivotKeepsVoicePreviousAndNextWhenAListBeforeItLeaves()
+        {
+            var list = new ContinuousList();
+            var pivot = new Pivot { Items = { new PivotItem { Header = "One" } } };
+            VuiManager.SetIsContinuousListVuiEnabled(list, true);
+            VuiManager.SetIsPivotVuiEnabled(pivot, true);
+            var panel = Ui.Show(new StackPanel { Children = { list, pivot } });
+
+            panel.Children.Remove(list);
+            Ui.Pump();
+            Assert.Contains(VuiCommands.Next, VuiBar.Current.PrimaryCommands);
+        }
+
+        [Fact]
+        public void AVoiceButtonInAFrameWithNoPageYetStaysSilent()
+        {
+            var frame = new XboxApplicationFrame { Template = (ControlTemplate)XamlReader.Load("<ControlTemplate xmlns='http://schemas.microsoft.com/winfx/2006/xaml/presentation'><Button Content='Help' /></ControlTemplate>") };
+            Ui.Show(frame);
+
+            var help = Ui.Find<Button>(frame);
+            VuiManager.SetVuiValue(help, "Help");
+            Ui.Pump();
+            Assert.Null(help.Command);
         }
 
         [Fact]
@@ -79,8 +107,12 @@ namespace XboxApplication.Tests.Controls
             var onList = new XboxBehavior();
             Interaction.GetBehaviors(list).Add(onList);
             Interaction.GetBehaviors(grid).Add(new XboxBehavior { IsGridFocusHelperEnabled = true });
-            Ui.Show(new StackPanel { Children = { button, list, grid } });
+            var pivot = new Pivot();
+            var onPivot = new XboxBehavior();
+            Interaction.GetBehaviors(pivot).Add(onPivot);
+            Ui.Show(new StackPanel { Children = { button, list, grid, pivot } });
             onList.IsContinuousListVuiEnabled = true;
+            onPivot.IsPivotVuiEnabled = true;
 
             Assert.Equal("Start", GamePadFocusManager.GetStartFocusControlName(button));
             Assert.Equal("Down", GamePadFocusManager.GetGamePadDownControlName(button));
@@ -89,6 +121,7 @@ namespace XboxApplication.Tests.Controls
             Assert.True(button.IsMagnetic);
             Assert.Equal("play", VuiManager.GetVuiValue(button));
             Assert.True(VuiManager.GetIsContinuousListVuiEnabled(list));
+            Assert.True(VuiManager.GetIsPivotVuiEnabled(pivot));
             Assert.True(GridFocusHelper.GetIsFocusTarget(grid));
         }
     }

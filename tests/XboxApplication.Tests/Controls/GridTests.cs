@@ -3,6 +3,7 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using GalaSoft.MvvmLight.Messaging;
+using Microsoft.Xbox.Samples.Video.Common.Helpers;
 using Microsoft.Xbox.Samples.Video.Controls.GridLayout;
 using Microsoft.Xbox.Samples.Video.Services.Messages;
 using Xunit;
@@ -48,6 +49,24 @@ namespace XboxApplication.Tests.Controls
             Messenger.Default.Unregister<NavigateToMessage>(this);
             Assert.Equal(Pages.MoreOverflowPage, sent.PageSourceUri);
             Assert.Same(overflow, ((MorePageData)sent.Data).List);
+        }
+
+        [Theory]
+        [MemberData(nameof(Grids))]
+        public void FocusStaysInTheGridWhenTheRememberedTileIsGone(Control grid, int slots)
+        {
+            var itemTemplate = grid.GetType().GetProperty("ItemTemplate");
+            itemTemplate.SetValue(grid, Ui.Template("<StackPanel><Button Content='{Binding}' /><Button Content='info' /></StackPanel>"));
+            grid.GetType().GetProperty("ItemsSource").SetValue(grid, Enumerable.Range(0, slots).Select(i => "item" + i).ToList());
+            Ui.Show(grid);
+            Ui.Find<Button>(grid, b => "item" + (slots - 1) == (string)b.Content).Focus();
+            Messenger.Default.Send(new NavigatingMessage());
+            Messenger.Default.Send(new NavigatedMessage(null));
+
+            itemTemplate.SetValue(grid, Ui.Template("<Button Content='{Binding}' />"));
+            grid.Focus();
+            Ui.Pump();
+            Assert.True(grid.ContainsFocus());
         }
 
         [Fact]
