@@ -189,12 +189,13 @@ namespace Microsoft.Xbox.Samples.Video.Controls.EllipsisTextBlock
 
             if (this.AssociatedObject != null)
             {
-                // Parent is read at Loaded rather than at attach. Each Loaded adds one more
-                // subscription.
+                // Parent is read at Loaded rather than at attach. The handler is removed before
+                // it is added, so loading again does not add a second subscription.
                 var containerObject = this.AssociatedObject.Parent as FrameworkElement;
 
                 if (containerObject != null)
                 {
+                    containerObject.SizeChanged -= this.ContainerObject_SizeChanged;
                     containerObject.SizeChanged += this.ContainerObject_SizeChanged;
                 }
             }

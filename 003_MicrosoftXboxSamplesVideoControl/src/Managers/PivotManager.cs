@@ -54,10 +54,15 @@ namespace Microsoft.Xbox.Samples.Video.Controls.Managers
                 return;
             }
 
-            // Handlers are added on every change, including a change back to false, so toggling
-            // the property stacks duplicate Loaded and Unloaded handlers.
-            pivot.Loaded += SenderLoaded;
-            pivot.Unloaded += SenderUnloaded;
+            // Handlers are removed first and added back only for true, so toggling the property
+            // neither stacks Loaded and Unloaded handlers nor leaves them on after false.
+            pivot.Loaded -= SenderLoaded;
+            pivot.Unloaded -= SenderUnloaded;
+            if ((bool)e.NewValue)
+            {
+                pivot.Loaded += SenderLoaded;
+                pivot.Unloaded += SenderUnloaded;
+            }
         }
 
         private static void UpdateRotatorsInPivot(Pivot pivot)

@@ -37,7 +37,7 @@ namespace Microsoft.Xbox.Samples.Video.Controls.MasterPage
         {
             // Checks that the page itself holds focus, because GotFocus also bubbles up from
             // focused children, which must keep their focus.
-            if (this.topMasterPageBar != null && FocusManager.GetFocusedElement() == this)
+            if (this.masterPageContent != null && FocusManager.GetFocusedElement() == this)
             {
                 GamePadFocusManager.FocusOn(this.masterPageContent);
             }

@@ -693,7 +693,11 @@ namespace Microsoft.Xbox.Samples.Video.Controls.QuickJump
                 int tempIndex2 = FavoriteMarkerItemsIndicies[i + 1];
                 if ((tempIndex2 - tempIndex) * markerWidth < minimumDistance)
                 {
-                    tempQueue.Add(FavoriteMarkerItemsIndicies[i]);
+                    // An open group already holds this index, so only a new group starts with it.
+                    if (tempQueue.Count == 0)
+                    {
+                        tempQueue.Add(FavoriteMarkerItemsIndicies[i]);
+                    }
                     tempQueue.Add(tempIndex2);
                     // On the last pair the open group has to be flushed here, because the loop
                     // ends without another pass.

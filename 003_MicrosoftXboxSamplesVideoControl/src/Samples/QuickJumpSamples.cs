@@ -643,10 +643,9 @@ namespace Microsoft.Xbox.Samples.Video.Controls.Samples
                 // in the same order as ChannelsList, so index i in the picker is item i in the
                 // list.
                 this.quickJumpChannels.Add(channel.Number);
-                // IndexOf returns the first match, so a repeated channel number (367 twice, 471
-                // three times) maps every copy to the first copy's index. Any marker added for a
-                // later copy points at that first entry, and may be added more than once.
-                int index = quickJumpChannels.IndexOf(channel.Number);
+                // The channel just added is the last entry, so a repeated channel number (367
+                // twice, 471 three times) gives each copy its own index.
+                int index = quickJumpChannels.Count - 1;
                 // A segment marker goes on every channel whose number is a multiple of 100. With
                 // the data above that gives 100, 200, 300, 400, 600, 1000, 1100, 1200, 1300 and
                 // 1600. Hundreds with no channel of their own, such as 500, get no marker.
