@@ -189,12 +189,13 @@ namespace Microsoft.Xbox.Samples.Video.Controls.EllipsisTextBlock
 
             if (this.AssociatedObject != null)
             {
-                // Parent is read at Loaded rather than at attach. Each Loaded adds one more
-                // subscription.
+                // Parent is read at Loaded rather than at attach. The handler is removed before
+                // it is added, so loading again does not add a second subscription.
                 var containerObject = this.AssociatedObject.Parent as FrameworkElement;
 
                 if (containerObject != null)
                 {
+                    containerObject.SizeChanged -= this.ContainerObject_SizeChanged;
                     containerObject.SizeChanged += this.ContainerObject_SizeChanged;
                 }
             }
@@ -398,9 +399,9 @@ namespace Microsoft.Xbox.Samples.Video.Controls.EllipsisTextBlock
 
             public override string Chop(int index, bool needsEllipsis)
             {
-                // Keeps the first index minus one words. Example: with index 3, two words are
-                // kept.
-                var value = string.Join(" ", this.words.Take(index - 1).ToArray());
+                // Keeps the first index minus one words, and every word at the full length, so a
+                // one-letter word is kept whole. Example: with index 3, two words are kept.
+                var value = string.Join(" ", this.words.Take(index < this.Length ? index - 1 : this.words.Length).ToArray());
                 this.CurrValue = needsEllipsis ? Localize.EllipsisFormat.Format(value) : value;
 
                 return this.CurrValue;
