@@ -14,7 +14,7 @@ namespace TalvaNor.Services
         /// <summary>
         /// Raw template read from the "template" field; Custom uses it for any other size.
         /// </summary>
-        public string _imageTemplate { get; set; }
+        public string ImageTemplate { get; set; }
 
         /// <summary>
         /// Returns a gamearturi.
@@ -26,7 +26,7 @@ namespace TalvaNor.Services
         {
             // Builds the address from the template for the given size, e.g. Custom(125, 125) for a
             // square thumbnail; a missing template is passed on unchanged.
-            return new BoxArtGameImageUri(this._imageTemplate, width, height);
+            return new BoxArtGameImageUri(this.ImageTemplate, width, height);
         }
     }
 }

@@ -202,7 +202,7 @@ namespace TalvaNor.Services
                 Large = Deserializer.ParseElement<BoxArtGameImageUri>(json["large"], "large"),
                 Medium = Deserializer.ParseElement<BoxArtGameImageUri>(json["medium"], "medium"),
                 Small = Deserializer.ParseElement<BoxArtGameImageUri>(json["small"], "small"),
-                _imageTemplate = Deserializer.ParseElement<string>(json["template"], "template")
+                ImageTemplate = Deserializer.ParseElement<string>(json["template"], "template")
             };
 
             return deserializedImage;
@@ -230,7 +230,7 @@ namespace TalvaNor.Services
                 Large = Deserializer.ParseElement<LogoArtGameImageUri>(json["large"], "large"),
                 Medium = Deserializer.ParseElement<LogoArtGameImageUri>(json["medium"], "medium"),
                 Small = Deserializer.ParseElement<LogoArtGameImageUri>(json["small"], "small"),
-                _imageTemplate = Deserializer.ParseElement<string>(json["template"], "template")
+                ImageTemplate = Deserializer.ParseElement<string>(json["template"], "template")
             };
 
             return deserializedImage;

@@ -14,7 +14,7 @@ namespace TalvaNor.Services
         /// <summary>
         /// Raw template read from the "template" field; Custom uses it for any other size.
         /// </summary>
-        public string _imageTemplate { get; set; }
+        public string ImageTemplate { get; set; }
 
         /// <summary>
         /// Returns a gamearturi.
@@ -26,7 +26,7 @@ namespace TalvaNor.Services
         {
             // Works like BoxImage.Custom, but returns the logo art URI type for the requested
             // width and height.
-            return new LogoArtGameImageUri(this._imageTemplate, width, height);
+            return new LogoArtGameImageUri(this.ImageTemplate, width, height);
         }
     }
 }

@@ -103,8 +103,7 @@ namespace TalvaNor.Services.API
                 {
                     var outerObject = JObject.ParseJson(result);
                     var games = outerObject["top"];
-                    var topGames = Deserializer.DeserializeTopGames(games).ToList();
-                    onSuccess(topGames);
+                    onSuccess(Deserializer.DeserializeTopGames(games).ToList());
                 },
                 onError);
         }
@@ -118,8 +117,7 @@ namespace TalvaNor.Services.API
                 {
                     var outerObject = JObject.ParseJson(result);
                     var streams = outerObject["streams"];
-                    var results = Deserializer.DeserializeStreams(streams).ToList();
-                    onSuccess(results);
+                    onSuccess(Deserializer.DeserializeStreams(streams).ToList());
                 }, true);
         }
 
@@ -134,8 +132,7 @@ namespace TalvaNor.Services.API
                     var featured = new List<Stream>();
                     foreach (var item in outerObject["featured"])
                     {
-                        var stream = Deserializer.DeserializeStream(item.Value["stream"]);
-                        featured.Add(stream);
+                        featured.Add(Deserializer.DeserializeStream(item.Value["stream"]));
                     }
 
                     onSuccess(featured);

@@ -105,13 +105,13 @@ namespace TalvaNor.Services.API
         /// </summary>
         private string GetTokenHash(string token)
         {
-            byte[] bytesToBeEncrypted = Encoding.UTF8.GetBytes(token);
+            byte[] tokenBytes = Encoding.UTF8.GetBytes(token);
             // The HMAC key is the UTF-8 bytes of the key constant, and the signed message is the
             // UTF-8 bytes of the token exactly as received.
-            byte[] hashBytes = Encoding.UTF8.GetBytes(TWITCH_HASH_KEY);
+            byte[] keyBytes = Encoding.UTF8.GetBytes(TWITCH_HASH_KEY);
 
-            var hmac = new HMACSHA1(hashBytes);
-            var signature = hmac.ComputeHash(bytesToBeEncrypted);
+            var hmac = new HMACSHA1(keyBytes);
+            var signature = hmac.ComputeHash(tokenBytes);
             // Each byte becomes two lowercase hex digits, so a 20-byte SHA-1 result gives a
             // 40-character string; bytes 0x0A and 0xFF give "0aff".
             return signature.Aggregate("", (s, e) => s + String.Format("{0:x2}", e), s => s);

@@ -152,7 +152,7 @@ namespace TalvaNor.Services.DeepLinking
                     }
                     else
                     {
-                        // autoPlay = false because sign in is not complete yet.  Sign in will set autoplay to true
+                        // A deep-linked stream is not a promoted placement.
                         stream.Play(false);
                     }
                 }, OnWebException);
@@ -189,8 +189,7 @@ namespace TalvaNor.Services.DeepLinking
 
         private void OnInitParamsChanged(object sender, StartupEventArgs e)
         {
-            var dict = e.InitParams;
-            InitParamsChanged(dict);
+            InitParamsChanged(e.InitParams);
         }
 
         //This method is declared internal for testing, if you are changing the access modifier, please update the test accessors.
@@ -221,7 +220,7 @@ namespace TalvaNor.Services.DeepLinking
         public void StartService()
         {
             Messenger.Register<DeepLinkCanceledMessage>(this, true, CancelDeepLinkMessageHandler);
-            Messenger.Register<ApplicationStartupMessage>(this, true, ApplicationStartupMessageHandler); ;
+            Messenger.Register<ApplicationStartupMessage>(this, true, ApplicationStartupMessageHandler);
         }
 
         public void StopService()

@@ -36,7 +36,7 @@ namespace TalvaNor.Services.Logging
         /// </summary>
         public void StartService()
         {
-            Messenger.Register<AppOwnerChangedMessage>(this, this.OnAuthOwnerAddedMessage);
+            Messenger.Register<AppOwnerChangedMessage>(this, this.OnAppOwnerChangedMessage);
         }
 
         /// <summary>
@@ -44,10 +44,10 @@ namespace TalvaNor.Services.Logging
         /// </summary>
         public void StopService()
         {
-            Messenger.Unregister<AppOwnerChangedMessage>(this, this.OnAuthOwnerAddedMessage);
+            Messenger.Unregister<AppOwnerChangedMessage>(this, this.OnAppOwnerChangedMessage);
         }
 
-        private void OnAuthOwnerAddedMessage(AppOwnerChangedMessage msg)
+        private void OnAppOwnerChangedMessage(AppOwnerChangedMessage msg)
         {
             this.TryToLogBorn();
         }

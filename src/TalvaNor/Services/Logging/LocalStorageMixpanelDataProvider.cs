@@ -37,8 +37,7 @@ namespace TalvaNor.Services.Logging
                     data =>
                     {
                         // Null or empty data counts as not born.
-                        var result = !string.IsNullOrEmpty(data);
-                        callback(result);
+                        callback(!string.IsNullOrEmpty(data));
                     });
             }
             else

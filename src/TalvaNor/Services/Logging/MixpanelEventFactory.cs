@@ -150,14 +150,14 @@ namespace TalvaNor.Services.Logging
 
         public void SendDiscovery(DiscoveryLocations discoveryLocations)
         {
-            TwitchMixpanelEvent twitchMixpanelEvent = DiscoveryEvent(GetEventName(discoveryLocations));
+            TwitchMixpanelEvent twitchMixpanelEvent = DiscoveryEvent(GetDiscoveryAction(discoveryLocations));
             SendEvent(twitchMixpanelEvent);
         }
 
         /// <summary>
         /// Unknown enum values throw instead of sending a discovery event with no action.
         /// </summary>
-        private string GetEventName(DiscoveryLocations discoveryLocations)
+        private string GetDiscoveryAction(DiscoveryLocations discoveryLocations)
         {
             switch (discoveryLocations)
             {

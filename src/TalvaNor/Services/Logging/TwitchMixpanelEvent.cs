@@ -91,8 +91,7 @@ namespace TalvaNor.Services.Logging
             // UTF-8 bytes come first because base64 encodes bytes, not characters; non-ASCII
             // channel or game names survive this way.
             var bytes = Encoding.UTF8.GetBytes(json);
-            var jsonBase64 = System.Convert.ToBase64String(bytes); // base64 encode            
-            return jsonBase64;
+            return System.Convert.ToBase64String(bytes);
         }
 
         public TwitchMixpanelEvent AddPromotional(bool isPromotional)

@@ -22,7 +22,7 @@ namespace TalvaNor.Services.Models.Primitives
                 return null;
             }
 
-            // Relies on the explicit string conversion on ImageUri; a string that is not a valid
+            // Relies on the implicit string conversion on ImageUri; a string that is not a valid
             // absolute address makes the Uri constructor throw.
             return new Uri((string)item);
         }

@@ -23,7 +23,7 @@ namespace Microsoft.Xbox.Samples.Video.Models
         public string Message2 { get; set; }
 
         /// <summary>
-        /// Gets or sets the promotional in the player overlay.
+        /// Gets or sets the third message displayed next to metadata in the player overlay.
         /// </summary>
         public string Message3 { get; set; }
 

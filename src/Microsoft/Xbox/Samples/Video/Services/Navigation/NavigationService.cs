@@ -183,10 +183,10 @@ namespace Microsoft.Xbox.Samples.Video.Services.Navigation
         /// <summary>
         /// Handles the request to shut down the application.
         /// </summary>
-        /// <param name="navigateHomeMessage">The <see cref="ApplicationShutdownMessage"/> received.</param>
-        private void OnApplicationShutdownMessage(ApplicationShutdownMessage navigateHomeMessage)
+        /// <param name="shutdownMessage">The <see cref="ApplicationShutdownMessage"/> received.</param>
+        private void OnApplicationShutdownMessage(ApplicationShutdownMessage shutdownMessage)
         {
-            this.PerformApplicationShutdown(navigateHomeMessage.PromptUserOnExit);
+            this.PerformApplicationShutdown(shutdownMessage.PromptUserOnExit);
         }
 
         /// <summary>

@@ -20,7 +20,7 @@ namespace Microsoft.Xbox.Samples.Video.Services.SignedInGamers
         List<ISignedInGamer> SignedInGamers { get; }
 
         /// <summary>
-        /// Gets the SignedInGamer collection sorted by ascending PlayerIndex.  
+        /// Gets the SignedInGamer collection with the application owner first.
         /// This is the number of active gamers available to the app based on what the game supports
         /// but is dependent on unplugged controllers.  
         /// </summary>

@@ -218,9 +218,7 @@ namespace Microsoft.Xbox.Samples.Video.Services.SignedInGamers
             // Unlike BeginGetProfile, this does not check for a null gamer.
             this.realSignedInGamerSubject.BeginGetProfile(ar =>
             {
-
-                 GamerProfile gamerProfile = this.realSignedInGamerSubject.EndGetProfile(ar);
-                 callback(gamerProfile);
+                callback(this.realSignedInGamerSubject.EndGetProfile(ar));
             }, null);
         }
 

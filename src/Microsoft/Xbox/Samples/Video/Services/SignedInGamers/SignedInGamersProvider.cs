@@ -23,10 +23,10 @@ namespace Microsoft.Xbox.Samples.Video.Services.SignedInGamers
         #region Properties
 
         /// <summary>
-        /// Gets or sets marketplace user repository.
+        /// Gets or sets the authenticated user repository.
         /// </summary>
         /// <value>
-        /// The marketplace user repository.
+        /// The authenticated user repository.
         /// </value>
         public IAuthenticatedUserRepository AuthenticatedUserRepository { get; set; }
 

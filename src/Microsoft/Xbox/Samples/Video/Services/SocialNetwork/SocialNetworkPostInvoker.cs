@@ -105,8 +105,7 @@ namespace Microsoft.Xbox.Samples.Video.Services.SocialNetwork
         /// </summary>
         private void PostToFacebook(SocialNetworkLinkPost linkPost)
         {
-            var defaultUser = SignedInGamersProvider.ApplicationOwnerUser;
-            ISignedInGamer requestingUser = defaultUser;
+            ISignedInGamer requestingUser = SignedInGamersProvider.ApplicationOwnerUser;
 
             if (CurrentInputModality != System.Windows.Input.InputModality.Kinect)
             {

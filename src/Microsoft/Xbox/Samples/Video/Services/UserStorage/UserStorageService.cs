@@ -44,8 +44,7 @@ namespace Microsoft.Xbox.Samples.Video.Services.UserStorage
                 {
                     try
                     {
-                        var tempPlayerIndex = (PlayerIndex)playerIndex;
-                        GetOrCreatedStorageContainerByPlayer(tempPlayerIndex,
+                        GetOrCreatedStorageContainerByPlayer((PlayerIndex)playerIndex,
                             container =>
                             {
                                 if (container.FileExists(isolatedStorageFileKey))
@@ -106,8 +105,7 @@ namespace Microsoft.Xbox.Samples.Video.Services.UserStorage
                         string result = string.Empty;
                         try
                         {
-                            var tempPlayerIndex = (PlayerIndex)playerIndex;
-                            GetOrCreatedStorageContainerByPlayer(tempPlayerIndex,
+                            GetOrCreatedStorageContainerByPlayer((PlayerIndex)playerIndex,
                                 container =>
                                     {
                                         if (container.FileExists(isolatedStorageFileKey))
@@ -179,8 +177,7 @@ namespace Microsoft.Xbox.Samples.Video.Services.UserStorage
                             bool result = false;
                             try
                             {
-                                PlayerIndex tempPlayerIndex = (PlayerIndex)playerIndex;
-                                this.GetOrCreatedStorageContainerByPlayer(tempPlayerIndex,
+                                this.GetOrCreatedStorageContainerByPlayer((PlayerIndex)playerIndex,
                                     (container) =>
                                     {
                                         using (Stream stream = container.OpenFile(isolatedStorageFileKey, FileMode.Create))
@@ -289,9 +286,7 @@ namespace Microsoft.Xbox.Samples.Video.Services.UserStorage
                 convertBytes[i] = bytes[i];
             }
 
-            System.Text.Encoding encoding = UserStorageService.FileEncoding;
-            string result = encoding.GetString(convertBytes, 0, convertBytes.Length);
-            return result;
+            return UserStorageService.FileEncoding.GetString(convertBytes, 0, convertBytes.Length);
         }
 
         private void GetOrCreatedStorageContainerByPlayer(PlayerIndex playerIndex, Action<StorageContainer> onSuccess, Action<Exception> onFailure)
@@ -419,7 +414,7 @@ namespace Microsoft.Xbox.Samples.Video.Services.UserStorage
                 {
                     OpenContainer(playerIndex, container =>
                     {
-                    }, errorCallback =>
+                    }, exception =>
                     {
                     }, storageDevice);
                 }

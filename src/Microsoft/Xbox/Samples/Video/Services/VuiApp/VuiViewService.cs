@@ -147,7 +147,7 @@ namespace Microsoft.Xbox.Samples.Video.Services.VuiApp
             // AddCustomVuiBarCommandAt can put it back.
             VuiCommand command = customViewVuiCommands[index];
 
-            // We know these commands are new from the above call AddVuiBarCommand call,
+            // We know these commands are new from the AddAllCustomVuiCommands call above,
             // but it could exist in the Primary or Secondary collection, or in both.
             if (VuiBar.Current.PrimaryCommands.Contains(command))
             {
@@ -172,7 +172,7 @@ namespace Microsoft.Xbox.Samples.Video.Services.VuiApp
 
             VuiCommand command = customViewVuiCommands[index];
 
-            // We know these commands are new from the above call AddVuiBarCommand call,
+            // We know these commands are new from the AddAllCustomVuiCommands call above,
             // keep ensuring they exist in the proper collections
             if (isPrimary && !VuiBar.Current.PrimaryCommands.Contains(command))
             {
