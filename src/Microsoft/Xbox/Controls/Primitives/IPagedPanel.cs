@@ -1,7 +1,3 @@
-using System.Runtime.CompilerServices;
-using System.Windows;
-using System.Windows.Controls;
-
 namespace Microsoft.Xbox.Controls.Primitives
 {
     internal interface IPagedPanel
