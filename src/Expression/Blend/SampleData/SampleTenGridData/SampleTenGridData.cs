@@ -1,9 +1,4 @@
-using System;
 using System.ComponentModel;
-using System.Windows.Media;
-using System.Windows;
-using System.Windows.Resources;
-using System.Windows.Controls;
 
 namespace Expression.Blend.SampleData.SampleTenGridData
 {

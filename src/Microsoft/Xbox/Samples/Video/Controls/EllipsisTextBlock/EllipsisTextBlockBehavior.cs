@@ -5,7 +5,6 @@ namespace Microsoft.Xbox.Samples.Video.Controls.EllipsisTextBlock
     using System.Linq;
     using System.Windows;
     using System.Windows.Controls;
-    using System.Windows.Data;
     using System.Windows.Interactivity;
 
     using Microsoft.Xbox.Samples.Video.Common.Resources;
@@ -261,8 +260,7 @@ namespace Microsoft.Xbox.Samples.Video.Controls.EllipsisTextBlock
                 return;
             }
 
-            var updatedText = this.GetUpdatedText(this.AssociatedObject);
-            this.AssociatedObject.Text = updatedText;
+            this.AssociatedObject.Text = this.GetUpdatedText(this.AssociatedObject);
         }
 
         /// <summary>
@@ -289,10 +287,10 @@ namespace Microsoft.Xbox.Samples.Video.Controls.EllipsisTextBlock
         /// with 10 characters that do not fit: tries 10, then 5, then 7 or 3, then 8 or 6, and
         /// stops when mid reaches 0.
         /// </summary>
-        private string BinaryFitStringInTextblock(TextBlock tempTextBlock, DelimitedStringBase text, int index, int mid, bool needsEllipsis)
+        private string BinaryFitStringInTextblock(TextBlock textBlockToFit, DelimitedStringBase text, int index, int mid, bool needsEllipsis)
         {
             var currentTextSetting = text.Chop(index, needsEllipsis);
-            var textFitsAvailableSpace = this.ValidateTextFits(tempTextBlock, currentTextSetting);
+            var textFitsAvailableSpace = this.ValidateTextFits(textBlockToFit, currentTextSetting);
 
             mid /= 2;
 
@@ -307,14 +305,14 @@ namespace Microsoft.Xbox.Samples.Video.Controls.EllipsisTextBlock
             {
                 // Past the first trial, every candidate is shorter than the full text and so needs
                 // the ellipsis.
-                return this.BinaryFitStringInTextblock(tempTextBlock, text, index - mid, mid, true);
+                return this.BinaryFitStringInTextblock(textBlockToFit, text, index - mid, mid, true);
             }
 
             var newIndex = index + mid;
 
             if (newIndex < text.Length)
             {
-                return this.BinaryFitStringInTextblock(tempTextBlock, text, newIndex, mid, true);
+                return this.BinaryFitStringInTextblock(textBlockToFit, text, newIndex, mid, true);
             }
             // Index plus mid would reach past the end, so the last chopped value is returned
             // through the implicit string conversion. When the full text fits on the first try,
@@ -326,19 +324,19 @@ namespace Microsoft.Xbox.Samples.Video.Controls.EllipsisTextBlock
         /// Measures by writing the candidate into the real TextBlock and forcing a layout pass, so
         /// every trial changes the displayed text until UpdateText sets the final value.
         /// </summary>
-        private bool ValidateTextFits(TextBlock tempTextBlock, string text)
+        private bool ValidateTextFits(TextBlock textBlockToFit, string text)
         {
-            tempTextBlock.Text = text;
+            textBlockToFit.Text = text;
 
-            tempTextBlock.UpdateLayout();
+            textBlockToFit.UpdateLayout();
 
             // Wrapped text grows downward, so only height limits it. Unwrapped text grows
             // sideways, so only width limits it. With the default of 0, any text that has a
             // measured size fails the check.
-            if (tempTextBlock.TextWrapping == TextWrapping.Wrap)
+            if (textBlockToFit.TextWrapping == TextWrapping.Wrap)
             {
                 // If wrapping is on check height
-                if (tempTextBlock.ActualHeight > this.AvailableHeight)
+                if (textBlockToFit.ActualHeight > this.AvailableHeight)
                 {
                     return false;
                 }
@@ -346,7 +344,7 @@ namespace Microsoft.Xbox.Samples.Video.Controls.EllipsisTextBlock
             else
             {
                 // If wrapping is off, check width
-                if (tempTextBlock.ActualWidth > this.AvailableWidth)
+                if (textBlockToFit.ActualWidth > this.AvailableWidth)
                 {
                     return false;
                 }

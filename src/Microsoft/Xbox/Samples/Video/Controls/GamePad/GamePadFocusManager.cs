@@ -7,7 +7,6 @@ namespace Microsoft.Xbox.Samples.Video.Controls.GamePad
     using System.Windows.Controls;
     using System.Windows.Controls.Primitives;
     using System.Windows.Input;
-    using System.Windows.Media.Animation;
     using Common.Helpers;
     using GalaSoft.MvvmLight.Messaging;
     using Microsoft.Xbox.Controls;
@@ -60,8 +59,7 @@ namespace Microsoft.Xbox.Samples.Video.Controls.GamePad
                 throw new ArgumentNullException("element");
             }
 
-            GamePadFocusManager instance = element.GetValue(GamepadFocusManagerInstanceProperty) as GamePadFocusManager;
-            return instance;
+            return element.GetValue(GamepadFocusManagerInstanceProperty) as GamePadFocusManager;
         }
 
         /// <summary>
@@ -915,7 +913,7 @@ namespace Microsoft.Xbox.Samples.Video.Controls.GamePad
             // Protect against quick navigation events, give it a 200 millisecond window.
             if (now.Subtract(navigateBasedOnButtonLastOccurred).TotalMilliseconds < NavigateBasedOnButtonThreshold)
             {
-                if (navigateBasedOnButtonAllowOneFollowup == true)
+                if (navigateBasedOnButtonAllowOneFollowup)
                 {
                     navigateBasedOnButtonAllowOneFollowup = false;
                 }
@@ -1065,7 +1063,7 @@ namespace Microsoft.Xbox.Samples.Video.Controls.GamePad
                 if (!rune.IsOpen)
                 {
                     var firstControlWithTabStop = rune.Parent.FindChildrenOfType<Control>()
-                            .FirstOrDefault(c => c != rune && c.IsTabStop == true);
+                            .FirstOrDefault(c => c != rune && c.IsTabStop);
                     if (firstControlWithTabStop != null)
                     {
                         return GamePadFocusManager.FocusOn(firstControlWithTabStop);

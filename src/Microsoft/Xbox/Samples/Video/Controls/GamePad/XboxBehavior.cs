@@ -8,7 +8,6 @@ using Microsoft.Xbox.Controls;
 using Microsoft.Xbox.Input;
 using Microsoft.Xbox.Samples.Video.Common.InversionOfControl;
 using Microsoft.Xbox.Samples.Video.Common.Logging;
-using Microsoft.Xbox.Samples.Video.Common.Resources;
 using Microsoft.Xbox.Samples.Video.Controls.KinectHelpers;
 using Microsoft.Xbox.Samples.Video.Controls.Managers;
 using Microsoft.Xbox.Samples.Video.Controls.Vui;
@@ -243,9 +242,9 @@ namespace Microsoft.Xbox.Samples.Video.Controls.GamePad
                 return;
             }
 
-            UIElement this_ = behavior.AssociatedObject as UIElement;
+            UIElement element = behavior.AssociatedObject;
             string newName = e.NewValue as string;
-            GamePadFocusManager.SetStartFocusControlName(this_, newName);
+            GamePadFocusManager.SetStartFocusControlName(element, newName);
         }
 
         [System.ComponentModel.Category("Focus Management")]
@@ -276,9 +275,9 @@ namespace Microsoft.Xbox.Samples.Video.Controls.GamePad
                 return;
             }
 
-            UIElement this_ = behavior.AssociatedObject as UIElement;
+            UIElement element = behavior.AssociatedObject;
             string newName = e.NewValue as string;
-            GamePadFocusManager.SetGamePadDownControlName(this_, newName);
+            GamePadFocusManager.SetGamePadDownControlName(element, newName);
         }
 
         [System.ComponentModel.Category("Focus Management")]
@@ -309,9 +308,9 @@ namespace Microsoft.Xbox.Samples.Video.Controls.GamePad
                 return;
             }
 
-            UIElement this_ = behavior.AssociatedObject as UIElement;
+            UIElement element = behavior.AssociatedObject;
             string newName = e.NewValue as string;
-            GamePadFocusManager.SetGamePadUpControlName(this_, newName);
+            GamePadFocusManager.SetGamePadUpControlName(element, newName);
         }
 
         [System.ComponentModel.Category("Focus Management")]
@@ -342,9 +341,9 @@ namespace Microsoft.Xbox.Samples.Video.Controls.GamePad
                 return;
             }
 
-            UIElement this_ = behavior.AssociatedObject as UIElement;
+            UIElement element = behavior.AssociatedObject;
             string newName = e.NewValue as string;
-            GamePadFocusManager.SetGamePadLeftControlName(this_, newName);
+            GamePadFocusManager.SetGamePadLeftControlName(element, newName);
         }
 
         [System.ComponentModel.Category("Focus Management")]
@@ -375,9 +374,9 @@ namespace Microsoft.Xbox.Samples.Video.Controls.GamePad
                 return;
             }
 
-            UIElement this_ = behavior.AssociatedObject as UIElement;
+            UIElement element = behavior.AssociatedObject;
             string newName = e.NewValue as string;
-            GamePadFocusManager.SetGamePadRightControlName(this_, newName);
+            GamePadFocusManager.SetGamePadRightControlName(element, newName);
         }
 
         [System.ComponentModel.Category("Focus Management")]
@@ -410,9 +409,9 @@ namespace Microsoft.Xbox.Samples.Video.Controls.GamePad
 
             // Every value is forwarded after attaching, false included, so the focus manager can
             // remove a top-level marking.
-            FrameworkElement this_ = behavior.AssociatedObject as FrameworkElement;
+            FrameworkElement element = behavior.AssociatedObject;
             bool newValue = (bool)e.NewValue;
-            GamePadFocusManager.SetIsTopLevelViewForFocus(this_, newValue);
+            GamePadFocusManager.SetIsTopLevelViewForFocus(element, newValue);
         }
 
         [System.ComponentModel.Category("Focus Management")]
@@ -445,12 +444,12 @@ namespace Microsoft.Xbox.Samples.Video.Controls.GamePad
 
             // Only a Grid accepts this flag. Any other element throws at once, and no handler
             // surrounds this exception.
-            var this_ = behavior.AssociatedObject as Grid;
+            var grid = behavior.AssociatedObject as Grid;
 
-            if (this_ != null)
+            if (grid != null)
             {
                 bool newValue = (bool)e.NewValue;
-                GridFocusHelper.SetIsFocusTarget(this_, newValue);
+                GridFocusHelper.SetIsFocusTarget(grid, newValue);
             }
             else
             {
@@ -489,9 +488,9 @@ namespace Microsoft.Xbox.Samples.Video.Controls.GamePad
             }
 
             // For an element that is not a Pivot, null is handed to PivotManager.
-            Pivot this_ = behavior.AssociatedObject as Pivot;
+            Pivot pivot = behavior.AssociatedObject as Pivot;
             bool newValue = (bool)e.NewValue;
-            PivotManager.SetIsPivotControl(this_, newValue);
+            PivotManager.SetIsPivotControl(pivot, newValue);
         }
 
 
@@ -739,9 +738,9 @@ namespace Microsoft.Xbox.Samples.Video.Controls.GamePad
 
             // Retention is forwarded to the focus manager on each change, false included, once the
             // behaviour is attached.
-            FrameworkElement this_ = behavior.AssociatedObject as FrameworkElement;
+            FrameworkElement element = behavior.AssociatedObject;
             bool newValue = (bool)e.NewValue;
-            GamePadFocusManager.SetHasFocusRetention(this_, newValue);
+            GamePadFocusManager.SetHasFocusRetention(element, newValue);
         }
 
         /// <summary>
@@ -950,7 +949,7 @@ namespace Microsoft.Xbox.Samples.Video.Controls.GamePad
 
             // Only true is forwarded. Setting the property back to false leaves the earlier
             // small-button state on the button.
-            if (newValue == true && button != null)
+            if (newValue && button != null)
             {
                 KinectButtonHelper.SetIsSmallButton(button, newValue);
             }

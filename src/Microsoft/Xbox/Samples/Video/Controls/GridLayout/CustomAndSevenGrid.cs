@@ -424,7 +424,7 @@ namespace Microsoft.Xbox.Samples.Video.Controls.GridLayout
         #region ItemsCountText Dependency Property
 
         public static readonly DependencyProperty ItemsCountTextProperty =
-            DependencyProperty.Register( "ItemsCountText", typeof( string ), typeof( CustomAndSevenGrid ), new PropertyMetadata( (PropertyChangedCallback)null ) );
+            DependencyProperty.Register( "ItemsCountText", typeof( string ), typeof( CustomAndSevenGrid ), new PropertyMetadata( null ) );
 
         /// <summary>
         /// Gets or sets the items count text.
@@ -441,7 +441,7 @@ namespace Microsoft.Xbox.Samples.Video.Controls.GridLayout
         #region Item0Property Item7Property Dependency Properties
 
         public static readonly DependencyProperty Item0Property =
-            DependencyProperty.Register( "Item0", typeof( object ), typeof( CustomAndSevenGrid ), new PropertyMetadata( (PropertyChangedCallback)null ) );
+            DependencyProperty.Register( "Item0", typeof( object ), typeof( CustomAndSevenGrid ), new PropertyMetadata( null ) );
 
         public object Item0
         {
@@ -450,7 +450,7 @@ namespace Microsoft.Xbox.Samples.Video.Controls.GridLayout
         }
 
         public static readonly DependencyProperty Item1Property =
-            DependencyProperty.Register( "Item1", typeof( object ), typeof( CustomAndSevenGrid ), new PropertyMetadata( (PropertyChangedCallback)null ) );
+            DependencyProperty.Register( "Item1", typeof( object ), typeof( CustomAndSevenGrid ), new PropertyMetadata( null ) );
 
         public object Item1
         {
@@ -459,7 +459,7 @@ namespace Microsoft.Xbox.Samples.Video.Controls.GridLayout
         }
 
         public static readonly DependencyProperty Item2Property =
-            DependencyProperty.Register( "Item2", typeof( object ), typeof( CustomAndSevenGrid ), new PropertyMetadata( (PropertyChangedCallback)null ) );
+            DependencyProperty.Register( "Item2", typeof( object ), typeof( CustomAndSevenGrid ), new PropertyMetadata( null ) );
 
         public object Item2
         {
@@ -468,7 +468,7 @@ namespace Microsoft.Xbox.Samples.Video.Controls.GridLayout
         }
 
         public static readonly DependencyProperty Item3Property =
-            DependencyProperty.Register( "Item3", typeof( object ), typeof( CustomAndSevenGrid ), new PropertyMetadata( (PropertyChangedCallback)null ) );
+            DependencyProperty.Register( "Item3", typeof( object ), typeof( CustomAndSevenGrid ), new PropertyMetadata( null ) );
 
         public object Item3
         {
@@ -477,7 +477,7 @@ namespace Microsoft.Xbox.Samples.Video.Controls.GridLayout
         }
 
         public static readonly DependencyProperty Item4Property =
-            DependencyProperty.Register( "Item4", typeof( object ), typeof( CustomAndSevenGrid ), new PropertyMetadata( (PropertyChangedCallback)null ) );
+            DependencyProperty.Register( "Item4", typeof( object ), typeof( CustomAndSevenGrid ), new PropertyMetadata( null ) );
 
         public object Item4
         {
@@ -486,7 +486,7 @@ namespace Microsoft.Xbox.Samples.Video.Controls.GridLayout
         }
 
         public static readonly DependencyProperty Item5Property =
-            DependencyProperty.Register( "Item5", typeof( object ), typeof( CustomAndSevenGrid ), new PropertyMetadata( (PropertyChangedCallback)null ) );
+            DependencyProperty.Register( "Item5", typeof( object ), typeof( CustomAndSevenGrid ), new PropertyMetadata( null ) );
 
         public object Item5
         {
@@ -495,7 +495,7 @@ namespace Microsoft.Xbox.Samples.Video.Controls.GridLayout
         }
 
         public static readonly DependencyProperty Item6Property =
-            DependencyProperty.Register( "Item6", typeof( object ), typeof( CustomAndSevenGrid ), new PropertyMetadata( (PropertyChangedCallback)null ) );
+            DependencyProperty.Register( "Item6", typeof( object ), typeof( CustomAndSevenGrid ), new PropertyMetadata( null ) );
 
         public object Item6
         {
@@ -504,7 +504,7 @@ namespace Microsoft.Xbox.Samples.Video.Controls.GridLayout
         }
 
         public static readonly DependencyProperty Item7Property =
-            DependencyProperty.Register( "Item7", typeof( object ), typeof( CustomAndSevenGrid ), new PropertyMetadata( (PropertyChangedCallback)null ) );
+            DependencyProperty.Register( "Item7", typeof( object ), typeof( CustomAndSevenGrid ), new PropertyMetadata( null ) );
 
         public object Item7
         {

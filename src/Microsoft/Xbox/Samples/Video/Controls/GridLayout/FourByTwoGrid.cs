@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Windows;
@@ -40,8 +39,7 @@ namespace Microsoft.Xbox.Samples.Video.Controls.GridLayout
     [TemplateVisualState(Name = "MoreButtonNotVisible", GroupName = "MoreButtonStates")]
     public class FourByTwoGrid : Control
     {
-        // Only btn0 and btn7 are looked up by name, and btn0 is stored but not read by the shown
-        // code.
+        // btn0 is stored but never read.
         private Control button0;
         private Control button7;
         private ButtonBase moreButton;

@@ -107,7 +107,7 @@ namespace Microsoft.Xbox.Samples.Video.Controls.Managers
             pivot.SelectionChanged += OnPivotSelectionChanged;
             // Sets the rotation state at once, because no SelectionChanged fires for the tab
             // selected at load.
-            UpdateRotatorsInPivot(sender as Pivot);
+            UpdateRotatorsInPivot(pivot);
         }
 
         private static void SenderUnloaded(object sender, RoutedEventArgs e)

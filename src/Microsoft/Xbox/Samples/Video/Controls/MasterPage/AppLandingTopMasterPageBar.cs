@@ -10,7 +10,6 @@ namespace Microsoft.Xbox.Samples.Video.Controls.MasterPage
     using Microsoft.Xbox.Samples.Video.Common.DependencyInjection;
     using Microsoft.Xbox.Samples.Video.Common.InversionOfControl;
     using Microsoft.Xbox.Samples.Video.Controls.NuiBack;
-    using Microsoft.Xbox.Samples.Video.Services;
     using Microsoft.Xbox.Samples.Video.Services.Messages;
     using Microsoft.Xbox.Samples.Video.Services.SignedInGamers;
     using GalaSoft.MvvmLight.Messaging;
@@ -61,7 +60,7 @@ namespace Microsoft.Xbox.Samples.Video.Controls.MasterPage
         {
             Loaded += AppLandingTopMasterPageBarLoaded;
             Unloaded += AppLandingTopMasterPageBarUnloaded;
-            GotFocus += TopMasterPageBar_GotFocus;
+            GotFocus += AppLandingTopMasterPageBarGotFocus;
 
             DefaultStyleKey = typeof(AppLandingTopMasterPageBar);
             if (DesignerProperties.IsInDesignTool)
@@ -246,7 +245,7 @@ namespace Microsoft.Xbox.Samples.Video.Controls.MasterPage
             GamerUpdateHelper();
         }
 
-        private void TopMasterPageBar_GotFocus(object sender, RoutedEventArgs e)
+        private void AppLandingTopMasterPageBarGotFocus(object sender, RoutedEventArgs e)
         {
             // Set the back button to be focused when the app bar itself receives focus.
             if (nuiBack != null && FocusManager.GetFocusedElement() == this)

@@ -1,7 +1,6 @@
 namespace Microsoft.Xbox.Samples.Video.Controls.MasterPage
 {
     using System;
-    using System.Windows;
     using System.Windows.Controls;
 
     using Microsoft.Xbox.Samples.Video.Common.Helpers;

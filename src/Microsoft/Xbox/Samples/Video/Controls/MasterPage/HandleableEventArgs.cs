@@ -1,7 +1,6 @@
 namespace Microsoft.Xbox.Samples.Video.Controls.MasterPage
 {
     using System;
-    using System.Windows;
 
     /// <summary>
     /// Event arguments that let a handler mark the event as handled.

@@ -3,12 +3,8 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using Microsoft.Xbox.Samples.Video.Common;
 using Microsoft.Xbox.Samples.Video.Controls.GamePad;
-using Microsoft.Xbox.Samples.Video.Services;
 using Microsoft.Xbox.Samples.Video.Services.Messages;
-using Microsoft.Xbox.Samples.Video.Controls.EllipsisTextBlock;
-using Microsoft.Xbox.Samples.Video.Common.Resources;
 
 namespace Microsoft.Xbox.Samples.Video.Controls.MasterPage
 {
@@ -106,8 +102,7 @@ namespace Microsoft.Xbox.Samples.Video.Controls.MasterPage
                 this.topMasterPageBar.SearchButtonClick += this.TopMasterPageBar_SearchButtonClick;
             }
 
-            var tempMasterPageContent = GetTemplateChild("MasterPageContent");
-            this.masterPageContent = tempMasterPageContent as FrameworkElement;
+            this.masterPageContent = GetTemplateChild("MasterPageContent") as FrameworkElement;
 
             base.OnApplyTemplate();
         }

@@ -1,7 +1,6 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Media.Animation;
 using Microsoft.Xbox.Samples.Video.Models;
 using System.ComponentModel;
 

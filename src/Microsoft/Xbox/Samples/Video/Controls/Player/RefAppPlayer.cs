@@ -3,7 +3,6 @@ using System.Windows.Controls;
 using System.Windows.Media;
 
 using Microsoft.SilverlightMediaFramework.Core;
-using Microsoft.SilverlightMediaFramework.Plugins.Primitives;
 using Microsoft.Web.Media.SmoothStreaming;
 using Microsoft.SilverlightMediaFramework.Plugins.HLS;
 

@@ -176,7 +176,7 @@ namespace Microsoft.Xbox.Samples.Video.Controls.QuickJump
 
         public object SelectedItem
         {
-            get { return (object)GetValue(SelectedItemProperty); }
+            get { return GetValue(SelectedItemProperty); }
             set { SetValue(SelectedItemProperty, value); }
         }
 
@@ -281,7 +281,7 @@ namespace Microsoft.Xbox.Samples.Video.Controls.QuickJump
 
         public object SelectedValue
         {
-            get { return (object)GetValue(SelectedValueProperty); }
+            get { return GetValue(SelectedValueProperty); }
             private set { SetValue(SelectedValueProperty, value); }
         }
 
@@ -374,7 +374,7 @@ namespace Microsoft.Xbox.Samples.Video.Controls.QuickJump
 
         public object ToggleContent
         {
-            get { return (object)GetValue(ToggleContentProperty); }
+            get { return GetValue(ToggleContentProperty); }
             set { SetValue(ToggleContentProperty, value); }
         }
 
@@ -624,7 +624,7 @@ namespace Microsoft.Xbox.Samples.Video.Controls.QuickJump
                 {
                     // Markers sit at the start of the item's slice. A segment and a text marker
                     // share the same time, and each index must be within ItemsSource.
-                    TimeSpan duration = TimeSpan.FromSeconds((int)index * _itemDuration);
+                    TimeSpan duration = TimeSpan.FromSeconds(index * _itemDuration);
                     segmentMarkers.Add(new QuickJumpSliderSegmentMarker() { Time = duration });
                     textMarkers.Add(new QuickJumpSliderTextMarker() { Time = duration, Text = GetTextMarkerLabel(ItemsSource[index]) });
                 }

@@ -4,7 +4,6 @@ namespace Microsoft.Xbox.Samples.Video.Controls.QuickJump
     using System.Collections.Generic;
     using System.ComponentModel;
     using System.Windows;
-    using System.Windows.Controls;
 
     public static class QuickJumpHelper
     {

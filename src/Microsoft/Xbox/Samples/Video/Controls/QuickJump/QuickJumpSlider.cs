@@ -3,11 +3,8 @@ using System.Collections.ObjectModel;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
-using System.Windows.Media.Animation;
-using System.Windows.Shapes;
 
 using Microsoft.Xbox.Controls;
-using System.Windows.Controls.Primitives;
 
 namespace Microsoft.Xbox.Samples.Video.Controls.QuickJump
 {

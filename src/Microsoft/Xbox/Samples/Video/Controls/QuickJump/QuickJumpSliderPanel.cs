@@ -98,8 +98,8 @@ namespace Microsoft.Xbox.Samples.Video.Controls.QuickJump
             // and the items control can be found.
             this.EnsureDuration();
 
-            double offsetX = finalSize.Width;
-            double offsetY = finalSize.Height;
+            double panelWidth = finalSize.Width;
+            double panelHeight = finalSize.Height;
 
             foreach (var child in Children)
             {
@@ -107,10 +107,10 @@ namespace Microsoft.Xbox.Samples.Video.Controls.QuickJump
                 if (marker != null)
                 {
                     Rect rect = new Rect(
-                        this.ConvertTimeToPosition(marker.Time, offsetX),
+                        this.ConvertTimeToPosition(marker.Time, panelWidth),
                         0,
                         marker.DesiredSize.Width,
-                        offsetY);
+                        panelHeight);
 
                     marker.Arrange(rect);
 
@@ -187,9 +187,7 @@ namespace Microsoft.Xbox.Samples.Video.Controls.QuickJump
                 prop = seconds / maxSeconds;
             }
 
-            double result = prop * panelWidth;
-
-            return result;
+            return prop * panelWidth;
         }
     }
 }

@@ -1,5 +1,3 @@
-using System.Windows;
-using System.Windows.Controls;
 using Microsoft.Xbox.Controls;
 
 namespace Microsoft.Xbox.Samples.Video.Controls.QuickJump

@@ -4,9 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Controls.Primitives;
-using System.Windows.Input;
-using System.Windows.Media.Animation;
 using System.Windows.Threading;
 using Microsoft.Xbox.Controls;
 using Microsoft.Xbox.Samples.Video.Common.Helpers;
@@ -307,8 +304,7 @@ namespace Microsoft.Xbox.Samples.Video.Controls.Rotator
             DependencyObject dpAsset = this.SelectedContainer as DependencyObject;
             // The control counts as voice-active only when the element's parent path contains the
             // container currently shown, so only the visible item is reachable by voice.
-            bool found = dpAsset != null && VuiManager.ParentPathContainsObject(parentPath, dpAsset, 0, iHost);
-            return found;
+            return dpAsset != null && VuiManager.ParentPathContainsObject(parentPath, dpAsset, 0, iHost);
         }
 
         #region Events and Event Handlers 
@@ -376,11 +372,11 @@ namespace Microsoft.Xbox.Samples.Video.Controls.Rotator
                     // from 0 gives 2.
                     if (e.XPosition > RightStickNavigationThreshold)
                     {
-                        MoveSelectedItemPrevious();
+                        MoveSelectedItemNext();
                     }
                     else if (e.XPosition < -RightStickNavigationThreshold)
                     {
-                        MoveSelectedItemNext();
+                        MoveSelectedItemPrevious();
                     }
 
                     // Focusing the control re-runs the focus handlers, so the newly shown
@@ -390,7 +386,7 @@ namespace Microsoft.Xbox.Samples.Video.Controls.Rotator
             }
         }
 
-        private void MoveSelectedItemPrevious()
+        private void MoveSelectedItemNext()
         {
             // This wraps forward: the last index goes back to 0, anything else goes up by one.
             if (SelectedIndex < ItemsSource.Count - 1)
@@ -403,7 +399,7 @@ namespace Microsoft.Xbox.Samples.Video.Controls.Rotator
             }
         }
 
-        private void MoveSelectedItemNext()
+        private void MoveSelectedItemPrevious()
         {
             // This wraps backward: index 0 goes to the last item, Count - 1, anything else goes
             // down by one.

@@ -1,7 +1,5 @@
 using System.Collections.Generic;
-using System.Linq;
 using System.Windows;
-using System.Windows.Controls;
 
 namespace Microsoft.Xbox.Samples.Video.Controls.Vui
 {

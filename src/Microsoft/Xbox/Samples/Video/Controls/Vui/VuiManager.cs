@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Reflection;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Controls.Primitives;
 using System.Windows.Media;
 
 using GalaSoft.MvvmLight.Messaging;
@@ -517,7 +516,7 @@ namespace Microsoft.Xbox.Samples.Video.Controls.Vui
                 activeUiElements.Add(continuousList, continuousList);
 
                 continuousList.ItemsInViewChanged += new EventHandler<ItemsInViewChangedEventArgs>(OnContinuousListItemsInViewChanged);
-                System.Collections.Specialized.INotifyCollectionChanged notifyCollectionChanged = continuousList.Items as System.Collections.Specialized.INotifyCollectionChanged;
+                System.Collections.Specialized.INotifyCollectionChanged notifyCollectionChanged = continuousList.Items;
                 if (notifyCollectionChanged != null)
                 {
                     notifyCollectionChanged.CollectionChanged += new System.Collections.Specialized.NotifyCollectionChangedEventHandler(OnContinuousListItemsCollectionChanged);
@@ -534,7 +533,7 @@ namespace Microsoft.Xbox.Samples.Video.Controls.Vui
                 activeUiElements.Remove(continuousList);
 
                 continuousList.ItemsInViewChanged -= new EventHandler<ItemsInViewChangedEventArgs>(OnContinuousListItemsInViewChanged);
-                System.Collections.Specialized.INotifyCollectionChanged notifyCollectionChanged = continuousList.Items as System.Collections.Specialized.INotifyCollectionChanged;
+                System.Collections.Specialized.INotifyCollectionChanged notifyCollectionChanged = continuousList.Items;
                 if (notifyCollectionChanged != null)
                 {
                     notifyCollectionChanged.CollectionChanged -= new System.Collections.Specialized.NotifyCollectionChangedEventHandler(OnContinuousListItemsCollectionChanged);
@@ -1268,8 +1267,7 @@ namespace Microsoft.Xbox.Samples.Video.Controls.Vui
         {
             // Compares by reference against the last path entry. A path whose top ancestor is not
             // RootVisual is detached or belongs to another tree. The path must not be empty.
-            bool isUnderRootVisual = object.ReferenceEquals(Application.Current.RootVisual, parentPath[parentPath.Count - 1]);
-            return isUnderRootVisual;
+            return object.ReferenceEquals(Application.Current.RootVisual, parentPath[parentPath.Count - 1]);
         }
 
         /// <summary>

@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
 
@@ -84,9 +83,7 @@ namespace Microsoft.Xbox.Samples.Video.Controls.Vui
             string replacement = " ";
 
             Regex rgx = new Regex(pattern);
-            string result = rgx.Replace(text, replacement);
-
-            return result;
+            return rgx.Replace(text, replacement);
         }
     }
 }
