@@ -1,11 +1,6 @@
 using System;
 using System.Reflection;
 using GalaSoft.MvvmLight.Messaging;
-using Microsoft.Xbox.Samples.Video.Common;
-using Microsoft.Xbox.Samples.Video.Common.Resources;
-using Microsoft.Xbox.Samples.Video.Common.DependencyInjection;
-using Microsoft.Xbox.Samples.Video.Common.InversionOfControl;
-using Microsoft.Xbox.Samples.Video.Common.Helpers;
 
 public static class GlobalExtensions
 {

@@ -1,5 +1,3 @@
-using System.CodeDom;
-
 namespace Microsoft.Xbox.Samples.Video.Common
 {
     public static class AdSettings

@@ -1,5 +1,3 @@
-using System.Xml.Serialization;
-
 namespace Microsoft.Xbox.Samples.Video.Common
 {
     /// <summary>

@@ -13,7 +13,7 @@ namespace Microsoft.Xbox.Samples.Video.Common
         private DateTime? setDate;
         private T data;
         /// <summary>
-        /// With no lifetime given the data is meant to be kept indefinitely.
+        /// With no lifetime given the data is kept indefinitely.
         /// </summary>
         public ExpirableData()
             : this(TimeSpan.MaxValue)

@@ -1,6 +1,3 @@
-using System;
-using System.Security.Cryptography;
-
 namespace Microsoft.Xbox.Samples.Video.Common.Cryptography
 {
     /// <summary>
@@ -31,11 +28,9 @@ namespace Microsoft.Xbox.Samples.Video.Common.Cryptography
         /// </returns>
         public byte[] ComputeHash(byte[] textToHash)
         {
-            int blockSize = BLOCKSIZE;
             byte[] oKeyPad = new byte[BLOCKSIZE];
             byte[] iKeyPad = new byte[BLOCKSIZE];
             byte[] blockLengthKey = new byte[BLOCKSIZE];
-            byte[] encodedText = null;
 
             for (int i = 0; i < BLOCKSIZE; ++i)
             {
@@ -45,7 +40,7 @@ namespace Microsoft.Xbox.Samples.Video.Common.Cryptography
             // A key longer than the 64-byte block is replaced by its 20-byte SHA-1 hash, leaving
             // the last 44 bytes zero; a shorter key is copied in and the rest stays zero. A null
             // Key throws here.
-            if (Key.Length > blockSize)
+            if (Key.Length > BLOCKSIZE)
             {
                 GetSha1Hash(Key).CopyTo(blockLengthKey, 0); // the hash has a length of 20
             }
@@ -70,14 +65,12 @@ namespace Microsoft.Xbox.Samples.Video.Common.Cryptography
             // Inner hash first over the inner pad plus the message, then the outer hash over the
             // outer pad plus that 20-byte inner hash; the result is always 20 bytes.
             byte[] concatInternal = Concat(iKeyPad, textToHash);
-            encodedText = GetSha1Hash(Concat(oKeyPad, GetSha1Hash(concatInternal)));
-            return encodedText;
+            return GetSha1Hash(Concat(oKeyPad, GetSha1Hash(concatInternal)));
         }
 
         private byte[] GetSha1Hash(byte[] textToHash)
         {
-            byte[] hash = new System.Security.Cryptography.SHA1Managed().ComputeHash(textToHash);
-            return hash;
+            return new System.Security.Cryptography.SHA1Managed().ComputeHash(textToHash);
         }
 
         private byte[] Concat(byte[] array1, byte[] array2)

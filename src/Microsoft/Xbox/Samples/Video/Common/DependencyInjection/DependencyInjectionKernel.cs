@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
-using System.Linq;
 using System.Reflection;
 using System.Windows;
 
@@ -77,8 +76,7 @@ namespace Microsoft.Xbox.Samples.Video.Common.DependencyInjection
         public bool IsMapped(Type t)
         {
             // A type created on the fly without any registration reports false here.
-            Boolean value = serviceMap.ContainsKey(t) || typeMap.ContainsKey(t) || nameMap.ContainsKey(t.AssemblyQualifiedName);
-            return value;
+            return serviceMap.ContainsKey(t) || typeMap.ContainsKey(t) || nameMap.ContainsKey(t.AssemblyQualifiedName);
         }
         
         public T Get<T>()
@@ -162,9 +160,9 @@ namespace Microsoft.Xbox.Samples.Video.Common.DependencyInjection
             // instead of throwing.
             if (DesignerProperties.IsInDesignTool || Application.Current.Host.Source.ToString().StartsWith("http://"))
             {
-                object q = Activator.CreateInstance(tGet);
-                PopulateProperties(q);
-                return q;
+                object instance = Activator.CreateInstance(tGet);
+                PopulateProperties(instance);
+                return instance;
             }
 
             //no resolution path was found

@@ -18,11 +18,9 @@ namespace Microsoft.Xbox.Samples.Video.Common.Helpers
 
             if (focusedElement != null)
             {
-                FrameworkElement fe = focusedElement as FrameworkElement;
-
                 // Walks up from the focused element; returning false stops the climb once the
                 // target element is reached.
-                VisualTreeQueryHelper.ClimbVisualTree(fe, delegate(DependencyObject current)
+                VisualTreeQueryHelper.ClimbVisualTree(focusedElement, delegate(DependencyObject current)
                 {
                     if (current == element)
                     {

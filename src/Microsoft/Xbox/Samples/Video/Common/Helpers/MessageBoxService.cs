@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Microsoft.Xbox.Input;
-using Microsoft.Xbox.Samples.Video.Common.InversionOfControl;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.GamerServices;
 
@@ -29,8 +28,7 @@ namespace Microsoft.Xbox.Samples.Video.Common.Helpers
             if (buttonLabels == null)
                 throw new ArgumentNullException("buttonLabels");
 
-            Boolean enumerationEmpty = !buttonLabels.Any();
-            if (enumerationEmpty)
+            if (!buttonLabels.Any())
                 throw new ArgumentException("Must have at least one button label", "buttonLabels");
 
             var messageBox = new Microsoft.Xna.Framework.GamerServices.MessageBox

@@ -1,6 +1,4 @@
 using System;
-using System.Collections.Generic;
-using System.Runtime.CompilerServices;
 using System.Threading;
 using Microsoft.Xbox.Samples.Video.Common.DependencyInjection;
 
@@ -88,7 +86,7 @@ namespace Microsoft.Xbox.Samples.Video.Common.InversionOfControl
 
         public static void Register(Type from, Type to)
         {
-            container.AddByType(@from, to);
+            container.AddByType(from, to);
         }
 
         public static void Register(Type from, object instance)
@@ -106,8 +104,7 @@ namespace Microsoft.Xbox.Samples.Video.Common.InversionOfControl
         {
             CheckAccess();
 
-            T t = container.Get<T>();
-            return t;
+            return container.Get<T>();
         }
 
         public static object Get(Type type)

@@ -5,7 +5,6 @@ namespace Microsoft.Xbox.Samples.Video.Common.Merge
     using System.Collections.Generic;
     using System.Globalization;
     using System.Linq;
-    using System.Reflection;
 
     /// <summary>
     /// Merges refreshed data into objects already on screen, updating them in place so bound views
@@ -28,7 +27,7 @@ namespace Microsoft.Xbox.Samples.Video.Common.Merge
         public static void Merge(this IList oldCollection, IList newCollection, bool insertNewInstancesFirst = true, bool removeUnupdatedOldInstances = true)
         {
             // Keep track of the objects that we need to either insert or remove based on what we're merging
-            var unupdatedInstances = new List<object>();
+            var instancesToKeep = new List<object>();
 
             // For every item in the new collection
             foreach (var newItem in newCollection)
@@ -54,9 +53,8 @@ namespace Microsoft.Xbox.Samples.Video.Common.Merge
                                 // If they are identical then merge them
                                 Merge(oldMergeable, newMergeable);
                                 matchFound = true;
-                                // Despite its name this list records items to keep; anything
-                                // absent from it is removed later.
-                                unupdatedInstances.Add(oldMergeable);
+                                // Anything absent from this list is removed later.
+                                instancesToKeep.Add(oldMergeable);
                             }
                         }
                         else if (newItem == oldItem)
@@ -64,7 +62,7 @@ namespace Microsoft.Xbox.Samples.Video.Common.Merge
                             // Otherwise match up collection items by reference
                             Merge(oldItem, newItem);
                             matchFound = true;
-                            unupdatedInstances.Add(oldItem);
+                            instancesToKeep.Add(oldItem);
                         }
                     }
                 }
@@ -84,7 +82,7 @@ namespace Microsoft.Xbox.Samples.Video.Common.Merge
 
                     // Freshly inserted items are marked as kept so the removal pass does not drop
                     // them.
-                    unupdatedInstances.Add(newItem);
+                    instancesToKeep.Add(newItem);
                 }
             }
 
@@ -97,7 +95,7 @@ namespace Microsoft.Xbox.Samples.Video.Common.Merge
                 {
                     // Contains uses Equals, so a type overriding Equals can keep an old item that
                     // was never matched.
-                    if (!unupdatedInstances.Contains(oldItem))
+                    if (!instancesToKeep.Contains(oldItem))
                     {
                         removalSet.Add(oldItem);
                     }

@@ -1,13 +1,10 @@
 using System;
 using System.ComponentModel;
 using System.Globalization;
-using System.Linq;
-using System.Reflection;
 using System.Resources;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
-using System.Xml.Serialization;
 using Microsoft.Xbox.Core;
 
 namespace Microsoft.Xbox.Samples.Video.Common.Resources
@@ -203,7 +200,7 @@ namespace Microsoft.Xbox.Samples.Video.Common.Resources
                 InitializeCultureInfo(ConsoleCultureLocale);
             }
 
-            var s = (string)null;
+            string s = null;
             if (resourceSet != null)
             {
                 s = resourceSet.GetString(resourceKey);

@@ -1,5 +1,3 @@
-using System.Resources;
-
 namespace Microsoft.Xbox.Samples.Video.Common.Resources
 {
     /// <summary>

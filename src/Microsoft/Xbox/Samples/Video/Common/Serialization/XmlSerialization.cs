@@ -6,7 +6,7 @@ namespace Microsoft.Xbox.Samples.Video.Common.Serialization
 {
     public class XmlSerialization : ISerialization
     {
-        #region IXmlSerializer Members
+        #region ISerialization Members
 
         public T Deserialize<T>(string xmlString) where T : class
         {
