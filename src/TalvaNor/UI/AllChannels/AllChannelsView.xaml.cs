@@ -1,7 +1,6 @@
 using Microsoft.Xbox.Samples.Video.UI;
 using System.Windows;
 using System.Windows.Navigation;
-using TalvaNor.UI.AllChannels;
 using TalvaNor.Services.Logging;
 
 namespace TalvaNor.UI.AllChannels

@@ -3,7 +3,6 @@ using System.Linq;
 
 namespace TalvaNor.UI.AllChannels
 {
-    using TalvaNor.Services;
     using TalvaNor.UI.SharedItemViews.Channel;
     using Microsoft.Xbox.Samples.Video.Common.DependencyInjection;
     using Microsoft.Xbox.Samples.Video.Common.Resources;

@@ -1,5 +1,4 @@
 using System.Windows;
-using Microsoft.Xbox.Samples.Video.UI;
 using System.Windows.Navigation;
 
 namespace TalvaNor.UI.AllGames

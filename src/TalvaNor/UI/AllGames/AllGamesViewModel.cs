@@ -5,10 +5,6 @@ using Microsoft.Xbox.Samples.Video.Common.Resources;
 using Microsoft.Xbox.Samples.Video.UI;
 using Microsoft.Xbox.Samples.Video.Common;
 
-using GalaSoft.MvvmLight;
-using GalaSoft.MvvmLight.Command;
-
-using TalvaNor.Services;
 using TalvaNor.Services.API;
 
 
@@ -34,12 +30,11 @@ namespace TalvaNor.UI.AllGames
 
             BackgroundImage = Settings.Images.Background.LongList;
 
-            TwitchService.GetTopGames(Settings.Api.MaxAllGamesCount, 0, (streams) =>
+            TwitchService.GetTopGames(Settings.Api.MaxAllGamesCount, 0, (games) =>
             {
                 // Each game is wrapped as a CoreViewModel so the list can hold any tile view model
                 // type.
-                var items = streams.Select(item => new TalvaNor.UI.SharedItemViews.Game.GameItemViewModel(item) as CoreViewModel).ToList();
-                Items = items;
+                Items = games.Select(item => new TalvaNor.UI.SharedItemViews.Game.GameItemViewModel(item) as CoreViewModel).ToList();
 
                 this.RaiseOnDataLoadedEvent();
 

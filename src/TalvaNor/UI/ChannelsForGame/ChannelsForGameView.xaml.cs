@@ -1,7 +1,4 @@
-using Microsoft.Xbox.Samples.Video.Common.Resources;
-using Microsoft.Xbox.Samples.Video.Controls;
 using System.Windows;
-using System.Windows.Controls;
 using System.Windows.Navigation;
 using TalvaNor.Services.Logging;
 

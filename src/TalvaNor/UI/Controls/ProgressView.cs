@@ -1,15 +1,11 @@
 using System;
 using System.ComponentModel;
-using GalaSoft.MvvmLight.Command;
-using Microsoft.Xbox.Samples.Video.Controls.Vui;
 using Microsoft.Xbox.Samples.Video.UI;
 using System.Windows;
 using System.Windows.Controls;
 using Microsoft.Xbox.Samples.Video.Common;
 using Microsoft.Xbox.Samples.Video.Common.Helpers;
-using Microsoft.Xbox.Samples.Video.Common.Resources;
 using System.Windows.Threading;
-using TalvaNor.UI.LandingPage;
 
 namespace TalvaNor.UI.Controls
 {

@@ -1,5 +1,3 @@
-using System.Windows;
-using Microsoft.Xbox.Samples.Video.Services.Messages;
 using Microsoft.Xbox.Samples.Video.UI;
 
 namespace TalvaNor.UI.HelpAndTerms

@@ -2,7 +2,6 @@ using System.Windows;
 using Microsoft.Xbox.Samples.Video.Common.Helpers;
 using Microsoft.Xbox.Samples.Video.UI;
 using TalvaNor.Services.Logging;
-using TalvaNor.UI.Pivots.Channels;
 
 namespace TalvaNor.UI.LandingPage
 {

@@ -1,23 +1,10 @@
 using System;
-using GalaSoft.MvvmLight;
-using System.Diagnostics.CodeAnalysis;
-using GalaSoft.MvvmLight.Command;
-using Microsoft.Xna.Framework.GamerServices;
-using Microsoft.Xbox.Samples.Video.Common;
-using Microsoft.Xbox.Samples.Video.Common.Resources;
-using Microsoft.Xbox.Samples.Video.Controls.GridLayout;
-using Microsoft.Xbox.Samples.Video.Services.Navigation;
-using Microsoft.Xbox.Samples.Video.Common.DependencyInjection;
-using Microsoft.Xbox.Samples.Video.Services;
-using Microsoft.Xbox.Samples.Video.Common.Logging;
-using Microsoft.Xbox.Samples.Video.Services.Messages;
-using Microsoft.Xbox.Samples.Video.UI;
 using TalvaNor.Services.Models.Primitives;
 
 namespace TalvaNor.UI.Pivots
 {
    /// <summary>
-    /// Represents a virtual tile wrapping another tile (wrapped tiles are used to hide the original for scroll behavior and join animations)
+    /// An empty filler tile for unused grid slots.
     /// </summary>
     public class HiddenImageActionTileViewModel : ImageActionTileViewModelBase
     {

@@ -1,5 +1,4 @@
 using System;
-using Microsoft.Xbox.Samples.Video.Models;
 using GalaSoft.MvvmLight.Command;
 using System.Windows.Input;
 

@@ -1,5 +1,4 @@
 using System.Windows.Input;
-using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
 using Microsoft.Xbox.Samples.Video.Controls.Vui;
 using Microsoft.Xbox.Samples.Video.UI;

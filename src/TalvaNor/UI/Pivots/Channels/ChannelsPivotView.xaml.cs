@@ -1,9 +1,4 @@
-using System.Windows;
-using GalaSoft.MvvmLight.Messaging;
-using Microsoft.Xbox.Samples.Video.Controls.GridLayout;
-using Microsoft.Xbox.Samples.Video.Services.Messages;
 using Microsoft.Xbox.Samples.Video.UI;
-using TalvaNor.Services;
 
 namespace TalvaNor.UI.Pivots.Channels
 {

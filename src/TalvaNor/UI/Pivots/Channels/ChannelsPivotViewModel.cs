@@ -1,17 +1,11 @@
-using System;
 using System.Collections.Generic;
-using System.Diagnostics.CodeAnalysis;
 using System.Windows.Input;
-using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
 using GalaSoft.MvvmLight.Messaging;
 using TalvaNor.Services.API;
-using TalvaNor.Services.Logging;
 using Microsoft.Xbox.Samples.Video.Common.DependencyInjection;
 using Microsoft.Xbox.Samples.Video.Common.Resources;
-using Microsoft.Xbox.Samples.Video.Services;
 using Microsoft.Xbox.Samples.Video.Services.Messages;
-using Microsoft.Xbox.Samples.Video.Services.ParentalControl;
 using Microsoft.Xbox.Samples.Video.UI;
 using System.Linq;
 using Microsoft.Xbox.Samples.Video.Common;
@@ -75,7 +69,7 @@ namespace TalvaNor.UI.Pivots.Channels
 
         private void SetData(IEnumerable<TalvaNor.Services.Stream> streams)
         {
-            var applicationItems = streams
+            var channelItems = streams
                 .Select((item) => new ChannelPivotItemViewModel(item))
                 .ToList();
 
@@ -83,12 +77,12 @@ namespace TalvaNor.UI.Pivots.Channels
             // untouched.
             for (int i = 0; i < MaxDisplayedItemsCount; i++)
             {
-                if (i == applicationItems.Count)
+                if (i == channelItems.Count)
                 {
                     break;
                 }
 
-                var item = applicationItems[i];
+                var item = channelItems[i];
                 if (i == 0)
                 {
                     item.IsTheBigOne = true;
@@ -105,7 +99,7 @@ namespace TalvaNor.UI.Pivots.Channels
             }
 
             // Never reset to false, so once shown the button stays shown for this view model.
-            if (applicationItems.Count > MaxDisplayedItemsCount)
+            if (channelItems.Count > MaxDisplayedItemsCount)
             {
                 // We found an extra item. So let's display the view all button
                 this.ButtonViewAllVisibility = true;

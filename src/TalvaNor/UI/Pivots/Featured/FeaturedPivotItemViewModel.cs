@@ -2,9 +2,6 @@ using System;
 using TalvaNor.Services;
 using TalvaNor.Services.Models.Primitives;
 using Microsoft.Xbox.Samples.Video.Common.Resources;
-using Microsoft.Xbox.Samples.Video.UI;
-using Microsoft.Xbox.Samples.Video.Common.InversionOfControl;
-using TalvaNor.UI.Pivots.Channels;
 
 namespace TalvaNor.UI.Pivots.Featured
 {

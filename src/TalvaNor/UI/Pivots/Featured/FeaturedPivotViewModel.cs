@@ -6,11 +6,9 @@ using Microsoft.Xbox.Samples.Video.Common;
 using Microsoft.Xbox.Samples.Video.Common.DependencyInjection;
 using Microsoft.Xbox.Samples.Video.Common.Resources;
 using Microsoft.Xbox.Samples.Video.UI;
-using Microsoft.Xbox.Samples.Video.Models;
 using GalaSoft.MvvmLight.Command;
 using TalvaNor.Services;
 using TalvaNor.Services.API;
-using TalvaNor.UI.Pivots.Games;
 
 namespace TalvaNor.UI.Pivots.Featured
 {
@@ -98,20 +96,20 @@ namespace TalvaNor.UI.Pivots.Featured
 
                 // Skip with Math.Max keeps the count non-negative when fewer than four models
                 // remain.
-                var fourTheirModels = allPreviewModels.Skip(Math.Max(0, allPreviewModels.Count - 4)).ToList();
+                var lastFourModels = allPreviewModels.Skip(Math.Max(0, allPreviewModels.Count - 4)).ToList();
                 int index = 0;
-                foreach (var stream in fourTheirModels)
+                foreach (var model in lastFourModels)
                 {
-                    SetItemPropertyOf(stream, "Item" + index);
-                    stream.VUIValue = Localize.ItemX.Format(index + 2);
+                    SetItemPropertyOf(model, "Item" + index);
+                    model.VUIValue = Localize.ItemX.Format(index + 2);
                     // Removing each one leaves only the unassigned middle models for the rotator.
-                    allPreviewModels.Remove(stream);
+                    allPreviewModels.Remove(model);
                     ++index;
                 }
 
-                foreach (var game in allPreviewModels)
+                foreach (var model in allPreviewModels)
                 {
-                    game.VUIValue = Localize.ItemX.Format(1);
+                    model.VUIValue = Localize.ItemX.Format(1);
                 }
 
                 finalViewModels.AddRange(allPreviewModels.Cast<CoreViewModel>());
@@ -125,11 +123,10 @@ namespace TalvaNor.UI.Pivots.Featured
         /// Sets the Item property by reflection, so the name must match an existing public
         /// property. An unknown name makes GetProperty return null.
         /// </summary>
-        private void SetItemPropertyOf(CoreViewModel viewModels, string itemPropertyName)
+        private void SetItemPropertyOf(CoreViewModel viewModel, string itemPropertyName)
         {
-            var type = this.GetType();
-            var itemProperty = type.GetProperty(itemPropertyName);
-            itemProperty.SetValue(this, viewModels, new object[] { });
+            var itemProperty = this.GetType().GetProperty(itemPropertyName);
+            itemProperty.SetValue(this, viewModel, new object[] { });
 
             RaisePropertyChanged(itemPropertyName);
         }

@@ -2,8 +2,6 @@ using System;
 
 using Microsoft.Xbox.Samples.Video.Common.Resources;
 
-using GalaSoft.MvvmLight;
-
 using TalvaNor.Services;
 
 

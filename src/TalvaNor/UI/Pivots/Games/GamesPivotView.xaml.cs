@@ -1,8 +1,4 @@
-using System.Windows.Controls;
-
 using Microsoft.Xbox.Samples.Video.UI;
-using GalaSoft.MvvmLight;
-using Microsoft.Xbox.Samples.Video.Common.Helpers;
 
 namespace TalvaNor.UI.Pivots.Games
 {

@@ -1,12 +1,9 @@
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using GalaSoft.MvvmLight.Command;
 using GalaSoft.MvvmLight.Messaging;
 using Microsoft.Xbox.Samples.Video.Common;
 using Microsoft.Xbox.Samples.Video.Common.DependencyInjection;
-using Microsoft.Xbox.Samples.Video.Common.Exceptions;
-using Microsoft.Xbox.Samples.Video.Common.Resources;
 using TalvaNor.Services;
 using TalvaNor.Services.API;
 using Microsoft.Xbox.Samples.Video.Services.Messages;
@@ -25,7 +22,7 @@ namespace TalvaNor.UI.Pivots.Games
         /// Keeps the fetched games for a set time so coming back to the page does not fetch them
         /// again.
         /// </summary>
-        readonly ExpirableData<IEnumerable<TopGame>> loadedStreams = new ExpirableData<IEnumerable<TopGame>>(Microsoft.Xbox.Samples.Video.Common.Settings.BackNavigationDataExpiration);
+        readonly ExpirableData<IEnumerable<TopGame>> loadedGames = new ExpirableData<IEnumerable<TopGame>>(Microsoft.Xbox.Samples.Video.Common.Settings.BackNavigationDataExpiration);
 
         [Inject]
         public ITwitchService TwitchService { get; set; }
@@ -34,9 +31,9 @@ namespace TalvaNor.UI.Pivots.Games
         {
             base.OnDataSet();
 
-            if (loadedStreams.HasValue)
+            if (loadedGames.HasValue)
             {
-                SetData(loadedStreams.Data);
+                SetData(loadedGames.Data);
             }
             else
             {
@@ -44,7 +41,7 @@ namespace TalvaNor.UI.Pivots.Games
                 // when there are more.
                 TwitchService.GetTopGames(5, 0, games =>
                 {
-                    loadedStreams.Data = games;
+                    loadedGames.Data = games;
 
                     SetData(games);
                 }, OnWebException);

@@ -1,5 +1,3 @@
-using System;
-using System.Windows.Controls;
 using Microsoft.Xbox.Samples.Video.Common.Helpers;
 using Microsoft.Xbox.Samples.Video.Controls.GamePad;
 using System.Diagnostics.CodeAnalysis;

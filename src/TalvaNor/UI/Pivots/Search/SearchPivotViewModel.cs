@@ -5,18 +5,11 @@ using GalaSoft.MvvmLight.Command;
 using GalaSoft.MvvmLight.Messaging;
 
 using Microsoft.Xbox.Samples.Video.UI;
-using Microsoft.Xbox.Samples.Video.UI.OptionSelector;
 using Microsoft.Xbox.Samples.Video.Common.DependencyInjection;
-using Microsoft.Xbox.Samples.Video.Common.Resources;
-using Microsoft.Xbox.Samples.Video.Common;
-using Microsoft.Xbox.Samples.Video.Common.Authentication;
 using Microsoft.Xbox.Samples.Video.Common.InversionOfControl;
 using Microsoft.Xbox.Samples.Video.Services;
 using Microsoft.Xbox.Samples.Video.Services.SignedInGamers;
 
-using GalaSoft.MvvmLight;
-using System.Linq;
-using System;
 using Microsoft.Xbox.Samples.Video.Services.Messages;
 
 

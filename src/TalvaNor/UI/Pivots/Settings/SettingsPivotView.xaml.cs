@@ -1,12 +1,4 @@
-using System.Windows;
-using System.Windows.Controls;
-using System.Windows.Media.Animation;
-using System.Windows.Threading;
-
 using Microsoft.Xbox.Samples.Video.UI;
-
-using Microsoft.Xbox.Samples.Video.Services;
-
 
 namespace TalvaNor.UI.Pivots.Settings
 {

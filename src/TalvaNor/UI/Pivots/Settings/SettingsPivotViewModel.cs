@@ -1,5 +1,4 @@
 using System;
-using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
 using Microsoft.Xbox.Input;
 using Microsoft.Xbox.Samples.Video.Common.DependencyInjection;

@@ -1,5 +1,4 @@
 using TalvaNor.Services;
-using Microsoft.Xbox.Samples.Video.Common.Resources;
 
 namespace TalvaNor.UI.SharedItemViews.Channel
 {
@@ -15,7 +14,7 @@ namespace TalvaNor.UI.SharedItemViews.Channel
         public ChannelLongListStreamItemViewModel(Stream stream)
             : base(stream)
         {
-            GameImage = (string)stream.GetGameArt().Custom(40, 24);
+            GameImage = stream.GetGameArt().Custom(40, 24);
         }
 
         public string GameImage { get; set; }

@@ -1,13 +1,3 @@
-using System.Windows.Resources;
-
-using GalaSoft.MvvmLight;
-using GalaSoft.MvvmLight.Command;
-
-using Microsoft.Xbox.Samples.Video.Common.Resources;
-using Microsoft.Xbox.Samples.Video.Common;
-using Microsoft.Xbox.Samples.Video.UI;
-using Microsoft.Xbox.Samples.Video.Services;
-
 using TalvaNor.Services;
 
 

@@ -3,13 +3,10 @@ using System.Windows;
 using System.Windows.Navigation;
 
 using Microsoft.Xbox.Samples.Video.Services.Legend;
-using Microsoft.Xbox.Samples.Video.Common.Resources;
 using Microsoft.Xbox.Controls;
 using System.Windows.Media;
 using Microsoft.Xbox.Samples.Video.Common.InversionOfControl;
 using Microsoft.Xbox.Samples.Video.Services.Navigation;
-using Microsoft.Xbox.Samples.Video.Services;
-using TalvaNor.Services;
 using TalvaNor.Services.Logging;
 using Localization = Microsoft.Xbox.Samples.Video.Common.Resources.Localization;
 

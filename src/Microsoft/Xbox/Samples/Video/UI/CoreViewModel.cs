@@ -1,16 +1,13 @@
 using System;
-using System.Linq.Expressions;
 using System.Windows;
 using System.Windows.Threading;
 
-using Microsoft.Xbox.Samples.Video.Common;
 using Microsoft.Xbox.Samples.Video.Common.Exceptions;
 using Microsoft.Xbox.Samples.Video.Common.Helpers;
 using Microsoft.Xbox.Samples.Video.Common.Resources;
 using Microsoft.Xbox.Samples.Video.Services.Navigation;
 using GalaSoft.MvvmLight.Messaging;
 using Microsoft.Xbox.Samples.Video.Common.DependencyInjection;
-using TalvaNor.Services;
 using Microsoft.Xbox.Samples.Video.Services;
 using Microsoft.Xbox.Samples.Video.Services.DeepLinking;
 
@@ -81,7 +78,7 @@ namespace Microsoft.Xbox.Samples.Video.UI
         }
 		
 		/// <summary>
-        /// Gets the style to use for the render mode.
+        /// Gets or sets the page's background image.
         /// </summary>
         public virtual Uri BackgroundImage
         {

@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 using System.Windows;
 using System.Windows.Controls;
-using Microsoft.Xbox.Samples.Video.Services;
 
 namespace Microsoft.Xbox.Samples.Video.UI
 {

@@ -1,22 +1,17 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using static Microsoft.Advertising.Ad;
 using Microsoft.Xbox.Media;
 using Microsoft.Xbox.Samples.Video.Common.Helpers;
 using Microsoft.Xbox.Samples.Video.Common.InversionOfControl;
-using Microsoft.Xbox.Samples.Video.Controls.Player;
 using Microsoft.Xbox.Samples.Video.Services;
 using Microsoft.Xbox.Samples.Video.Services.Messages;
 using Microsoft.Xbox.Samples.Video.Services.SignedInGamers;
 using GalaSoft.MvvmLight.Messaging;
-using Microsoft.SilverlightMediaFramework.Core.Media;
 using Microsoft.SilverlightMediaFramework.Plugins.Primitives;
 using Microsoft.Xbox.Samples.Video.Common;
-using GalaSoft.MvvmLight;
 using System.Windows.Threading;
-using Microsoft.SilverlightMediaFramework.Plugins;
 using Microsoft.SilverlightMediaFramework.Core;
 
 namespace Microsoft.Xbox.Samples.Video.UI.AdvertisementPlayer

@@ -1,6 +1,3 @@
-using System.Windows;
-using System.Windows.Controls;
-using System.Windows.Media.Animation;
 using System.Windows.Navigation;
 
 namespace Microsoft.Xbox.Samples.Video.UI.Authentication

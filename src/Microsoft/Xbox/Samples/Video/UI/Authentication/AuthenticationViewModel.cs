@@ -1,14 +1,9 @@
 using System.Globalization;
-using System;
-using GalaSoft.MvvmLight.Command;
 using Microsoft.Xbox.Samples.Video.Common.DependencyInjection;
-using Microsoft.Xbox.Samples.Video.Common.Helpers;
-using Microsoft.Xbox.Samples.Video.Services;
 using Microsoft.Xbox.Samples.Video.Services.Navigation;
 using Microsoft.Xbox.Samples.Video.Services.XboxAuthorization;
 using Microsoft.Xbox.Samples.Video.Services.Messages;
 using Microsoft.Xbox.Samples.Video.Services.SignedInGamers;
-using Microsoft.Xbox.Samples.Video.UI;
 
 namespace Microsoft.Xbox.Samples.Video.UI.Authentication
 {
@@ -59,8 +54,7 @@ namespace Microsoft.Xbox.Samples.Video.UI.Authentication
                 // Fills the settings URL template with the owner's gamertag in invariant culture;
                 // a gamertag that makes a malformed URL throws in the Uri constructor.
                 var avatarUrl = string.Format(CultureInfo.InvariantCulture, Common.Settings.FullAvatarUrlTemplate, SignedInGamersProvider.ApplicationOwnerUser.Gamertag);
-                var avatarUri = new System.Uri(avatarUrl);
-                return avatarUri;
+                return new System.Uri(avatarUrl);
             }
         }
 

@@ -1,19 +1,8 @@
 using System;
-using GalaSoft.MvvmLight;
-using System.Diagnostics.CodeAnalysis;
 using GalaSoft.MvvmLight.Command;
-using Microsoft.Xna.Framework.GamerServices;
 using System.Windows.Input;
-using Microsoft.Xbox.Samples.Video.Common;
-using Microsoft.Xbox.Samples.Video.Common.Resources;
-using Microsoft.Xbox.Samples.Video.Controls.GridLayout;
 using Microsoft.Xbox.Samples.Video.Services.Navigation;
-using Microsoft.Xbox.Samples.Video.Common.DependencyInjection;
-using Microsoft.Xbox.Samples.Video.Services;
-using Microsoft.Xbox.Samples.Video.Common.Logging;
 using Microsoft.Xbox.Samples.Video.Services.Messages;
-using Microsoft.Xbox.Samples.Video.UI;
-using System.Globalization;
 
 namespace Microsoft.Xbox.Samples.Video.UI.ChannelTuner
 {

@@ -1,7 +1,5 @@
 using System;
 using System.Windows;
-using System.Windows.Controls;
-using System.Windows.Media.Animation;
 
 using Microsoft.Xbox.Samples.Video.Controls.GamePad;
 

@@ -1,17 +1,11 @@
 using System;
 using System.Windows.Input;
-using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
-using GalaSoft.MvvmLight.Messaging;
 using Microsoft.Xbox.Samples.Video.Common.DependencyInjection;
 using Microsoft.Xbox.Samples.Video.Common.Exceptions;
-using Microsoft.Xbox.Samples.Video.Controls.GamePad;
-using Microsoft.Xbox.Samples.Video.Services;
 using Microsoft.Xbox.Samples.Video.Services.Legend;
-using Microsoft.Xbox.Samples.Video.Services.SignedInGamers;
 using Microsoft.Xbox.Samples.Video.Services.Navigation;
 using Microsoft.Xbox.Samples.Video.Services.VuiApp;
-using Microsoft.Xbox.Samples.Video.UI;
 using Microsoft.Xbox.Samples.Video.Services.Messages;
 
 namespace Microsoft.Xbox.Samples.Video.UI.ErrorPrompt
@@ -53,16 +47,16 @@ namespace Microsoft.Xbox.Samples.Video.UI.ErrorPrompt
         public override void OnDataSet()
         {
             // Data that is not an ErrorData leaves the title, options and buttons as they were.
-            var locator = Data as ErrorData;
+            var errorData = Data as ErrorData;
             // Cleared first so a retry action from an earlier error is never run again.
             retryAction = null;
 
-            if (locator != null)
+            if (errorData != null)
             {
-                ErrorTitle = locator.Title;
-                ErrorMessage = locator.Message;
-                ErrorOptions = locator.ErrorOptionsProvided;
-                retryAction = locator.OnRetryPreAction;
+                ErrorTitle = errorData.Title;
+                ErrorMessage = errorData.Message;
+                ErrorOptions = errorData.ErrorOptionsProvided;
+                retryAction = errorData.OnRetryPreAction;
 
                 SetDefaultFocusButton(ErrorOptions);
                 SetButtonState(ErrorOptions);
@@ -116,8 +110,7 @@ namespace Microsoft.Xbox.Samples.Video.UI.ErrorPrompt
         {
             // The visual state name comes from the option name; RetryHomeOrExitButton becomes
             // "RetryHomeOrExitButtonState", and the view must define it.
-            var visualStateName = availableOptions.ToString() + "State";
-            this.CurrentVisualStateName = visualStateName;
+            this.CurrentVisualStateName = availableOptions.ToString() + "State";
         }
 
         public string ErrorTitle { get; set; }

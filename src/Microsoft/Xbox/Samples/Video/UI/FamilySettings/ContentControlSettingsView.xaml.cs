@@ -25,7 +25,7 @@ namespace Microsoft.Xbox.Samples.Video.UI.FamilySettings
         {
             // The CurrentStateChanging event is handled, so focus moves while the visual state is
             // still switching.
-            this.FamilySettingsStates.CurrentStateChanging += this.FamilySettingsStatesCurrentStateChanged;
+            this.FamilySettingsStates.CurrentStateChanging += this.FamilySettingsStatesCurrentStateChanging;
             Messenger.Default.Register<XboxLiveUserSignedInMessage>(this, this.OnGamerSignedIn);
             Messenger.Default.Register<XboxLiveUserSignedOutMessage>(this, this.OnGamerSignedOut);
         }
@@ -39,7 +39,7 @@ namespace Microsoft.Xbox.Samples.Video.UI.FamilySettings
         {
             // Each detach mirrors an attach made on load, so repeated load and unload cycles do
             // not stack handlers.
-            this.FamilySettingsStates.CurrentStateChanging -= this.FamilySettingsStatesCurrentStateChanged;
+            this.FamilySettingsStates.CurrentStateChanging -= this.FamilySettingsStatesCurrentStateChanging;
             Messenger.Default.Unregister<XboxLiveUserSignedInMessage>(this, this.OnGamerSignedIn);
             Messenger.Default.Unregister<XboxLiveUserSignedOutMessage>(this, this.OnGamerSignedOut);
         }
@@ -49,11 +49,11 @@ namespace Microsoft.Xbox.Samples.Video.UI.FamilySettings
         /// </summary>
         /// <param name="sender">The sender.</param>
         /// <param name="e">The <see cref="VisualStateChangedEventArgs" /> instance containing the event data.</param>
-        private void FamilySettingsStatesCurrentStateChanged(object sender, VisualStateChangedEventArgs e)
+        private void FamilySettingsStatesCurrentStateChanging(object sender, VisualStateChangedEventArgs e)
         {
             // OldState can be null on the first transition, so it is checked before its name.
             // Focus moves only on an enable-to-suspend change.
-            if (e.NewState.Name == "SuspendFamilySettingsState" && e.OldState != null && e.OldState.Name == "EnableFamilySettingsState")
+            if (e.NewState.Name == ContentControlSettingsViewModel.SuspendFamilySettingsState && e.OldState != null && e.OldState.Name == ContentControlSettingsViewModel.EnableFamilySettingsState)
             {
                 this.SuspendFamilySettingsButton.Focus();
             }

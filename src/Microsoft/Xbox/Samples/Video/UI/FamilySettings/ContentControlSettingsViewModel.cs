@@ -1,5 +1,4 @@
 using System;
-using System.Diagnostics.CodeAnalysis;
 using Microsoft.Xbox.Samples.Video.Common.DependencyInjection;
 using Microsoft.Xbox.Samples.Video.Common.Helpers;
 using Microsoft.Xbox.Samples.Video.Common.InversionOfControl;
@@ -8,10 +7,8 @@ using Microsoft.Xbox.Samples.Video.Services.Messages;
 using Microsoft.Xbox.Samples.Video.Services.ParentalControl;
 using Microsoft.Xbox.Samples.Video.Services.SignedInGamers;
 using Microsoft.Xna.Framework.GamerServices;
-using GalaSoft.MvvmLight;
 using System.Windows.Input;
 using GalaSoft.MvvmLight.Command;
-using Microsoft.Xbox.Samples.Video.UI;
 
 namespace Microsoft.Xbox.Samples.Video.UI.FamilySettings
 {

@@ -1,12 +1,5 @@
 using System.Windows;
-using System.Net.NetworkInformation;
 using System.Windows.Navigation;
-using System.Windows.Controls;
-
-using Microsoft.Xbox.Samples.Video.Models;
-using Microsoft.Xbox.Samples.Video.Common.Resources;
-using Microsoft.Xbox.Samples.Video.Common;
-using Microsoft.Xbox.Samples.Video.Services.Messages;
 
 namespace Microsoft.Xbox.Samples.Video.UI.FamilySettings
 {
@@ -29,7 +22,7 @@ namespace Microsoft.Xbox.Samples.Video.UI.FamilySettings
         {
             // Focus goes to SuspendButton when content is unavailable, so the controller lands on
             // a usable button.
-            if (e.NewState.Name == "ContentUnavailableState")
+            if (e.NewState.Name == FamilySettingsViewModel.ContentUnavailableState)
             {
                 this.SuspendButton.Focus();
             }

@@ -9,7 +9,6 @@ namespace Microsoft.Xbox.Samples.Video.UI.FamilySettings
     using Microsoft.Xbox.Samples.Video.Common.Helpers;
     using Microsoft.Xbox.Samples.Video.Common.Resources;
     using Microsoft.Xbox.Samples.Video.Models;
-    using Microsoft.Xbox.Samples.Video.Services;
     using Microsoft.Xbox.Samples.Video.Services.Messages;
     using Microsoft.Xbox.Samples.Video.Services.ParentalControl;
     using Microsoft.Xbox.Samples.Video.Services.SignedInGamers;

@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using System.Linq;
 using Microsoft.Xbox.Samples.Video.Common.Helpers;
@@ -7,7 +6,6 @@ using Microsoft.Xbox.Samples.Video.Services.Messages;
 using Microsoft.Xbox.Samples.Video.UI.OptionSelector;
 using GalaSoft.MvvmLight.Command;
 using System.Windows.Input;
-using System.Globalization;
 
 namespace Microsoft.Xbox.Samples.Video.UI.MoreOverflow
 {
@@ -17,7 +15,7 @@ namespace Microsoft.Xbox.Samples.Video.UI.MoreOverflow
     /// </summary>
     public class MoreOverflowViewModel : CoreViewModel
     {
-        private MorePageData realData;
+        private MorePageData morePageData;
 
         private string pageTitle;
         private string pageSubtitle;
@@ -29,9 +27,9 @@ namespace Microsoft.Xbox.Samples.Video.UI.MoreOverflow
         /// </summary>
         public override void OnDataSet()
         {
-            realData = (MorePageData)Data;
+            morePageData = (MorePageData)Data;
 
-            this.PageTitle = realData.MoreOverflowTitle;
+            this.PageTitle = morePageData.MoreOverflowTitle;
 
             SetFilterAndSortState();
             PopulateListData();
@@ -52,7 +50,7 @@ namespace Microsoft.Xbox.Samples.Video.UI.MoreOverflow
         /// </summary>
         private void SetFilterAndSortState()
         {
-            var listItems = realData.List.Cast<CoreViewModel>().ToList();
+            var listItems = morePageData.List.Cast<CoreViewModel>().ToList();
             var state = filterAndSortNotVisibleStateName;
 
             if (listItems.Count > 0)
@@ -69,7 +67,7 @@ namespace Microsoft.Xbox.Samples.Video.UI.MoreOverflow
                     this.sortOptions = ViewModelListFilterAndSortHelper.SortActionNamesForList(listItems);
                 }
             }
-            CurrentVisualStateName = String.Format(CultureInfo.InvariantCulture, "{0}", state);
+            CurrentVisualStateName = state;
 
             UpdateSelectedFilterAndSortOptions();
         }
@@ -93,7 +91,7 @@ namespace Microsoft.Xbox.Samples.Video.UI.MoreOverflow
 
         private void PopulateListData()
         {
-            var unsortedModels = realData.List.Cast<CoreViewModel>().ToList();
+            var unsortedModels = morePageData.List.Cast<CoreViewModel>().ToList();
 
             if (ViewModelListFilterAndSortHelper.IsMediaItemViewModelList(unsortedModels))
             {

@@ -1,7 +1,4 @@
 using Microsoft.Xbox.Input;
-using Microsoft.Xbox.Samples.Video.UI;
-using System.Windows;
-using System.Windows.Controls;
 
 namespace Microsoft.Xbox.Samples.Video.UI.OptionSelector
 {
@@ -12,7 +9,7 @@ namespace Microsoft.Xbox.Samples.Video.UI.OptionSelector
             this.InitializeComponent();
             // The helper is attached to the option grid to handle focus movement. No reference to
             // it is kept here.
-            GridFocusHelper focusHelper = new GridFocusHelper(this.OptionGrid);
+            new GridFocusHelper(this.OptionGrid);
         }
     }
 }

@@ -1,20 +1,9 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
-using GalaSoft.MvvmLight;
-using System.Diagnostics.CodeAnalysis;
 using GalaSoft.MvvmLight.Command;
-using Microsoft.Xna.Framework.GamerServices;
 using System.Windows.Input;
-using Microsoft.Xbox.Samples.Video.Common;
-using Microsoft.Xbox.Samples.Video.Common.Resources;
-using Microsoft.Xbox.Samples.Video.Controls.GridLayout;
 using Microsoft.Xbox.Samples.Video.Services.Navigation;
-using Microsoft.Xbox.Samples.Video.Common.DependencyInjection;
-using Microsoft.Xbox.Samples.Video.Services;
-using Microsoft.Xbox.Samples.Video.Common.Logging;
 using Microsoft.Xbox.Samples.Video.Services.Messages;
-using Microsoft.Xbox.Samples.Video.UI;
 
 namespace Microsoft.Xbox.Samples.Video.UI.OptionSelector
 {
@@ -42,7 +31,7 @@ namespace Microsoft.Xbox.Samples.Video.UI.OptionSelector
         };
 
         // Designated data classes
-        private OptionSelectorData option;
+        private OptionSelectorData optionSelectorData;
 
         private IList<string> itemsSource;
 
@@ -58,9 +47,9 @@ namespace Microsoft.Xbox.Samples.Video.UI.OptionSelector
                 return new RelayCommand<string>(selectedOptionText =>
                 {
                     // Without a callback the choice is dropped but the dialog still closes.
-                    if (option != null && option.NotificationCallback != null)
+                    if (optionSelectorData != null && optionSelectorData.NotificationCallback != null)
                     {
-                        option.NotificationCallback(selectedOptionText);
+                        optionSelectorData.NotificationCallback(selectedOptionText);
                     }
                     
                     MessengerInstance.Send(new NavigateBackMessage());
@@ -209,11 +198,11 @@ namespace Microsoft.Xbox.Samples.Video.UI.OptionSelector
 
             // Data that is not OptionSelectorData leaves the title and items untouched and yields
             // the empty state.
-            this.option = this.Data as OptionSelectorData;
-            if (option != null)
+            this.optionSelectorData = this.Data as OptionSelectorData;
+            if (optionSelectorData != null)
             {
-                this.OptionTitle = option.Title;
-                this.itemsSource = option.Options;
+                this.OptionTitle = optionSelectorData.Title;
+                this.itemsSource = optionSelectorData.Options;
             }
             else
             {

@@ -1,5 +1,3 @@
-using System.Windows.Controls;
-
 namespace Microsoft.Xbox.Samples.Video.UI.PlaybackSettings
 {
     public partial class PlaybackSettingsView

@@ -46,9 +46,9 @@ namespace Microsoft.Xbox.Samples.Video.UI.PlaybackSettings
         }
 
         /// <summary>
-        /// Gets or sets the subtitle.
+        /// Gets or sets the closed-caption language shown.
         /// </summary>
-        /// <value>The subtitle.</value>
+        /// <value>The closed-caption language.</value>
         public string ClosedCaptionLanguage
         {
             get { return closedCaptionLanguage; }

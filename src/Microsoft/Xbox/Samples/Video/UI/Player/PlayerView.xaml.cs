@@ -9,9 +9,7 @@ using System.Windows.Navigation;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Windows.Controls;
 using System.Windows.Threading;
-using Microsoft.Xbox.Controls;
 using Microsoft.Xbox.Media;
 using Microsoft.SilverlightMediaFramework.Core;
 using Microsoft.SilverlightMediaFramework.Plugins.HLS;
@@ -22,8 +20,6 @@ using Microsoft.Xbox.Samples.Video.Common.InversionOfControl;
 using Microsoft.Xbox.Samples.Video.Common.Logging;
 using Microsoft.Xbox.Samples.Video.Common.Resources;
 using Microsoft.Xbox.Samples.Video.Controls.GamePad;
-using Microsoft.Xbox.Samples.Video.Controls.GridLayout;
-using Microsoft.Xbox.Samples.Video.Controls.Player;
 using Microsoft.Xbox.Samples.Video.Services;
 using Microsoft.Xbox.Samples.Video.Services.Legend;
 using Microsoft.Xbox.Samples.Video.Services.Messages;
@@ -486,7 +482,7 @@ namespace Microsoft.Xbox.Samples.Video.UI.Player
             {
                 // Returns null when the playback bitrate matches none of the listed bitrates;
                 // UserFriendlyName receives that null.
-                return this.Player.MediaPlugin.AvailableBitrates.Where(o => (long)o.Bitrate == this.Player.PlaybackBitrate).FirstOrDefault();
+                return this.Player.MediaPlugin.AvailableBitrates.Where(o => o.Bitrate == this.Player.PlaybackBitrate).FirstOrDefault();
             }
         }
 

@@ -1,11 +1,9 @@
 using System;
 using System.Collections.ObjectModel;
 using System.Windows.Media;
-using GalaSoft.MvvmLight.Messaging;
 using Microsoft.Xbox.Samples.Video.Common.Authentication;
 using Microsoft.Xbox.Samples.Video.Common.DependencyInjection;
 using Microsoft.Xbox.Samples.Video.Common.Helpers;
-using Microsoft.Xbox.Samples.Video.Common.Resources;
 using Microsoft.Xbox.Samples.Video.Common;
 using Microsoft.Xbox.Samples.Video.Models;
 using Microsoft.Xbox.Samples.Video.Services.Messages;

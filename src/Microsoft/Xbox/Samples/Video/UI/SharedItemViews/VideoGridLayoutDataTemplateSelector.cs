@@ -1,5 +1,4 @@
 using System;
-using System.Windows.Controls;
 
 namespace Microsoft.Xbox.Samples.Video.UI.SharedItemViews
 {

@@ -1,9 +1,5 @@
 namespace Microsoft.Xbox.Samples.Video.UI.SignIn
 {
-    using Microsoft.Xbox.Samples.Video.Common.Resources;
-    using Microsoft.Xbox.Samples.Video.Controls;
-    using Microsoft.Xbox.Samples.Video.Controls.NuiBack;
-
     public partial class SignInView : CoreView
     {
         public SignInView()

@@ -1,8 +1,3 @@
-using System.Windows;
-using System.Windows.Controls;
-using System.Windows.Media.Animation;
-
-
 namespace Microsoft.Xbox.Samples.Video.UI.SignInAssociate
 {
     public partial class AssociateSucceededView : CoreView

@@ -1,8 +1,6 @@
-using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
 using Microsoft.Xbox.Samples.Video.Services.Navigation;
 using Microsoft.Xbox.Samples.Video.Services.Messages;
-using Microsoft.Xbox.Samples.Video.UI;
 
 namespace Microsoft.Xbox.Samples.Video.UI.SignInAssociate
 {

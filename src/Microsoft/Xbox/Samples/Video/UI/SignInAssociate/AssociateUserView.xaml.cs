@@ -1,8 +1,5 @@
 namespace Microsoft.Xbox.Samples.Video.UI.SignInAssociate
 {
-    using System.Windows.Controls;
-    using Microsoft.Xbox.Samples.Video.Common.Helpers;
-
     public partial class AssociateUserView : CoreView
     {
         public AssociateUserView()

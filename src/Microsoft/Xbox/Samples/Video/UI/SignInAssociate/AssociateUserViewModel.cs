@@ -1,5 +1,4 @@
 using System;
-using System.Windows;
 using System.Windows.Input;
 
 using Microsoft.Xbox.Samples.Video.Common.DependencyInjection;

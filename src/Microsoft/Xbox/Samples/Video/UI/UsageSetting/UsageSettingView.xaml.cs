@@ -1,10 +1,3 @@
-using System.Windows;
-using System.Windows.Controls;
-using System.Windows.Media.Animation;
-
-using Microsoft.Xbox.Samples.Video.Common;
-using Microsoft.Xbox.Samples.Video.Controls.NuiBack;
-
 namespace Microsoft.Xbox.Samples.Video.UI.UsageSetting
 {
     public partial class UsageSettingView : CoreView

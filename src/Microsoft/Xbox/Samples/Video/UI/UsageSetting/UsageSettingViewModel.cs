@@ -3,7 +3,6 @@ using Microsoft.Xbox.Samples.Video.Common.DependencyInjection;
 using Microsoft.Xbox.Samples.Video.Services;
 using Microsoft.Xbox.Samples.Video.Services.Navigation;
 using Microsoft.Xbox.Samples.Video.Services.Messages;
-using Microsoft.Xbox.Samples.Video.UI;
 
 namespace Microsoft.Xbox.Samples.Video.UI.UsageSetting
 {

@@ -22,8 +22,7 @@ namespace Microsoft.Xbox.Samples.Video.UI.MoreOverflow.ViewModelListFilterAndSor
             {
                 // Keys are the localized menu texts, so the names follow the current localization
                 // and stay in the map's enumeration order.
-                var hashMap = GetOptionsTextHashMap();
-                return new List<string>(from pair in hashMap select pair.Key);
+                return new List<string>(from pair in GetOptionsTextHashMap() select pair.Key);
             }
         }
 

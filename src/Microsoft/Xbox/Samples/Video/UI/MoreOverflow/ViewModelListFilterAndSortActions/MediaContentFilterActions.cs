@@ -17,8 +17,7 @@ namespace Microsoft.Xbox.Samples.Video.UI.MoreOverflow.ViewModelListFilterAndSor
         {
             get
             {
-                var filterOptionsHashMap = this.GetFilterOptionsTextHashMap();
-                return filterOptionsHashMap.Select(pair => pair.Key).ToList();
+                return this.GetFilterOptionsTextHashMap().Select(pair => pair.Key).ToList();
             }
         }
 

@@ -37,8 +37,7 @@ namespace Microsoft.Xbox.Samples.Video.UI.MoreOverflow.ViewModelListFilterAndSor
         {
             get
             {
-                var sortOptionsTextHashMap = GetSortOptionsTextHashMap();
-                return sortOptionsTextHashMap.Select(pair => pair.Key).ToList();
+                return GetSortOptionsTextHashMap().Select(pair => pair.Key).ToList();
             }
         }
 
@@ -75,10 +74,9 @@ namespace Microsoft.Xbox.Samples.Video.UI.MoreOverflow.ViewModelListFilterAndSor
             var modelHashMap = GetCoreViewModelDictionary(allModels);
             // Sorting happens on the model keys, then each key is mapped back to its view model,
             // so the output holds only models present in the dictionary.
-            var result = modelHashMap.Keys.OrderByDescending(key => key.Id)
+            return modelHashMap.Keys.OrderByDescending(key => key.Id)
                 .Select(mediaContentModel => modelHashMap[mediaContentModel])
                 .ToList();
-            return result;
         }
 
         private IList<CoreViewModel> SortOptionAtoZAction(IList<CoreViewModel> allModels)
@@ -86,25 +84,22 @@ namespace Microsoft.Xbox.Samples.Video.UI.MoreOverflow.ViewModelListFilterAndSor
             var modelHashMap = GetCoreViewModelDictionary(allModels);
             // Uses the default string comparer for the current culture, so the order can vary by
             // locale.
-            var result = modelHashMap.Keys.OrderBy(key => key.Title)
+            return modelHashMap.Keys.OrderBy(key => key.Title)
                 .Select(mediaContentModel => modelHashMap[mediaContentModel])
                 .ToList();
-            return result;
         }
 
         private IList<CoreViewModel> SortOptionZtoAAction(IList<CoreViewModel> allModels)
         {
             var modelHashMap = GetCoreViewModelDictionary(allModels);
-            var result = modelHashMap.Keys.OrderByDescending(key => key.Title)
+            return modelHashMap.Keys.OrderByDescending(key => key.Title)
                 .Select(mediaContentModel => modelHashMap[mediaContentModel])
                 .ToList();
-            return result;
         }
 
         private Dictionary<MediaContentModel, CoreViewModel> GetCoreViewModelDictionary(IList<CoreViewModel> allViewModels)
         {
-            var modelHashMap = new Dictionary<MediaContentModel, CoreViewModel>();
-            return modelHashMap;
+            return new Dictionary<MediaContentModel, CoreViewModel>();
         }
     }
 }

@@ -1,5 +1,3 @@
-using Microsoft.Xbox.Samples.Video.UI;
-
 namespace Microsoft.Xbox.Samples.Video.UI.SharedItemViews.Advertisement
 {
     public partial class AdvertisementGridLayoutItemView

@@ -1,6 +1,3 @@
-using System.Windows.Controls;
-using Microsoft.Xbox.Samples.Video.UI;
-
 namespace Microsoft.Xbox.Samples.Video.UI.SharedItemViews.Advertisement
 {
     public partial class AdvertisementListLayoutItemView : CoreView
